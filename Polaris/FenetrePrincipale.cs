@@ -1,0 +1,25 @@
+using System;
+using System.Windows.Forms;
+using AvForm;
+
+namespace Polaris
+{
+    /// <summary>
+    /// Fenêtre principale : son menu ouvre les écrans de Polaris
+    /// </summary>
+    public class FenetrePrincipale : VForm
+    {
+        public FenetrePrincipale(string CodeUtilisateur, string NoMagasin)
+        {
+            MenuStrip menu = new MenuStrip();
+            ToolStripMenuItem fichier = new ToolStripMenuItem("Fichier");
+            fichier.DropDownItems.Add("Quitter", null, (sender, e) => Close());
+            menu.Items.Add(fichier);
+            MainMenuStrip = menu;
+            Controls.Add(menu);
+            Text = string.Format("Polaris - magasin {0} - utilisateur {1}", NoMagasin, CodeUtilisateur);
+            ClientSize = new System.Drawing.Size(800, 500);
+            StartPosition = FormStartPosition.CenterScreen;
+        }
+    }
+}

@@ -1,0 +1,81 @@
+-- Schéma de la base de Polaris (PostgreSQL) : seulement les tables, colonnes,
+-- vues et fonctions que le code utilise. Le démarrage l'exécute dans une base vide.
+
+CREATE TABLE classification (
+    no_classification bigint PRIMARY KEY,
+    no_classificationlien bigint
+);
+
+CREATE TABLE modele (
+    no_modele bigint PRIMARY KEY,
+    no_marque bigint,
+    no_classification bigint
+);
+
+CREATE TABLE critmod (
+    no_critmod bigint PRIMARY KEY,
+    no_modele bigint,
+    quarantaine integer NOT NULL DEFAULT 0
+);
+
+CREATE TABLE collection (
+    no_collection bigint PRIMARY KEY,
+    date_debut date,
+    analysedatedebut date,
+    analysedatefin date
+);
+
+-- Commandes fournisseur
+CREATE TABLE entcde (
+    no_entcde bigint PRIMARY KEY,
+    no_collection bigint,
+    quarantaine integer NOT NULL DEFAULT 0,
+    annulation boolean NOT NULL DEFAULT false,
+    maj integer NOT NULL DEFAULT 0
+);
+
+CREATE TABLE ligcde (
+    no_entcde bigint,
+    no_critmod bigint,
+    qt_cde numeric
+);
+
+-- Mouvements (réceptions, livraisons...)
+CREATE TABLE entmvt (
+    no_entmvt bigint PRIMARY KEY,
+    no_collection bigint,
+    quarantaine integer NOT NULL DEFAULT 0,
+    annulation boolean NOT NULL DEFAULT false,
+    maj integer NOT NULL DEFAULT 0,
+    flag_type integer
+);
+
+CREATE TABLE ligmvt (
+    no_entmvt bigint,
+    no_critmod bigint,
+    qt_liv numeric
+);
+
+-- Stock par article (critère, taille, magasin)
+CREATE TABLE article (
+    no_article bigint PRIMARY KEY,
+    no_critmod bigint,
+    no_magasin text,
+    pamp numeric,
+    stock integer
+);
+
+CREATE TABLE mvtdet (
+    no_article bigint,
+    qt_mvt numeric,
+    t_typeent integer,
+    t_datevaleur date
+);
+
+-- Ventes
+CREATE TABLE detvte (
+    no_article bigint,
+    qt_vte numeric,
+    pamp numeric,
+    date_vte date
+);
