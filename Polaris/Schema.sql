@@ -79,3 +79,19 @@ CREATE TABLE detvte (
     pamp numeric,
     date_vte date
 );
+
+-- Modèles en attente de création (le modèle est en JSON)
+CREATE TABLE tmpmodele (
+    no_tmpmodele bigserial PRIMARY KEY,
+    modele text,
+    dateinsert timestamp,
+    datemodification timestamp,
+    groupinsert text,
+    no_critmod bigint
+);
+
+-- Factures : action demandée sur une facture
+CREATE TABLE facture (
+    no_facture bigint PRIMARY KEY,
+    action integer
+);

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using Filters;
 using MetierMailing;
-using ralrifen_Systeme.Utilitaire;
 using RepGestionBase;
 using RepMetier;
 using TemplateObjet.ParamsControl;

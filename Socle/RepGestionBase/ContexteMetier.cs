@@ -1,0 +1,54 @@
+using System;
+using Npgsql;
+using RepClient;
+using RepCommon.Constantes;
+using RepGestionBase.Replication;
+using RepGestionSQL;
+
+namespace RepGestionBase
+{
+    /// <summary>
+    /// Contexte des classes métier : les lectures vont directement à PostgreSQL,
+    /// les écritures passent par le réplicateur.
+    /// </summary>
+    public class ContexteMetier
+    {
+        public string ChaineDeConnexion { get; }
+
+        public ContexteMetier(string ChaineDeConnexion)
+        {
+            this.ChaineDeConnexion = ChaineDeConnexion;
+        }
+
+        /// <summary>
+        /// Exécute la requête et appelle data pour chaque ligne lue
+        /// </summary>
+        public void SQLReader(string sql, Action<SQLReaderResult> data)
+        {
+            using (NpgsqlConnection connexion = new NpgsqlConnection(ChaineDeConnexion))
+            {
+                connexion.Open();
+                using (NpgsqlCommand commande = new NpgsqlCommand(sql, connexion))
+                using (NpgsqlDataReader lecteur = commande.ExecuteReader())
+                {
+                    SQLReaderResult resultat = new SQLReaderResult(lecteur);
+                    while (lecteur.Read())
+                        data(resultat);
+                }
+            }
+        }
+
+        public RepMessage SendToReplicateur(Instruction Instruction, RepPriorities Priorite, JobTypes? Job = null)
+        {
+            return SendToReplicateur(new Instructions { Instruction }, Priorite, Job);
+        }
+
+        /// <summary>
+        /// Envoie le lot au réplicateur et renvoie sa réponse
+        /// </summary>
+        public RepMessage SendToReplicateur(Instructions Instructions, RepPriorities Priorite, JobTypes? Job = null)
+        {
+            return Bouchons.Replicateur.Recevoir(ChaineDeConnexion, Instructions);
+        }
+    }
+}
