@@ -1,5 +1,8 @@
 using System;
+using System.IO;
+using System.Threading;
 using norteRo.Metier.Mouvement;
+using Port;
 using RepGestionBase;
 
 namespace Exemple
@@ -56,6 +59,24 @@ namespace Exemple
                     Console.WriteLine("vente transversale : {0}", infos.IsVteTra());
                     Console.WriteLine("internationale : {0}", infos.International());
                     return 0;
+                case "port-ecrire":
+                    TOptionPort option = SerialiseurOption.LoadFromXMLWithError(File.ReadAllText(args[2])).OptionPort;
+                    if (!option.IsParametrage)
+                    {
+                        Console.WriteLine("aucun port paramétré : rien n'est écrit");
+                        return 0;
+                    }
+                    IPort port = option.CreatePort();
+                    port.Open();
+                    port.Write(args[3]);
+                    port.Close();
+                    Console.WriteLine("{0} : {1} octets écrits", option.ParamToString(), args[3].Length);
+                    return 0;
+                case "port-tester":
+                    TOptionPort essai = SerialiseurOption.LoadFromXMLWithError(File.ReadAllText(args[2])).OptionPort;
+                    Console.WriteLine("{0} : test {1}", essai.ParamToString(), essai.TestPort() ? "envoyé" : "non disponible");
+                    Thread.Sleep(2000);
+                    return 0;
                 default:
                     return Usage();
             }
@@ -78,7 +99,9 @@ namespace Exemple
   tmpmodele-modifier <no_tmpmodele> <code> <libellé> <no_critmod>  change le modèle et le sauvegarde
   facture-action <no_facture> <action>                            demande une action sur une facture
   facture-infos <pays magasin> <pays société> <pays client> <nb mouvements magasin>
-                                                                  règles d'une facture : vente transversale, internationale");
+                                                                  règles d'une facture : vente transversale, internationale
+  port-ecrire <option.xml> <texte>                                écrit le texte sur le port d'une option (XML de SerialiseurOption)
+  port-tester <option.xml>                                        TestPort de l'option (IPP : envoie C:\var\Polaris\tmp\zebrafic.txt)");
             return 2;
         }
     }

@@ -2,9 +2,14 @@ using System;
 using System.Collections.Specialized;
 using System.Configuration;
 using System.IO;
+using System.Linq;
+using System.Reflection;
 using System.Windows.Forms;
 using Npgsql;
+using Parametre;
+using PlugIns;
 using RepGestionBase;
+using TemplateObjet.ParamsControl;
 using norteRo.Utilitaire;
 
 namespace Polaris
@@ -23,11 +28,7 @@ namespace Polaris
             NameValueCollection reglages = ConfigurationManager.AppSettings;
             try
             {
-                using (NpgsqlConnection connexion = new NpgsqlConnection(ChaineDeConnexion(reglages)))
-                {
-                    connexion.Open();
-                    PrepareBase(connexion);
-                }
+                Demarrer(ChaineDeConnexion(reglages), reglages["CodeUtilisateur"], reglages["NoMagasin"]);
             }
             catch (Exception ex)
             {
@@ -37,6 +38,28 @@ namespace Polaris
             }
             Application.Run(new FenetrePrincipale(reglages["CodeUtilisateur"], reglages["NoMagasin"]));
             return 0;
+        }
+
+        /// <summary>
+        /// Les parties de Polaris, dont les plug-ins sont cherchés au démarrage
+        /// </summary>
+        private static readonly string[] Parties = { "Metier", "Port", "Importateur", "ElneVel", "FicheStock" };
+
+        /// <summary>
+        /// Prépare la base, puis les réglages de l'utilisateur du poste avec ceux que déclarent les plug-ins
+        /// </summary>
+        public static void Demarrer(string ChaineDeConnexion, string CodeUtilisateur, string NoMagasin)
+        {
+            using (NpgsqlConnection connexion = new NpgsqlConnection(ChaineDeConnexion))
+            {
+                connexion.Open();
+                PrepareBase(connexion);
+            }
+            ParamsSet declares = new ParamsSet();
+            foreach (Plugin plugin in Plugin.Trouver(Parties.Select(Assembly.Load)))
+                plugin.SetParamsList(declares);
+            CurrentUser.Params = new Params(CodeUtilisateur, NoMagasin);
+            CurrentUser.Params.Charger(new ContexteMetier(ChaineDeConnexion), declares);
         }
 
         /// <summary>

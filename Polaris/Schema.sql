@@ -95,3 +95,11 @@ CREATE TABLE facture (
     no_facture bigint PRIMARY KEY,
     action integer
 );
+
+-- Réglages des utilisateurs (clé, valeur en texte)
+CREATE TABLE paramutilisateur (
+    code_utilisateur text,
+    cle text,
+    valeur text,
+    PRIMARY KEY (code_utilisateur, cle)
+);

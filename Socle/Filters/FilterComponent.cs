@@ -5,5 +5,9 @@ namespace Filters
     /// </summary>
     public class FilterComponent
     {
+        /// <summary>
+        /// La condition SQL du filtre, vide sans filtre
+        /// </summary>
+        public string SQLFilter { get; set; } = "";
     }
 }

@@ -1,5 +1,7 @@
 using System;
+using logger;
 using Npgsql;
+using Parametre;
 using RepClient;
 using RepCommon.Constantes;
 using RepGestionBase.Replication;
@@ -14,6 +16,28 @@ namespace RepGestionBase
     public class ContexteMetier
     {
         public string ChaineDeConnexion { get; }
+
+        /// <summary>
+        /// Les réglages de l'utilisateur, ceux de l'utilisateur connecté par défaut
+        /// </summary>
+        public Params UserParams { get; set; } = CurrentUser.Params;
+
+        public ULog Logs { get; } = ULog.AppLog;
+
+        /// <summary>
+        /// Le poste envoie les tickets par e-mail
+        /// </summary>
+        public bool OptionsTicketMail { get; set; }
+
+        /// <summary>
+        /// Le poste travaille sans le réplicateur
+        /// </summary>
+        public bool IsolatedMode { get; set; }
+
+        /// <summary>
+        /// La caisse est en mode école : ses documents sont des spécimens
+        /// </summary>
+        public bool ModeEcoleCaisse { get; set; }
 
         public ContexteMetier(string ChaineDeConnexion)
         {

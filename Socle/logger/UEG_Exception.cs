@@ -10,7 +10,7 @@ namespace logger
         public int Code { get; }
 
         public UEG_Exception(int Code, params object[] Args)
-            : base(string.Format("Erreur {0}{1}", Code, Args.Length > 0 ? " : " + string.Join(", ", Args) : ""))
+            : base(UErr.Texte(Code, Args))
         {
             this.Code = Code;
         }

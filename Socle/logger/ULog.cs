@@ -26,16 +26,45 @@ namespace logger
             Ecrire("Avertissement", message, ex);
         }
 
+        public void Warning(string message, Exception ex)
+        {
+            Ecrire("Avertissement", message, ex);
+        }
+
         public void Error(Exception ex)
         {
             Ecrire("Erreur", ex.Message, ex);
         }
 
-        protected void Ecrire(string niveau, string message, Exception ex)
+        public void Error(string message, Exception ex)
+        {
+            Ecrire("Erreur", message, ex);
+        }
+
+        /// <summary>
+        /// Le journal d'audit NF525
+        /// </summary>
+        public AuditNF525 NF525 { get; } = new AuditNF525();
+
+        private void Ecrire(string niveau, string message, Exception ex)
         {
             lock (_Verrou)
                 File.AppendAllText(Fichier, string.Format("{0:yyyy-MM-dd HH:mm:ss} {1} : {2}{3}{4}", DateTime.Now, niveau, message,
                     ex == null ? "" : Environment.NewLine + ex, Environment.NewLine));
+        }
+    }
+}
+
+namespace logger
+{
+    /// <summary>
+    /// Le journal d'audit des fonctions de l'éditeur (NF525)
+    /// </summary>
+    public class AuditNF525
+    {
+        public void AuditFonctionEditeur(FonctionEditeurAuditNF525 Fonction, string Texte)
+        {
+            throw new NotImplementedException("Sale documents printed on a ticket printer");
         }
     }
 }

@@ -5,5 +5,10 @@ namespace TemplateObjet.ParamsControl
     /// </summary>
     public interface IParamsValues
     {
+        string GetString(string Cle);
+
+        bool GetBool(string Cle);
+
+        int GetInt32(string Cle);
     }
 }

@@ -29,7 +29,13 @@ namespace Port
 
         public RS232()
         {
-            _SerialPort.ReceivedBytesThreshold = 1;
+            try
+            {
+                _SerialPort.ReceivedBytesThreshold = 1;
+            }
+            catch (NotImplementedException) // Mono n'implémente pas ce réglage, qui vaut 1 par défaut
+            {
+            }
         }
 
         public RS232(TOptionRS232 OptionRS232)

@@ -6,25 +6,25 @@ namespace Port
     public enum TypeDePort
     {
         [System.ComponentModel.Description("Aucune interface physique")]
-        [TemplateObjet.OptionAttribut(typeof(Params.TOptionPort))]
+        [TemplateObjet.OptionAttribut(typeof(TOptionPort))]
         Aucun,
         [System.ComponentModel.Description("Port série ou Rs232")]
-        [TemplateObjet.OptionAttribut(typeof(Params.TOptionRS232))]
+        [TemplateObjet.OptionAttribut(typeof(TOptionRS232))]
         RS232,
         [System.ComponentModel.Description("Port parallèle, LPT ou ECP")]
-        [TemplateObjet.OptionAttribut(typeof(Params.TOptionLPT))]
+        [TemplateObjet.OptionAttribut(typeof(TOptionLPT))]
         LPT,
         [System.ComponentModel.Description("Port USB")]
-        [TemplateObjet.OptionAttribut(typeof(Params.TOptionUSB))]
+        [TemplateObjet.OptionAttribut(typeof(TOptionUSB))]
         USB,
         [System.ComponentModel.Description("Imprimante Windows")]
-        [TemplateObjet.OptionAttribut(typeof(Params.TOptionPrinterDriver))]
+        [TemplateObjet.OptionAttribut(typeof(TOptionPrinterDriver))]
         Printer,
         [System.ComponentModel.Description("Imprimante TCP")]
-        [TemplateObjet.OptionAttribut(typeof(Params.TOptionIP))]
+        [TemplateObjet.OptionAttribut(typeof(TOptionIP))]
         IP,
         [System.ComponentModel.Description("Imprimante IPP")]
-        [TemplateObjet.OptionAttribut(typeof(Params.TOptionIPP))]
+        [TemplateObjet.OptionAttribut(typeof(TOptionIPP))]
         IPP
     }
 

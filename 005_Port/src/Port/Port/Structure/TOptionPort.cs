@@ -7,13 +7,8 @@ using TemplateObjet.SystemCaches;
 using LoadResources;
 using PdfSharp.Drawing;
 using RepGestionBase;
-using RepGestionBase.Utilitaire.Models.EMEditionDesVente;
-using TemplateObjet.ModelHelper;
-using RepGestionBase.Utilitaire.Models.EMZ;
 using System.Linq;
 using System.Text;
-using RepGestionBase.Utilitaire;
-using ManagedReports.Elements;
 using PdfSharp.Pdf.IO;
 using PdfSharp.Pdf;
 using PdfSharp.Pdf.Advanced;
@@ -27,12 +22,10 @@ using System.IO;
 using System.Reflection;
 using norteRo.Metier.Mouvement;
 using System.Xml.Serialization;
-using norteRo.Metier.Vente;
 using piu_Ventes;
 using piu_Clients;
 using System.Linq.Expressions;
 using System.Xml.Linq;
-using RepGestionSQL.Requete;
 using norteRo.Metier.Fournisseur;
 using RepGestionSQL;
 using piu_Systeme.IMail;
@@ -227,8 +220,8 @@ namespace Port
 
             PdfDocument outputDocument = new PdfDocument();
             XPdfFontOptions options = new XPdfFontOptions(PdfFontEncoding.Unicode, PdfFontEmbedding.Default);
-            XPrivateFontCollection xpfc = XPrivateFontCollection.Global;
-            outputDocument.Settings.PrivateFontCollection = xpfc;
+            // PDFsharp 6 : les polices privées sont celles du résolveur global (GlobalFontSettings.FontResolver),
+            // commun à tous les documents ; il n'y a plus de collection à donner au document.
 
             outputDocument.PageLayout = PdfSharp.Pdf.PdfPageLayout.TwoColumnLeft;
             int i = 0;
@@ -245,7 +238,7 @@ namespace Port
                     outputDocument.Info.Creator = file.Info.Creator;
                     outputDocument.Info.Keywords = file.Info.Keywords;
                     outputDocument.Info.ModificationDate = file.Info.ModificationDate;
-                    outputDocument.Info.Reference = file.Info.Reference;
+                    // PDFsharp 6 : la référence d'objet du document (Info.Reference) ne se recopie plus
                     outputDocument.Info.Subject = file.Info.Subject;
                     outputDocument.Info.Title = file.Info.Title;
                 }

@@ -1,0 +1,37 @@
+using System.Collections.Generic;
+
+namespace logger
+{
+    /// <summary>
+    /// Les numéros d'erreur de Polaris et leur texte
+    /// </summary>
+    public static class UErr
+    {
+        public const int _TOptionPort_EstPas_InitPortFormat = 16777262;
+        public const int _Erreur_Impossible_Port_Deja_Utilise = 16777275;
+
+        private static readonly Dictionary<int, string> _Textes = new Dictionary<int, string>
+        {
+            { _TOptionPort_EstPas_InitPortFormat, "Les options données ne conviennent pas au port {0}" },
+            { _Erreur_Impossible_Port_Deja_Utilise, "Impossible d'ouvrir le port : il est absent ou déjà utilisé" },
+        };
+
+        /// <summary>
+        /// Le texte de l'erreur, avec ses arguments
+        /// </summary>
+        public static string Texte(int Code, object[] Args)
+        {
+            return _Textes.TryGetValue(Code, out string texte)
+                ? string.Format(texte, Args)
+                : string.Format("Erreur {0}{1}", Code, Args.Length > 0 ? " : " + string.Join(", ", Args) : "");
+        }
+    }
+
+    /// <summary>
+    /// Les fonctions de l'éditeur tracées pour la NF525
+    /// </summary>
+    public enum FonctionEditeurAuditNF525
+    {
+        Ticket
+    }
+}

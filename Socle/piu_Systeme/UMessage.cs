@@ -1,0 +1,68 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using RepGestionBase;
+
+namespace piu_Systeme.IMail
+{
+    /// <summary>
+    /// Un e-mail envoyé par Polaris
+    /// </summary>
+    public class UMessage
+    {
+        private const string Issue = "Tickets, vouchers, services and prepaid cards as PDF and e-mail";
+
+        public class UMessageAttachment
+        {
+            public static UMessageAttachment CreateFromFile(string Chemin, string Nom, string TypeMime, bool Supprimer)
+            {
+                throw new NotImplementedException(Issue);
+            }
+
+            public static UMessageAttachment CreateFromStream(Stream Flux, string Nom, string TypeMime)
+            {
+                throw new NotImplementedException(Issue);
+            }
+        }
+
+        public string Subject { get; set; }
+        public string BigBody { get; set; }
+
+        public void AddRecipient(string Adresse)
+        {
+            throw new NotImplementedException(Issue);
+        }
+
+        public void AddAttachment(UMessageAttachment Piece, string Extension)
+        {
+            throw new NotImplementedException(Issue);
+        }
+
+        public void AddLinkedResource(UMessageAttachment Piece, string Extension)
+        {
+            throw new NotImplementedException(Issue);
+        }
+
+        public void Send(ContexteMetier ContexteMetier, string Expediteur)
+        {
+            throw new NotImplementedException(Issue);
+        }
+    }
+}
+
+namespace piu_Systeme.Utilitaire
+{
+    /// <summary>
+    /// Mises en forme de textes pour les documents
+    /// </summary>
+    public static class ExtensionsTexte
+    {
+        private const string Issue = "Tickets, vouchers, services and prepaid cards as PDF and e-mail";
+
+        public static bool IsMail(this string Texte) { throw new NotImplementedException(Issue); }
+        public static string StylePrenom(this string Texte) { throw new NotImplementedException(Issue); }
+        public static string FormatEan(this string Texte) { throw new NotImplementedException(Issue); }
+        public static string SansChaineVide(this IEnumerable<string> Textes) { throw new NotImplementedException(Issue); }
+        public static string FormatageCodeBarre(this string Texte) { throw new NotImplementedException(Issue); }
+    }
+}
