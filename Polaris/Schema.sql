@@ -25,35 +25,69 @@ CREATE TABLE collection (
     analysedatefin date
 );
 
--- Commandes fournisseur
+-- Commandes fournisseur ; solde : la commande est close (plus de reliquat attendu)
 CREATE TABLE entcde (
     no_entcde bigint PRIMARY KEY,
     no_collection bigint,
     quarantaine integer NOT NULL DEFAULT 0,
     annulation boolean NOT NULL DEFAULT false,
-    maj integer NOT NULL DEFAULT 0
+    maj integer NOT NULL DEFAULT 0,
+    solde boolean NOT NULL DEFAULT false
 );
 
+-- qt_liv : la quantité déjà reçue, pa : le prix d'achat
 CREATE TABLE ligcde (
     no_entcde bigint,
     no_critmod bigint,
-    qt_cde numeric
+    qt_cde numeric,
+    no_ligcde bigserial PRIMARY KEY,
+    qt_liv numeric NOT NULL DEFAULT 0,
+    pa numeric
 );
 
--- Mouvements (réceptions, livraisons...)
+-- Bons de transfert entre magasins, comme les commandes
+CREATE TABLE enttra (
+    no_enttra bigint PRIMARY KEY,
+    solde boolean NOT NULL DEFAULT false
+);
+
+CREATE TABLE ligtra (
+    no_ligtra bigserial PRIMARY KEY,
+    no_enttra bigint,
+    no_critmod bigint,
+    qt_tra numeric,
+    qt_liv numeric NOT NULL DEFAULT 0,
+    pa numeric
+);
+
+-- Mouvements (réceptions, livraisons...) ; maj = 2 : validé
 CREATE TABLE entmvt (
-    no_entmvt bigint PRIMARY KEY,
+    no_entmvt bigserial PRIMARY KEY,
     no_collection bigint,
     quarantaine integer NOT NULL DEFAULT 0,
     annulation boolean NOT NULL DEFAULT false,
     maj integer NOT NULL DEFAULT 0,
-    flag_type integer
+    flag_type integer,
+    libelle text,
+    no_magasin text,
+    date_ent date
 );
 
 CREATE TABLE ligmvt (
     no_entmvt bigint,
     no_critmod bigint,
-    qt_liv numeric
+    qt_liv numeric,
+    no_ligmvt bigserial PRIMARY KEY,
+    pa numeric
+);
+
+-- Détail d'une ligne de mouvement par article
+CREATE TABLE detmvt (
+    no_detmvt bigserial PRIMARY KEY,
+    no_ligmvt bigint,
+    no_article bigint,
+    qt_liv numeric,
+    t_flag_type integer
 );
 
 -- Stock par article (critère, taille, magasin)

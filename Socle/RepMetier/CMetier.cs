@@ -163,7 +163,7 @@ namespace RepMetier
         /// <summary>
         /// La clé d'une nouvelle ligne, tirée de la séquence de sa colonne no_&lt;table&gt; s'il y en a une
         /// </summary>
-        private static object NouvelleCle(ContexteMetier ContexteMetier, TClassTables table)
+        protected static object NouvelleCle(ContexteMetier ContexteMetier, TClassTables table)
         {
             object cle = null;
             ContexteMetier.SQLReader(string.Format("SELECT nextval(pg_get_serial_sequence('{0}', '{1}'))", table.RefTable.Table, table.Cle),

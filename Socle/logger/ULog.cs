@@ -21,6 +21,11 @@ namespace logger
             this.Fichier = Fichier;
         }
 
+        public void Info(string message)
+        {
+            Ecrire("Info", message, null);
+        }
+
         public void Warning(Exception ex, string message)
         {
             Ecrire("Avertissement", message, ex);

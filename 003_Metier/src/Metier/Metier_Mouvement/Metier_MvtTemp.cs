@@ -3,22 +3,13 @@ namespace norteRo.Metier.Mouvement
     using System;
     using System.Collections.Generic;
     using System.Data.Odbc;
-    using EmbeddedHttpServer;
     using Filters;
-    using InfosReaders;
-    using InfosReaders.Infos_Donnees.Concrets;
     using IOLicence;
-    using ListingDeColonnes;
     using logger;
-    using LstCustomReports;
     using Newtonsoft.Json;
-    using ralrifen_Clients;
     using RepGestionBase;
     using RepGestionBase.Replication;
     using RepMetier;
-    using RepMetier.ObjetVirtuel.ObjetTemp;
-    using TemplateObjet.UserControls;
-    using VReport;
 
     /// <summary>
     /// Les Mouvements de ralrifen-GestionStock
