@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using mellaNia.Importateur;
 using norteRo.Metier.Mouvement;
 using RepGestionBase;
 using RepGestionBase.Replication;
@@ -109,6 +110,13 @@ namespace Polaris.Tests
             Assert.Equal("article absent des bons", Erreurs["531"].Erreur);
             Assert.Equal(2, Erreurs.Count);
             Assert.Equal("530:1:15.00", Detail("E"));
+        }
+
+        [Fact]
+        public void LImportateurCommandeTwoDitSaSorte()
+        {
+            ICommande importateur = new ICommandeTwo(null, null, new OptionImp(), "", "", "", "001", DateTime.Today, 1m, DateTime.Today, default(TypeCde), false, "");
+            Assert.Equal(TImp.CommandeTwo, importateur.TypeImport);
         }
     }
 }

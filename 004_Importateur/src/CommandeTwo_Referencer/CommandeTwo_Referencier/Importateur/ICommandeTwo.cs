@@ -1,8 +1,6 @@
-using mellaNia.Common;
 using RepCommon;
 using RepMetier;
 using System;
-using mellaNia.Utilitaire;
 using TemplateObjet.ParamsControl;
 
 namespace mellaNia.Importateur

@@ -1,0 +1,9 @@
+namespace mellaNia.Importateur
+{
+    /// <summary>
+    /// Les options d'un import
+    /// </summary>
+    public class OptionImp
+    {
+    }
+}

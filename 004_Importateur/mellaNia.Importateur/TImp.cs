@@ -1,0 +1,10 @@
+namespace mellaNia.Importateur
+{
+    /// <summary>
+    /// Les sortes d'import
+    /// </summary>
+    public enum TImp
+    {
+        CommandeTwo
+    }
+}

@@ -1,0 +1,9 @@
+namespace mellaNia.Importateur
+{
+    /// <summary>
+    /// Le type de la commande importée
+    /// </summary>
+    public enum TypeCde
+    {
+    }
+}
