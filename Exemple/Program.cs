@@ -1,4 +1,9 @@
 using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
+using logger;
+using mellaNia.Importateur;
 using norteRo.Metier.Mouvement;
 using RepGestionBase;
 
@@ -56,9 +61,46 @@ namespace Exemple
                     Console.WriteLine("vente transversale : {0}", infos.IsVteTra());
                     Console.WriteLine("internationale : {0}", infos.International());
                     return 0;
+                case "import-commande":
+                    return Importer(contexte, args, 7, true);
+                case "import-transfert":
+                    return Importer(contexte, args, 5, false);
+                case "commandetwo":
+                    ICommande importateur = new ICommandeTwo(null, null, new OptionImp(), "", "", "", "", DateTime.Today, 1m, DateTime.Today, default(TypeCde), false, "");
+                    Console.WriteLine("TypeImport : {0}", importateur.TypeImport);
+                    return 0;
                 default:
                     return Usage();
             }
+        }
+
+        /// <summary>
+        /// Importe les lignes &lt;cle&gt;=&lt;no_article&gt;:&lt;qte&gt; qui suivent les options, affiche
+        /// le mouvement de chaque clé et les erreurs
+        /// </summary>
+        private static int Importer(ContexteMetier contexte, string[] args, int premiereLigne, bool commande)
+        {
+            Dictionary<string, LigneTra> lignes = new Dictionary<string, LigneTra>();
+            foreach (string ligne in args.Skip(premiereLigne))
+            {
+                string[] parties = ligne.Split('=', ':');
+                if (!lignes.ContainsKey(parties[0]))
+                    lignes[parties[0]] = new LigneTra();
+                lignes[parties[0]].Quantites[long.Parse(parties[1])] = decimal.Parse(parties[2], CultureInfo.InvariantCulture);
+            }
+            Dictionary<string, MetierMvt> mouvements = new Dictionary<string, MetierMvt>();
+            Dictionary<string, RefErreur> erreurs = new Dictionary<string, RefErreur>();
+            List<long> bons = args[commande ? 4 : 3].Split(',').Select(long.Parse).ToList();
+            if (commande)
+                MetierMvt.ImportationTransfertAJourCommande(contexte, lignes, mouvements, args[2], decimal.Parse(args[3], CultureInfo.InvariantCulture), bons,
+                    args[5] == "1", args[6] == "1", null, erreurs, null, ULog.AppLog);
+            else
+                MetierMvt.ImportationTransfertAJourTransfert(contexte, lignes, mouvements, args[2], bons, args[4] == "1", null, erreurs, null, ULog.AppLog);
+            foreach (KeyValuePair<string, MetierMvt> mouvement in mouvements)
+                Console.WriteLine("clé {0} : mouvement {1}", mouvement.Key, mouvement.Value.NoEntMvt);
+            foreach (KeyValuePair<string, RefErreur> erreur in erreurs)
+                Console.WriteLine("article {0} non importé : {1} ({2})", erreur.Key, erreur.Value.Erreur, erreur.Value.Quantite);
+            return 0;
         }
 
         private static void Afficher(MetierTmpModele tmp)
@@ -78,7 +120,12 @@ namespace Exemple
   tmpmodele-modifier <no_tmpmodele> <code> <libellé> <no_critmod>  change le modèle et le sauvegarde
   facture-action <no_facture> <action>                            demande une action sur une facture
   facture-infos <pays magasin> <pays société> <pays client> <nb mouvements magasin>
-                                                                  règles d'une facture : vente transversale, internationale");
+                                                                  règles d'une facture : vente transversale, internationale
+  import-commande <libellé> <coef_pa> <no_entcde,...> <reliquat 0|1> <préparation 0|1> <clé>=<no_article>:<qté>...
+                                                                  reçoit les lignes des commandes : un mouvement par clé
+  import-transfert <libellé> <no_enttra,...> <reliquat 0|1> <clé>=<no_article>:<qté>...
+                                                                  reçoit les lignes des bons de transfert : un mouvement par clé
+  commandetwo                                                     construit un importateur CommandeTwo et affiche sa sorte");
             return 2;
         }
     }
