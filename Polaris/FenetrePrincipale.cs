@@ -1,6 +1,7 @@
 using System;
 using System.Windows.Forms;
 using AvForm;
+using ElneVel.PreparationImpression;
 
 namespace Polaris
 {
@@ -15,6 +16,9 @@ namespace Polaris
             ToolStripMenuItem fichier = new ToolStripMenuItem("Fichier");
             fichier.DropDownItems.Add("Quitter", null, (sender, e) => Close());
             menu.Items.Add(fichier);
+            ToolStripMenuItem ecrans = new ToolStripMenuItem("Écrans");
+            ecrans.DropDownItems.Add("Préparations d'impression", null, (sender, e) => new PrepasImpression().Show(this));
+            menu.Items.Add(ecrans);
             MainMenuStrip = menu;
             Controls.Add(menu);
             Text = string.Format("Polaris - magasin {0} - utilisateur {1}", NoMagasin, CodeUtilisateur);

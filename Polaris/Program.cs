@@ -6,6 +6,7 @@ using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
 using Npgsql;
+using LienSGBDM;
 using Parametre;
 using PlugIns;
 using RepGestionBase;
@@ -60,6 +61,7 @@ namespace Polaris
                 plugin.SetParamsList(declares);
             CurrentUser.Params = new Params(CodeUtilisateur, NoMagasin);
             CurrentUser.Params.Charger(new ContexteMetier(ChaineDeConnexion), declares);
+            SGBDM.Connecter(ChaineDeConnexion, CodeUtilisateur);
         }
 
         /// <summary>

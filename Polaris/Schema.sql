@@ -32,7 +32,8 @@ CREATE TABLE entcde (
     quarantaine integer NOT NULL DEFAULT 0,
     annulation boolean NOT NULL DEFAULT false,
     maj integer NOT NULL DEFAULT 0,
-    solde boolean NOT NULL DEFAULT false
+    solde boolean NOT NULL DEFAULT false,
+    libelle text
 );
 
 -- qt_liv : la quantité déjà reçue, pa : le prix d'achat
@@ -136,4 +137,69 @@ CREATE TABLE paramutilisateur (
     cle text,
     valeur text,
     PRIMARY KEY (code_utilisateur, cle)
+);
+
+-- Magasins
+CREATE TABLE magasin (
+    no_magasin text PRIMARY KEY,
+    libelle text
+);
+
+-- Droits des utilisateurs (constantes de IOLicence.CSTRights)
+CREATE TABLE droitutilisateur (
+    code_utilisateur text,
+    droit text,
+    PRIMARY KEY (code_utilisateur, droit)
+);
+
+-- Formats d'étiquettes
+CREATE TABLE etiquette (
+    no_etiquette text PRIMARY KEY,
+    libelle text
+);
+
+-- Mouvements entre magasins : entête, magasin, ligne
+CREATE TABLE mvtent (
+    no_mvtent bigint PRIMARY KEY,
+    libelle text
+);
+
+CREATE TABLE mvtmagasin (
+    no_mvtmagasin bigint PRIMARY KEY,
+    no_mvtent bigint
+);
+
+CREATE TABLE mvtlig (
+    no_mvtlig bigint PRIMARY KEY,
+    no_mvtmagasin bigint
+);
+
+-- Préparations d'impression : statut 0 imprimé, 1 à imprimer ; paramsxml : le
+-- TravailImpressionPreparee en XML
+CREATE TABLE prepaimpression (
+    no_prepaimpression text PRIMARY KEY,
+    statut integer NOT NULL DEFAULT 1,
+    typeimpression integer NOT NULL DEFAULT 0,
+    paramsxml text,
+    libelle text,
+    nbpages integer NOT NULL DEFAULT 0,
+    nbetiquettes integer NOT NULL DEFAULT 0,
+    no_magasin text,
+    no_etiquette text,
+    datepreparation timestamp,
+    dateimpression timestamp,
+    quarantaine integer NOT NULL DEFAULT 0
+);
+
+-- Trace des actions sur les préparations d'impression
+CREATE TABLE logprepaimpression (
+    no_logprepaimpression bigserial PRIMARY KEY,
+    no_prepaimpression text,
+    action integer,
+    typeimpression integer,
+    libelle text,
+    nbpages integer,
+    code_utilisateur text,
+    base text,
+    datelog timestamp
 );

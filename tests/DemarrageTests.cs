@@ -3,6 +3,7 @@ using Xunit;
 
 namespace Polaris.Tests
 {
+    [Collection("Poste")]
     public class DemarrageTests : IClassFixture<BaseDeTest>
     {
         readonly BaseDeTest Base;

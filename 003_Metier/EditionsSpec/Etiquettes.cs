@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Generic;
+using ImpressionDirect;
 using norteRo.Metier.Mouvement;
+using TemplateObjet;
 
 namespace EditionsSpec.Etiquettes
 {
@@ -40,11 +42,15 @@ namespace EditionsSpec.TravailPrepare
     }
 
     /// <summary>
-    /// Un travail d'impression d'étiquettes préparé, imprimé plus tard
+    /// Un travail d'impression d'étiquettes préparé, imprimé plus tard : enregistré en XML
+    /// dans prepaimpression.paramsxml
     /// </summary>
-    public class TravailImpressionPreparee
+    public class TravailImpressionPreparee : SerializableXml<TravailImpressionPreparee>
     {
         public MetierMvt.TypeRealMvt TypeMvt;
+        public List<string> NoLigBons = new List<string>();
+        public string No_Etiquette;
+        public ParamsEtiqEdit ParamsEtiqEdit;
         public List<InfoEtiquetteEltron> EltronData;
     }
 }

@@ -1,3 +1,4 @@
+using System;
 using System.Windows.Forms;
 
 namespace AvForm
@@ -14,5 +15,17 @@ namespace AvForm
     /// </summary>
     public class VForm : ThemeForm
     {
+        protected ToolTip vToolTip = new ToolTip();
+
+        /// <summary>
+        /// Levé quand la fenêtre, fermée, rend la main à celle qui l'a ouverte
+        /// </summary>
+        public event EventHandler ApresParentReactive;
+
+        protected override void OnFormClosed(FormClosedEventArgs e)
+        {
+            base.OnFormClosed(e);
+            ApresParentReactive?.Invoke(this, EventArgs.Empty);
+        }
     }
 }

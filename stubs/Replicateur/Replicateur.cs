@@ -52,6 +52,12 @@ namespace Bouchons
                     case InstructionUpdate update:
                         Modifier(commande, update.Table, update.Fields, new[] { update.Key });
                         break;
+                    case InstructionUpdateMasse masse:
+                        Modifier(commande, masse.Table, masse.Fields, masse.Keys);
+                        break;
+                    case InstructionQuarantaine quarantaine:
+                        Modifier(commande, quarantaine.Table, new[] { new Field("quarantaine", (int)quarantaine.Quarantaine) }, new[] { quarantaine.Key });
+                        break;
                     default:
                         throw new NotSupportedException("Instruction inconnue du réplicateur : " + instruction.GetType().Name);
                 }

@@ -59,9 +59,9 @@ namespace ElneVel.PreparationImpression
             bColNoPrepa.FormatChamp = ColumnCasing.Code;
             bColNoPrepa.procStyle = RepCommon.ProcedureFormatage.PCode;
 
-            bLibelles.ChampSQL = "CASE WHEN (xpath('/TravailImpressionPreparee/TypeMvt/text()', paramsxml::xml))::varchar = '" + TypeMvt.CommandeFournisseur.ToString() + "' THEN\r\n" +
+            bLibelles.ChampSQL = "CASE WHEN (xpath('/TravailImpressionPreparee/TypeMvt/text()', paramsxml::xml))[1]::varchar = '" + norteRo.Metier.Mouvement.MetierMvt.TypeRealMvt.CommandeFournisseur.ToString() + "' THEN\r\n" +
                                     " (SELECT array_to_string( array_agg (distinct entcde.libelle), ',') FROM entcde LEFT JOIN ligcde USING(no_entcde) WHERE no_ligcde IN((SELECT unnest (xpath('/TravailImpressionPreparee/NoLigBons/string/text()', paramsxml::xml))::varchar::bigint)))\r\n" +
-                                "ELSE CASE WHEN (xpath('/TravailImpressionPreparee/TypeMvt/text()', paramsxml::xml))::varchar = '" + TypeMvt.ReceptionFournisseur.ToString() + "' THEN\r\n" +
+                                "ELSE CASE WHEN (xpath('/TravailImpressionPreparee/TypeMvt/text()', paramsxml::xml))[1]::varchar = '" + norteRo.Metier.Mouvement.MetierMvt.TypeRealMvt.ReceptionFournisseur.ToString() + "' THEN\r\n" +
                                 " (SELECT array_to_string( array_agg (distinct entmvt.libelle), ',') FROM entmvt LEFT JOIN ligmvt USING(no_entmvt) WHERE no_ligmvt IN((SELECT unnest (xpath('/TravailImpressionPreparee/NoLigBons/string/text()', paramsxml::xml))::varchar::bigint)))\r\n" +
                                 "ELSE\r\n" +
                                 " (SELECT array_to_string( array_agg (distinct mvtent.libelle), ',') FROM mvtent LEFT JOIN mvtmagasin using(no_mvtent) LEFT JOIN mvtlig USING(no_mvtmagasin) WHERE no_mvtlig IN((SELECT unnest (xpath('/TravailImpressionPreparee/NoLigBons/string/text()', paramsxml::xml))::varchar::bigint)))\r\n" +
@@ -69,7 +69,7 @@ namespace ElneVel.PreparationImpression
                                 "END";
 
             //On filtre sur les impressions qui ont moins de 30 jours
-            listeAvecBouton1.SqlAddWhere = "(dateimpression is null or dateimpression  < now()::date + integer '30') ";
+            listeAvecBouton1.SqlAddWhere = "(dateimpression is null or dateimpression  > now()::date - integer '30') ";
 
             //contrôle si l'utilisateur est administrateur
             if (!SGBDM.Replicateur.CurrentRights.ContainsAll(CSTRights.ApplicationsSpecifique.Gestion_Des_SGBD.Edition_Impressions_Preparees.VisualisationLesImpressionsDuReseau))
@@ -349,7 +349,7 @@ namespace ElneVel.PreparationImpression
                                 {
                                     return;
                                 }
-                                if (port.TypeDePort == TypeDePort.VIC)
+                                if (port.TypeDePort == TypeDePort.Aucun)
                                 {
                                     throw new Exception(LoadPack.Translate("Aucun port d'imprimante paramétré"));
                                 }
@@ -452,11 +452,11 @@ namespace ElneVel.PreparationImpression
 
         private void DeleteRestore(bool setInQuarantine)
         {
-            TypeQuarantaine bBool = TypeQuarantaine.none;
+            TypeQuarantaine bBool = TypeQuarantaine.Aucune;
 
             if (setInQuarantine)
             {
-                bBool = TypeQuarantaine._true;
+                bBool = TypeQuarantaine.Quarantaine;
             }
 
             Instructions instsQuarantaine = new Instructions();
@@ -472,7 +472,7 @@ namespace ElneVel.PreparationImpression
             foreach (BListViewItem item in selectItems)
             {
                 TypeQuarantaine prepaQuarantaine = (TypeQuarantaine)Convert.ToInt32(item.data[listeAvecBouton1.Columns.Count + 1].donnee);
-                if (setInQuarantine && prepaQuarantaine == TypeQuarantaine.none || !setInQuarantine && prepaQuarantaine == TypeQuarantaine._true)
+                if (setInQuarantine && prepaQuarantaine == TypeQuarantaine.Aucune || !setInQuarantine && prepaQuarantaine == TypeQuarantaine.Quarantaine)
                 {
                     instsQuarantaine.Add(new InstructionQuarantaine("prepaimpression", Convert.ToString(listeAvecBouton1.GetChampDeReference(item)), bBool));
                 }
@@ -637,7 +637,7 @@ namespace ElneVel.PreparationImpression
                 // bouton impression ok En cas de selection multiple
                 CheckPrepasSelect();
                 // on check la class quarantaine du premier élément
-                if (Convert.ToInt32(listeAvecBouton1.Items[listeAvecBouton1.Selected].data[listeAvecBouton1.Columns.Count + 1].donnee) == (int)TypeQuarantaine._true)
+                if (Convert.ToInt32(listeAvecBouton1.Items[listeAvecBouton1.Selected].data[listeAvecBouton1.Columns.Count + 1].donnee) == (int)TypeQuarantaine.Quarantaine)
                 {
                     if (vButtonDelete.ButtonTemplate != VButtonTemplateType.Restore_History)
                     {

@@ -1,0 +1,45 @@
+using System;
+using System.Linq;
+using System.Threading;
+using System.Windows.Forms;
+using Xunit;
+
+namespace Polaris.Tests
+{
+    /// <summary>
+    /// Les tests qui démarrent le poste (réglages, droits, écrans) partagent son état : un à la fois
+    /// </summary>
+    [CollectionDefinition("Poste", DisableParallelization = true)]
+    public class Poste
+    {
+        /// <summary>
+        /// Fait tourner les messages de l'interface jusqu'à ce que la condition soit vraie
+        /// </summary>
+        public static void Attendre(Func<bool> condition)
+        {
+            for (int i = 0; i < 200 && !condition(); i++)
+            {
+                Application.DoEvents();
+                Thread.Sleep(50);
+            }
+            Assert.True(condition());
+        }
+
+        /// <summary>
+        /// Répond OK à la prochaine boîte de message
+        /// </summary>
+        public static void RepondreOK()
+        {
+            System.Windows.Forms.Timer minuterie = new System.Windows.Forms.Timer { Interval = 200 };
+            minuterie.Tick += (sender, e) =>
+            {
+                Form boite = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.GetType().Name == "MessageBoxForm");
+                if (boite == null)
+                    return;
+                minuterie.Dispose();
+                boite.DialogResult = DialogResult.OK;
+            };
+            minuterie.Start();
+        }
+    }
+}
