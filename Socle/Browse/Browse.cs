@@ -51,7 +51,7 @@ namespace Browse
     /// Chaque ligne garde ses valeurs brutes ; celles d'une colonne mise en forme par procStyle
     /// sont rangées dans un object[] dont [0] est la valeur brute.
     /// </summary>
-    public class Browse : BListView
+    public partial class Browse : BListView
     {
         public string SqlAddTable { get; set; } = "";
         public string SqlAddWhere { get; set; } = "";

@@ -116,7 +116,7 @@ namespace Listes
     /// La liste de Polaris : des colonnes et des lignes, affichées dans une ListView en détails.
     /// En multi-sélection, chaque ligne a une case à cocher.
     /// </summary>
-    public class BListView : Control
+    public partial class BListView : Control
     {
         public delegate void PSelectedIndexChanged(object sender, EventArgs e);
 

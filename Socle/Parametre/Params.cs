@@ -15,7 +15,7 @@ namespace Parametre
     /// Les réglages d'un utilisateur : la valeur enregistrée en base (table
     /// paramutilisateur), sinon vide
     /// </summary>
-    public class Params : IParamsValues
+    public partial class Params : IParamsValues
     {
         private readonly Dictionary<string, string> _Valeurs = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
 

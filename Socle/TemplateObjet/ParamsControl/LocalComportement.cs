@@ -6,7 +6,7 @@ namespace TemplateObjet.ParamsControl
     /// <summary>
     /// Le comportement du poste que règlent les réglages de l'utilisateur
     /// </summary>
-    public class LocalComportement
+    public partial class LocalComportement
     {
         private const string DocumentsVente = "Sale documents printed on a ticket printer";
         private const string DocumentsPDF = "Tickets, vouchers, services and prepaid cards as PDF and e-mail";
