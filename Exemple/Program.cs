@@ -91,7 +91,7 @@ namespace Exemple
                     Console.WriteLine("TypeImport : {0}", importateur.TypeImport);
                     return 0;
                 default:
-                    return Usage();
+                    return Documents.Executer(contexte, args) ?? Usage();
             }
         }
 
@@ -148,7 +148,7 @@ namespace Exemple
                                                                   reçoit les lignes des commandes : un mouvement par clé
   import-transfert <libellé> <no_enttra,...> <reliquat 0|1> <clé>=<no_article>:<qté>...
                                                                   reçoit les lignes des bons de transfert : un mouvement par clé
-  commandetwo                                                     construit un importateur CommandeTwo et affiche sa sorte");
+  commandetwo                                                     construit un importateur CommandeTwo et affiche sa sorte" + Documents.Usage);
             return 2;
         }
     }

@@ -106,12 +106,141 @@ CREATE TABLE mvtdet (
     t_datevaleur date
 );
 
--- Ventes
+-- Magasins : nom, société, pays et monnaie (symbole) des tickets
+CREATE TABLE magasin (
+    no_magasin text PRIMARY KEY,
+    libelle text,
+    societe text,
+    no_pays bigint NOT NULL DEFAULT 0,
+    symbole_monnaie text NOT NULL DEFAULT '€'
+);
+
+-- Journées de vente d'un magasin ; nb_tiroir : ouvertures du tiroir-caisse
+CREATE TABLE entvte (
+    no_entvte bigserial PRIMARY KEY,
+    no_magasin text,
+    date_vte date,
+    nb_tiroir integer NOT NULL DEFAULT 0
+);
+
+-- Tickets : caisse, heure, total TTC, carte client, mode école, impressions comptées
+CREATE TABLE ligvte (
+    no_ligvte bigserial PRIMARY KEY,
+    no_entvte bigint,
+    no_caisse integer NOT NULL DEFAULT 1,
+    heure timestamp,
+    pvttc numeric,
+    no_carte bigint,
+    mode_ecole boolean NOT NULL DEFAULT false,
+    nb_impression integer NOT NULL DEFAULT 0
+);
+
+-- Lignes des tickets : article, quantité, prix réel TTC de la ligne
 CREATE TABLE detvte (
     no_article bigint,
     qt_vte numeric,
     pamp numeric,
-    date_vte date
+    date_vte date,
+    no_ligvte bigint,
+    libelle text,
+    pvttc numeric,
+    no_detvte bigserial PRIMARY KEY
+);
+
+-- Règlements des tickets (et remises : remise, ou type_reg RB) ; comportement : les
+-- bits du mode de règlement (0x200000 sous le masque 0x7F80000 : espèces)
+CREATE TABLE regvte (
+    no_regvte bigserial PRIMARY KEY,
+    no_ligvte bigint,
+    type_reg text,
+    libelle text,
+    rg numeric,
+    remise boolean NOT NULL DEFAULT false,
+    comportement integer NOT NULL DEFAULT 0,
+    date_dif date,
+    valeur_devise numeric,
+    libelle_devise text,
+    no_bon_retour bigint,
+    no_bon_emis bigint,
+    no_cpcarte bigint
+);
+
+-- Bons : type (0 avoir, 1 bon d'achat, 2 bon de réduction), flag (1 offre commerciale,
+-- 2 cadeau), montant ou pourcentage (p100), validité, code, impressions comptées
+CREATE TABLE bon (
+    no_bon bigserial PRIMARY KEY,
+    no_ligvte bigint,
+    type_bon integer NOT NULL DEFAULT 0,
+    flag integer NOT NULL DEFAULT 0,
+    montant numeric NOT NULL DEFAULT 0,
+    p100 numeric,
+    date_emis date,
+    date_validite date,
+    code text,
+    nb_impression integer NOT NULL DEFAULT 0
+);
+
+-- Cartes pré-payées
+CREATE TABLE cpcarte (
+    no_cpcarte bigserial PRIMARY KEY,
+    valeur numeric,
+    date_depart date,
+    date_validite date,
+    code text
+);
+
+-- Types de service et texte de leur ticket ; services vendus et leur suivi
+CREATE TABLE tsparams (
+    no_tsparams bigint PRIMARY KEY,
+    titre text,
+    text_ticket text
+);
+
+CREATE TABLE tssuivi (
+    no_tssuivi bigserial PRIMARY KEY,
+    no_ligvte bigint,
+    no_tsparams bigint,
+    note_clients text[],
+    date_creation date,
+    date_envoie date,
+    date_recuperation date,
+    date_retour date
+);
+
+-- Membres (clients), leurs cartes de fidélité et les codes de chaque carte
+CREATE TABLE membre (
+    no_membre bigint PRIMARY KEY,
+    nom text,
+    prenom text,
+    ident text,
+    mail1 text
+);
+
+CREATE TABLE carte (
+    no_carte bigint PRIMARY KEY,
+    no_membre bigint,
+    quarantaine integer NOT NULL DEFAULT 0,
+    date_emit date,
+    date_validite date,
+    npoint integer NOT NULL DEFAULT 0,
+    vente numeric NOT NULL DEFAULT 0,
+    premise numeric NOT NULL DEFAULT 0,
+    npassage integer NOT NULL DEFAULT 0
+);
+
+CREATE TABLE codecarte (
+    no_carte bigint,
+    code text
+);
+
+-- Journal d'audit NF525 : les fonctions de l'éditeur utilisées
+CREATE TABLE auditnf525 (
+    no_auditnf525 bigserial PRIMARY KEY,
+    date_audit timestamp NOT NULL DEFAULT now(),
+    fonction text,
+    texte text,
+    code_utilisateur text,
+    no_magasin text
 );
 
 -- Modèles en attente de création (le modèle est en JSON)

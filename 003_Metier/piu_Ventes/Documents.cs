@@ -1,28 +1,32 @@
 using System;
+using System.ComponentModel;
 using System.IO;
 using RepGestionBase;
+using RepGestionBase.Replication;
 
 namespace piu_Ventes
 {
-    internal static class Issue
-    {
-        internal const string AutresDocuments = "Voucher, service, card, customer-label, bar-code, transfer and reservation documents";
-    }
-
     /// <summary>
-    /// Une carte pré-payée
+    /// Une carte pré-payée (cpcarte) : sa valeur, sa période de validité, son code
     /// </summary>
     public class MetierCPCarte
     {
-        public decimal GetCPCarteValeur() { throw new NotImplementedException(Issue.AutresDocuments); }
-        public DateTime? GetCPCarteDateValidite() { throw new NotImplementedException(Issue.AutresDocuments); }
-        public DateTime GetCPCarteDateDepart() { throw new NotImplementedException(Issue.AutresDocuments); }
-        public string GetCodeCode() { throw new NotImplementedException(Issue.AutresDocuments); }
-        public long? GetCPCarteNoCPCarte() { throw new NotImplementedException(Issue.AutresDocuments); }
+        private Ligne _CPCarte;
+
+        public static MetierCPCarte Charger(ContexteMetier ContexteMetier, long No_CPCarte)
+        {
+            return new MetierCPCarte { _CPCarte = Ligne.LireUne(ContexteMetier, "SELECT * FROM cpcarte WHERE no_cpcarte = " + No_CPCarte, "Carte pré-payée", No_CPCarte) };
+        }
+
+        public decimal GetCPCarteValeur() { return _CPCarte.Val<decimal>("valeur"); }
+        public DateTime? GetCPCarteDateValidite() { return _CPCarte.Val<DateTime?>("date_validite"); }
+        public DateTime GetCPCarteDateDepart() { return _CPCarte.Val<DateTime>("date_depart"); }
+        public string GetCodeCode() { return _CPCarte.Val<string>("code") ?? ""; }
+        public long? GetCPCarteNoCPCarte() { return _CPCarte.Val<long?>("no_cpcarte"); }
     }
 
     /// <summary>
-    /// Un bon (avoir, bon d'achat, bon cadeau...)
+    /// Un bon (bon) : avoir, bon d'achat ou de réduction, d'un montant ou d'un pourcentage
     /// </summary>
     public class MetierBon
     {
@@ -35,36 +39,76 @@ namespace piu_Ventes
 
         public enum TypeBon
         {
+            [Description("Avoir")]
+            Avoir = 0,
+            [Description("Bon d'achat")]
+            BonAchat = 1,
+            [Description("Bon de réduction")]
+            BonReduction = 2
         }
 
-        public BonFlag GetBonFlag() { throw new NotImplementedException(Issue.AutresDocuments); }
-        public long? GetBonNoBon() { throw new NotImplementedException(Issue.AutresDocuments); }
-        public TypeBon GetBonTypeBon() { throw new NotImplementedException(Issue.AutresDocuments); }
-        public bool IsPourcentage() { throw new NotImplementedException(Issue.AutresDocuments); }
-        public decimal GetBonMontant() { throw new NotImplementedException(Issue.AutresDocuments); }
-        public decimal? GetBonP100() { throw new NotImplementedException(Issue.AutresDocuments); }
-        public DateTime? GetBonDateValidite() { throw new NotImplementedException(Issue.AutresDocuments); }
-        public DateTime GetBonDateEmis() { throw new NotImplementedException(Issue.AutresDocuments); }
-        public string GetBonCode() { throw new NotImplementedException(Issue.AutresDocuments); }
-        public void CompteImpression(ContexteMetier ContexteMetier) { throw new NotImplementedException(Issue.AutresDocuments); }
+        private readonly Ligne _Bon;
+
+        internal MetierBon(Ligne Bon)
+        {
+            _Bon = Bon;
+        }
+
+        public static MetierBon Charger(ContexteMetier ContexteMetier, long No_Bon)
+        {
+            return new MetierBon(Ligne.LireUne(ContexteMetier, "SELECT * FROM bon WHERE no_bon = " + No_Bon, "Bon", No_Bon));
+        }
+
+        public BonFlag GetBonFlag() { return (BonFlag)_Bon.Val<int>("flag"); }
+        public long? GetBonNoBon() { return _Bon.Val<long?>("no_bon"); }
+        public TypeBon GetBonTypeBon() { return (TypeBon)_Bon.Val<int>("type_bon"); }
+        public bool IsPourcentage() { return GetBonP100().HasValue; }
+        public decimal GetBonMontant() { return _Bon.Val<decimal>("montant"); }
+        public decimal? GetBonP100() { return _Bon.Val<decimal?>("p100"); }
+        public DateTime? GetBonDateValidite() { return _Bon.Val<DateTime?>("date_validite"); }
+        public DateTime GetBonDateEmis() { return _Bon.Val<DateTime>("date_emis"); }
+        public string GetBonCode() { return _Bon.Val<string>("code") ?? ""; }
+
+        /// <summary>
+        /// Compte une impression du bon en base
+        /// </summary>
+        public void CompteImpression(ContexteMetier ContexteMetier)
+        {
+            int nb = Ligne.LireUne(ContexteMetier, "SELECT nb_impression FROM bon WHERE no_bon = " + GetBonNoBon(), "Bon", GetBonNoBon()).Val<int>("nb_impression") + 1;
+            Ligne.Ecrire(ContexteMetier, new InstructionUpdate("bon", new[] { new Field("nb_impression", nb) }, GetBonNoBon().ToString()));
+            _Bon["nb_impression"] = nb;
+        }
     }
 
     /// <summary>
-    /// Le suivi d'un service vendu (retouche, réparation...)
+    /// Le suivi d'un service vendu (tssuivi : retouche, réparation...) : ses notes et ses dates
     /// </summary>
     public class MetierSuiviService
     {
-        public long GetTSSuivieNoTSParams() { throw new NotImplementedException(Issue.AutresDocuments); }
-        public string[] GetTSSuivieNoteClients() { throw new NotImplementedException(Issue.AutresDocuments); }
-        public DateTime? GetTSSuivieDateRecuperation() { throw new NotImplementedException(Issue.AutresDocuments); }
-        public long GetTSSuivieNoTSSuivis() { throw new NotImplementedException(Issue.AutresDocuments); }
-        public DateTime GetTSSuivieDateCreation() { throw new NotImplementedException(Issue.AutresDocuments); }
-        public DateTime? GetTSSuivieDateEnvoie() { throw new NotImplementedException(Issue.AutresDocuments); }
-        public DateTime? GetTSSuivieDateRetour() { throw new NotImplementedException(Issue.AutresDocuments); }
+        private readonly Ligne _Suivi;
+
+        internal MetierSuiviService(Ligne Suivi)
+        {
+            _Suivi = Suivi;
+        }
+
+        public static MetierSuiviService Charger(ContexteMetier ContexteMetier, long No_TSSuivi)
+        {
+            return new MetierSuiviService(Ligne.LireUne(ContexteMetier, "SELECT * FROM tssuivi WHERE no_tssuivi = " + No_TSSuivi, "Service", No_TSSuivi));
+        }
+
+        public long GetTSSuivieNoTSParams() { return _Suivi.Val<long>("no_tsparams"); }
+        public string[] GetTSSuivieNoteClients() { return _Suivi.Val<string[]>("note_clients") ?? new string[0]; }
+        public DateTime? GetTSSuivieDateRecuperation() { return _Suivi.Val<DateTime?>("date_recuperation"); }
+        public long GetTSSuivieNoTSSuivis() { return _Suivi.Val<long>("no_tssuivi"); }
+        public long GetTSSuivieNoLigVte() { return _Suivi.Val<long>("no_ligvte"); }
+        public DateTime GetTSSuivieDateCreation() { return _Suivi.Val<DateTime>("date_creation"); }
+        public DateTime? GetTSSuivieDateEnvoie() { return _Suivi.Val<DateTime?>("date_envoie"); }
+        public DateTime? GetTSSuivieDateRetour() { return _Suivi.Val<DateTime?>("date_retour"); }
     }
 
     /// <summary>
-    /// Un type de service et le texte de son ticket
+    /// Un type de service (tsparams) et le texte de son ticket
     /// </summary>
     public class MetierTicketService
     {
@@ -73,9 +117,13 @@ namespace piu_Ventes
             public string Titre, TextTicket;
         }
 
-        public static MetierTicketService LoadFromTicketService(ContexteMetier ContexteMetier, string No_TSParams) { throw new NotImplementedException(Issue.AutresDocuments); }
+        public static MetierTicketService LoadFromTicketService(ContexteMetier ContexteMetier, string No_TSParams)
+        {
+            Ligne ligne = Ligne.LireUne(ContexteMetier, "SELECT * FROM tsparams WHERE no_tsparams = " + long.Parse(No_TSParams), "Service", No_TSParams);
+            return new MetierTicketService { InfoService = new Service { Titre = ligne.Val<string>("titre") ?? "", TextTicket = ligne.Val<string>("text_ticket") ?? "" } };
+        }
 
-        public Service InfoService { get { throw new NotImplementedException(Issue.AutresDocuments); } }
+        public Service InfoService { get; private set; }
     }
 }
 

@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 
 namespace Port
 {
@@ -19,9 +20,27 @@ namespace Port
             public DocumentsPort[] Assembly;
         }
 
-        public static OptionsPort OptionPort
+        /// <summary>
+        /// Les documents, par le nom qualifié de leur classe ; une classe par document sert tous
+        /// les types de port. EtiquetteBons (les étiquettes des bons) reste à l'issue des étiquettes.
+        /// </summary>
+        private static readonly DocumentsPort Documents = new DocumentsPort
         {
-            get { throw new NotImplementedException("Sale documents printed on a ticket printer"); }
-        }
+            Ticket = "Port.Documents.Ticket, Port",
+            BandCaisse = "Port.Documents.BandeCaisse, Port",
+            Cheque = "Port.Documents.Cheque, Port",
+            Z = "Port.Documents.Z, Port",
+            Tiroir = "Port.Documents.Tiroir, Port",
+            LogBand = "Port.Documents.LogBand, Port",
+            EditionDesVente = "Port.Documents.EditionDesVentes, Port",
+            MessageDefectueux = "Port.Documents.MessageDefectueux, Port",
+            TestImpressionTicket = "Port.Documents.TestImpressionTicket, Port",
+            EtiquetteBons = null
+        };
+
+        public static OptionsPort OptionPort { get; } = new OptionsPort
+        {
+            Assembly = Enum.GetValues(typeof(TypePortParam)).Cast<TypePortParam>().Select(t => Documents).ToArray()
+        };
     }
 }

@@ -22,7 +22,10 @@ namespace RepGestionBase
         /// </summary>
         public Params UserParams { get; set; } = CurrentUser.Params;
 
-        public ULog Logs { get; } = ULog.AppLog;
+        /// <summary>
+        /// Le journal de l'application ; l'audit NF525 va dans la base du contexte
+        /// </summary>
+        public ULog Logs { get; }
 
         /// <summary>
         /// Le poste envoie les tickets par e-mail
@@ -42,6 +45,7 @@ namespace RepGestionBase
         public ContexteMetier(string ChaineDeConnexion)
         {
             this.ChaineDeConnexion = ChaineDeConnexion;
+            Logs = new ULog(ULog.AppLog.Fichier, this);
         }
 
         /// <summary>

@@ -1,4 +1,4 @@
-using System;
+using System.Globalization;
 
 namespace RepGestionBase
 {
@@ -7,16 +7,20 @@ namespace RepGestionBase
     /// </summary>
     public static class Signature
     {
-        private const string Issue = "Sale documents printed on a ticket printer";
-
+        /// <summary>
+        /// Le numéro interne d'un ticket dans le journal d'audit : T suivi de ses 13 chiffres
+        /// </summary>
         public static string FormatNF525DocumentNoInterne(long No)
         {
-            throw new NotImplementedException(Issue);
+            return "T" + No.FormatNF525DocumentTicket().PadLeft(13, '0');
         }
 
+        /// <summary>
+        /// Le numéro d'un ticket imprimé
+        /// </summary>
         public static string FormatNF525DocumentTicket(this long No)
         {
-            throw new NotImplementedException(Issue);
+            return No.ToString(CultureInfo.InvariantCulture);
         }
     }
 }

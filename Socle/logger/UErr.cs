@@ -9,11 +9,13 @@ namespace logger
     {
         public const int _TOptionPort_EstPas_InitPortFormat = 16777262;
         public const int _Erreur_Impossible_Port_Deja_Utilise = 16777275;
+        public const int _Document_Introuvable = 16777301;
 
         private static readonly Dictionary<int, string> _Textes = new Dictionary<int, string>
         {
             { _TOptionPort_EstPas_InitPortFormat, "Les options données ne conviennent pas au port {0}" },
             { _Erreur_Impossible_Port_Deja_Utilise, "Impossible d'ouvrir le port : il est absent ou déjà utilisé" },
+            { _Document_Introuvable, "{0} {1} introuvable" },
         };
 
         /// <summary>

@@ -1,5 +1,9 @@
 using System;
 using System.IO;
+using RepClient;
+using RepCommon.Constantes;
+using RepGestionBase;
+using RepGestionBase.Replication;
 
 namespace logger
 {
@@ -13,12 +17,21 @@ namespace logger
         /// </summary>
         public static ULog AppLog { get; } = new ULog(Path.Combine(Path.GetTempPath(), "Polaris.log"));
 
-        private readonly object _Verrou = new object();
+        private static readonly object _Verrou = new object();
         public string Fichier { get; }
 
         public ULog(string Fichier)
         {
             this.Fichier = Fichier;
+        }
+
+        /// <summary>
+        /// Le journal d'un contexte : son audit NF525 va dans la base du contexte
+        /// </summary>
+        public ULog(string Fichier, ContexteMetier ContexteMetier)
+            : this(Fichier)
+        {
+            NF525 = new AuditNF525(ContexteMetier);
         }
 
         public void Info(string message)
@@ -49,7 +62,7 @@ namespace logger
         /// <summary>
         /// Le journal d'audit NF525
         /// </summary>
-        public AuditNF525 NF525 { get; } = new AuditNF525();
+        public AuditNF525 NF525 { get; }
 
         private void Ecrire(string niveau, string message, Exception ex)
         {
@@ -63,13 +76,26 @@ namespace logger
 namespace logger
 {
     /// <summary>
-    /// Le journal d'audit des fonctions de l'éditeur (NF525)
+    /// Le journal d'audit des fonctions de l'éditeur (NF525) : une ligne datée de la
+    /// table auditnf525 par fonction utilisée, avec l'utilisateur et le magasin du poste
     /// </summary>
     public class AuditNF525
     {
+        private readonly ContexteMetier _Contexte;
+
+        public AuditNF525(ContexteMetier ContexteMetier)
+        {
+            _Contexte = ContexteMetier;
+        }
+
         public void AuditFonctionEditeur(FonctionEditeurAuditNF525 Fonction, string Texte)
         {
-            throw new NotImplementedException("Sale documents printed on a ticket printer");
+            RepMessage reponse = _Contexte.SendToReplicateur(new InstructionInsert("auditnf525", new[] {
+                new Field("fonction", Fonction.ToString()), new Field("texte", Texte),
+                new Field("code_utilisateur", _Contexte.UserParams?.Code_Utilisateur), new Field("no_magasin", _Contexte.UserParams?.No_Magasin) }),
+                RepPriorities.High);
+            if (reponse.AnswerCode != Answers.ReplicationQueueReceived)
+                throw new RepException(reponse);
         }
     }
 }

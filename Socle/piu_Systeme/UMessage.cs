@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Text.RegularExpressions;
 using RepGestionBase;
 
 namespace piu_Systeme.IMail
@@ -59,7 +60,10 @@ namespace piu_Systeme.Utilitaire
     {
         private const string Issue = "Tickets, vouchers, services and prepaid cards as PDF and e-mail";
 
-        public static bool IsMail(this string Texte) { throw new NotImplementedException(Issue); }
+        /// <summary>
+        /// Vrai pour une adresse e-mail : nom@domaine.extension, sans espace
+        /// </summary>
+        public static bool IsMail(this string Texte) { return Texte != null && Regex.IsMatch(Texte, @"^[^@\s]+@[^@\s]+\.[^@\s]+$"); }
         public static string StylePrenom(this string Texte) { throw new NotImplementedException(Issue); }
         public static string FormatEan(this string Texte) { throw new NotImplementedException(Issue); }
         public static string SansChaineVide(this IEnumerable<string> Textes) { throw new NotImplementedException(Issue); }
