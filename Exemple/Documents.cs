@@ -7,6 +7,9 @@ using System.Linq;
 using Parametre;
 using piu_Ventes;
 using Port;
+using Port.Params;
+using CustomReports;
+using piu_Ventes.CdeClient;
 using RepGestionBase;
 using TemplateObjet.ParamsControl;
 
@@ -31,7 +34,23 @@ namespace Exemple
   journal <option.xml> <ligne>...                               des lignes sur la bande
   cheque <option.xml> <date> <ville> <ordre> <montant>          imprime un chèque
   defectueux <option.xml> <message> <code>                      le message d'un article défectueux
-  test-ticket <option.xml>                                      le test de l'imprimante de tickets";
+  test-ticket <option.xml>                                      le test de l'imprimante de tickets
+  bon <option.xml> <no_bon> <no_magasin>                        imprime un bon (compté si son support est physique)
+  bon-cd <option.xml> <no_ligvte> <rang>                        le bon du rang-ième règlement du ticket (remises comprises)
+  service <option.xml> <no_tssuivi>                             le ticket d'un service vendu
+  carte-pp <option.xml> <no_cpcarte> [no_ligvte]                le ticket d'une carte pré-payée
+  etiq-carte <option.xml> <no_cpcarte>                          l'étiquette d'une carte pré-payée
+  etiq-clients <option.xml> <no_carte,...|filtre SQL sur membre> <qté> <par code postal 0|1>
+                                                                les étiquettes des clients
+  saisie <option.xml> <code 0|1> <libellé 0|1> <tri 0|1|2> <no_article>:<qté>...
+                                                                les étiquettes d'une saisie par code barre
+  saisie-web <option.xml> <no_article>:<qté>...                 de même, réglées par les réglages optionsprint*
+  transfert <option.xml> <magasin destinataire> <no_article>:<qté>...
+                                                                le bon de transfert d'une saisie
+  reservation <option.xml> <type>=<no_cdeclient>,... ...        les commandes clients (types : Devis, InternetBon,
+                                                                BonCommande, BonReservation) ; sans ImpreReservationTicket,
+                                                                leurs états dans reservation.pdf
+  test-eltron <option.xml>                                      le test de l'imprimante d'étiquettes";
 
         /// <summary>
         /// Exécute le verbe s'il est un document ; null sinon
@@ -85,12 +104,76 @@ namespace Exemple
                 case "test-ticket":
                     option.TestImpressionTicket(contexte);
                     break;
+                case "bon":
+                    option.PrintBon(contexte, MetierBon.Charger(contexte, long.Parse(args[3])), args[4], "");
+                    break;
+                case "bon-cd":
+                    option.PrintBonCD(contexte, MetierDebit.LoadLigVte(contexte, long.Parse(args[3]), true, true).GetModRegs(true).ElementAt(int.Parse(args[4]) - 1));
+                    break;
+                case "service":
+                    MetierSuiviService suivi = MetierSuiviService.Charger(contexte, long.Parse(args[3]));
+                    option.TicketService(contexte, MetierTicketService.LoadFromTicketService(contexte, suivi.GetTSSuivieNoTSParams().ToString()), "",
+                        MetierDebit.LoadLigVte(contexte, suivi.GetTSSuivieNoLigVte(), true, true), suivi.GetTSSuivieNoteClients(), suivi.GetTSSuivieDateRecuperation(), 1, suivi.GetTSSuivieNoTSSuivis());
+                    break;
+                case "carte-pp":
+                    option.TicketCartePrePayer(contexte, MetierCPCarte.Charger(contexte, long.Parse(args[3])), "", args.Length > 4 ? MetierDebit.LoadLigVte(contexte, long.Parse(args[4]), true, true) : null);
+                    break;
+                case "etiq-carte":
+                    option.PrintEtiquetteCarteInterne(contexte, args[3]);
+                    break;
+                case "etiq-clients":
+                    OptionClients clients = args[3].All(c => char.IsDigit(c) || c == ',') ? new OptionClients(args[3]) { TrieCodePostal = args[5] == "1" }
+                        : new OptionClients(new Filters.FilterComponent { SQLFilter = args[3] }, args[5] == "1");
+                    clients.Qte = int.Parse(args[4]);
+                    option.PrintEtiquetteClient(contexte, clients);
+                    break;
+                case "saisie":
+                    OptionSaisieBarre saisie = Saisie(args.Skip(6), poste);
+                    saisie.OptionsEdition.AfficherCodeModele = args[3] == "1";
+                    saisie.OptionsEdition.AfficherLibelleModele = args[4] == "1";
+                    saisie.OptionsEdition.TriCriteres = (ModesTriAffichageCritere)int.Parse(args[5]);
+                    option.PrintSaisieBarre(contexte, saisie);
+                    break;
+                case "saisie-web":
+                    option.PrintSaisieBarreWeb(contexte, Saisie(args.Skip(3), poste));
+                    break;
+                case "transfert":
+                    OptionSaisieBarre transfert = Saisie(args.Skip(4), poste);
+                    transfert.No_MagasinDest = args[3];
+                    transfert.OptionsEdition.AfficherCodeModele = transfert.OptionsEdition.AfficherLibelleModele = true;
+                    option.ImpressionTransfert(contexte, transfert);
+                    break;
+                case "reservation":
+                    Dictionary<MetierCdeClient.TypeCdeClient, List<string>> commandes = args.Skip(3).ToDictionary(
+                        a => (MetierCdeClient.TypeCdeClient)Enum.Parse(typeof(MetierCdeClient.TypeCdeClient), a.Split('=')[0]), a => a.Split('=')[1].Split(',').ToList());
+                    CustomReportFormater etats = option.ImpressionReservation(contexte, commandes);
+                    if (etats != null)
+                    {
+                        etats.Document.Save("reservation.pdf");
+                        Console.WriteLine("états {0} dans reservation.pdf", string.Join(", ", etats.Modeles));
+                    }
+                    break;
+                case "test-eltron":
+                    option.TestImpressionEltron(contexte);
+                    break;
             }
             Console.WriteLine(option.IsParametrage ? "{0} : {1} envoyé" : "aucun port paramétré : {1} n'est pas imprimé", option.ParamToString(), verbe);
             return 0;
         }
 
-        static readonly string[] Verbes = { "ticket", "ticket-tout", "bande", "z", "ventes", "tiroir", "journal", "cheque", "defectueux", "test-ticket" };
+        static readonly string[] Verbes = { "ticket", "ticket-tout", "bande", "z", "ventes", "tiroir", "journal", "cheque", "defectueux", "test-ticket",
+            "bon", "bon-cd", "service", "carte-pp", "etiq-carte", "etiq-clients", "saisie", "saisie-web", "transfert", "reservation", "test-eltron" };
+
+        /// <summary>
+        /// Une saisie par code barre : les &lt;no_article&gt;:&lt;qté&gt;, les réglages du poste
+        /// </summary>
+        static OptionSaisieBarre Saisie(IEnumerable<string> lignes, Params poste)
+        {
+            OptionSaisieBarre saisie = new OptionSaisieBarre { UserParams = poste };
+            foreach (string ligne in lignes)
+                saisie.Quantites[long.Parse(ligne.Split(':')[0])] = int.Parse(ligne.Split(':')[1]);
+            return saisie;
+        }
 
         static DateTime Date(string texte) { return DateTime.ParseExact(texte, "yyyy-MM-dd", CultureInfo.InvariantCulture); }
 

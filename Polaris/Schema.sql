@@ -6,16 +6,21 @@ CREATE TABLE classification (
     no_classificationlien bigint
 );
 
+-- code_modele, libelle : ce qu'impriment les étiquettes des saisies par code barre
 CREATE TABLE modele (
     no_modele bigint PRIMARY KEY,
     no_marque bigint,
-    no_classification bigint
+    no_classification bigint,
+    code_modele text,
+    libelle text
 );
 
+-- libelle : la déclinaison (coloris...) du critère
 CREATE TABLE critmod (
     no_critmod bigint PRIMARY KEY,
     no_modele bigint,
-    quarantaine integer NOT NULL DEFAULT 0
+    quarantaine integer NOT NULL DEFAULT 0,
+    libelle text
 );
 
 CREATE TABLE collection (
@@ -213,7 +218,11 @@ CREATE TABLE membre (
     nom text,
     prenom text,
     ident text,
-    mail1 text
+    mail1 text,
+    adresse1 text,
+    adresse2 text,
+    codepostal text,
+    ville text
 );
 
 CREATE TABLE carte (
@@ -232,6 +241,26 @@ CREATE TABLE codecarte (
     no_carte bigint,
     code text
 );
+
+-- Commandes clients (devis, commandes, réservations) et leurs lignes
+CREATE TABLE cdeclient (
+    no_cdeclient bigint PRIMARY KEY,
+    no_magasin text,
+    date_cde date,
+    no_carte bigint,
+    acompte numeric NOT NULL DEFAULT 0
+);
+
+CREATE TABLE ligcdeclient (
+    no_ligcdeclient bigserial PRIMARY KEY,
+    no_cdeclient bigint,
+    libelle text,
+    qte numeric,
+    pvttc numeric
+);
+
+-- Le tableau des valeurs d'un groupe (étiquettes des clients)
+CREATE AGGREGATE array_accum (anycompatible) (sfunc = array_append, stype = anycompatiblearray, initcond = '{}');
 
 -- Journal d'audit NF525 : les fonctions de l'éditeur utilisées
 CREATE TABLE auditnf525 (

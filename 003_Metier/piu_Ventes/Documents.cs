@@ -1,6 +1,8 @@
 using System;
+using System.Collections.Generic;
 using System.ComponentModel;
 using System.IO;
+using System.Linq;
 using RepGestionBase;
 using RepGestionBase.Replication;
 
@@ -130,17 +132,49 @@ namespace piu_Ventes
 namespace piu_Ventes.CdeClient
 {
     /// <summary>
-    /// Une commande client
+    /// Une commande client (cdeclient) : devis, commande internet, commande ou réservation,
+    /// ses lignes (ligcdeclient), son acompte, sa carte client
     /// </summary>
     public class MetierCdeClient
     {
         public enum TypeCdeClient
         {
+            [Description("Devis")]
             Devis,
+            [Description("Bon de commande internet")]
             InternetBon,
+            [Description("Bon de commande")]
             BonCommande,
+            [Description("Bon de réservation")]
             BonReservation
         }
+
+        public class LigCdeClient
+        {
+            public string Libelle;
+            public decimal Qte, PVTTTC;
+        }
+
+        private Ligne _Cde;
+
+        public static MetierCdeClient Charger(ContexteMetier ContexteMetier, long No_CdeClient)
+        {
+            MetierCdeClient cde = new MetierCdeClient
+            {
+                _Cde = Ligne.LireUne(ContexteMetier, "SELECT c.*, g.libelle AS magasin, m.nom, m.prenom FROM cdeclient c LEFT JOIN magasin g USING (no_magasin) "
+                    + "LEFT JOIN carte USING (no_carte) LEFT JOIN membre m USING (no_membre) WHERE c.no_cdeclient = " + No_CdeClient, "Commande client", No_CdeClient)
+            };
+            cde.Lignes = Ligne.Lire(ContexteMetier, "SELECT * FROM ligcdeclient WHERE no_cdeclient = " + No_CdeClient + " ORDER BY no_ligcdeclient")
+                .Select(l => new LigCdeClient { Libelle = l.Val<string>("libelle") ?? "", Qte = l.Val<decimal>("qte"), PVTTTC = l.Val<decimal>("pvttc") }).ToList();
+            return cde;
+        }
+
+        public List<LigCdeClient> Lignes { get; private set; }
+        public long GetNoCdeClient() { return _Cde.Val<long>("no_cdeclient"); }
+        public DateTime GetDateCde() { return _Cde.Val<DateTime>("date_cde"); }
+        public string GetNomMagasin() { return _Cde.Val<string>("magasin") ?? ""; }
+        public string GetClient() { return ((_Cde.Val<string>("nom") ?? "") + " " + (_Cde.Val<string>("prenom") ?? "")).Trim(); }
+        public decimal GetAcompte() { return _Cde.Val<decimal>("acompte"); }
     }
 }
 

@@ -67,6 +67,27 @@ namespace Port.Documents
         /// </summary>
         protected void OuvrirTiroir() { Octets(0x1B, 0x70, 0x00, 0x19, 0xFA); }
 
+        /// <summary>
+        /// Un code barre CODE128 (jeu B) de 80 points, son texte dessous (GS h, GS H, GS k)
+        /// </summary>
+        protected internal void CodeBarre(string Code)
+        {
+            byte[] code = Encoding.ASCII.GetBytes("{B" + Code);
+            Octets(0x1D, 0x68, 80, 0x1D, 0x48, 2, 0x1D, 0x6B, 73, (byte)code.Length);
+            Octets(code);
+            Texte("");
+        }
+
+        /// <summary>
+        /// Un texte de plusieurs lignes ; rien pour un texte vide
+        /// </summary>
+        protected internal void Paragraphe(string Texte)
+        {
+            if (!string.IsNullOrWhiteSpace(Texte))
+                foreach (string ligne in Texte.Split('\n'))
+                    this.Texte(ligne.TrimEnd('\r'));
+        }
+
         protected internal void Trait() { Texte(new string('-', Largeur)); }
 
         protected internal void Centre(string Texte)
@@ -103,9 +124,13 @@ namespace Port.Documents
     {
         protected void Nouvelle() { Texte("N"); }
 
+        /// <summary>
+        /// Un texte à la position donnée ; rien pour un texte vide
+        /// </summary>
         protected void TexteEtiquette(int X, int Y, int Police, string Texte)
         {
-            this.Texte(string.Format("A{0},{1},0,{2},1,1,N,\"{3}\"", X, Y, Police, (Texte ?? "").Replace("\\", "\\\\").Replace("\"", "\\\"")));
+            if (!string.IsNullOrEmpty(Texte))
+                this.Texte(string.Format("A{0},{1},0,{2},1,1,N,\"{3}\"", X, Y, Police, Texte.Replace("\\", "\\\\").Replace("\"", "\\\"")));
         }
 
         /// <summary>

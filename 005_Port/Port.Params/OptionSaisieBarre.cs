@@ -26,5 +26,15 @@ namespace Port.Params
 
         public Edition OptionsEdition { get; } = new Edition();
         public IParamsValues UserParams { get; set; }
+
+        /// <summary>
+        /// Les articles saisis et leur quantité, dans l'ordre de la saisie
+        /// </summary>
+        public System.Collections.Generic.Dictionary<long, int> Quantites { get; } = new System.Collections.Generic.Dictionary<long, int>();
+
+        /// <summary>
+        /// Le magasin destinataire d'un transfert
+        /// </summary>
+        public string No_MagasinDest = "";
     }
 }

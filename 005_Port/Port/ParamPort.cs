@@ -35,6 +35,17 @@ namespace Port
             EditionDesVente = "Port.Documents.EditionDesVentes, Port",
             MessageDefectueux = "Port.Documents.MessageDefectueux, Port",
             TestImpressionTicket = "Port.Documents.TestImpressionTicket, Port",
+            Bon = "Port.Documents.Bon, Port",
+            BonCD = "Port.Documents.BonCD, Port",
+            TicketService = "Port.Documents.TicketService, Port",
+            TicketCartePrePayerNF525 = "Port.Documents.TicketCartePrePayee, Port",
+            EtiquetteCarteInterne = "Port.Documents.EtiquetteCarteInterne, Port",
+            EtiquetteClient = "Port.Documents.EtiquetteClient, Port",
+            EditSaisieBarre = "Port.Documents.EtiquettesSaisie, Port",
+            EditSaisieBarreWeb = "Port.Documents.EtiquettesSaisie, Port",
+            ImpressionTransfert = "Port.Documents.Transfert, Port",
+            ImpressionReservation = "Port.Documents.Reservation, Port",
+            TestImpressionEltron = "Port.Documents.TestImpressionEltron, Port",
             EtiquetteBons = null
         };
 

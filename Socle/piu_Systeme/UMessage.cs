@@ -64,7 +64,13 @@ namespace piu_Systeme.Utilitaire
         /// Vrai pour une adresse e-mail : nom@domaine.extension, sans espace
         /// </summary>
         public static bool IsMail(this string Texte) { return Texte != null && Regex.IsMatch(Texte, @"^[^@\s]+@[^@\s]+\.[^@\s]+$"); }
-        public static string StylePrenom(this string Texte) { throw new NotImplementedException(Issue); }
+        /// <summary>
+        /// Chaque mot avec sa capitale et le reste en minuscules : "marie-claire DUPONT" donne "Marie-Claire Dupont"
+        /// </summary>
+        public static string StylePrenom(this string Texte)
+        {
+            return Regex.Replace((Texte ?? "").ToLower(), @"(^|[\s'-])(\w)", m => m.Groups[1].Value + m.Groups[2].Value.ToUpper());
+        }
         public static string FormatEan(this string Texte) { throw new NotImplementedException(Issue); }
         public static string SansChaineVide(this IEnumerable<string> Textes) { throw new NotImplementedException(Issue); }
         public static string FormatageCodeBarre(this string Texte) { throw new NotImplementedException(Issue); }

@@ -1,9 +1,12 @@
-// Bouchon : tient lieu du moteur d'états de Polaris (CustomReports), qui met en page
-// un modèle d'état nommé avec ses options. Son rendu vient avec l'issue
-// "Tickets, vouchers, services and prepaid cards as PDF and e-mail".
+// Bouchon : tient lieu du moteur d'états de Polaris (CustomReports), qui met en page un
+// modèle d'état nommé avec ses options. Celui-ci dessine, avec PDFsharp, une page par état :
+// le nom du modèle, SPECIMEN en mode école, le numéro du document et chaque option reçue
+// (clé : valeur). Le formateur réunit les pages des états rendus en un document PDF.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using PdfSharp.Drawing;
+using PdfSharp.Pdf;
 using RepGestionBase;
 
 namespace CustomReports
@@ -18,10 +21,57 @@ namespace CustomReports
         }
     }
 
+    /// <summary>
+    /// Le rendu d'états : un document PDF, une page par état
+    /// </summary>
     public class CustomReportFormater
     {
+        private readonly bool _Specimen;
+        private readonly string _TexteSpecimen;
+
+        public PdfDocument Document { get; } = new PdfDocument();
+
+        /// <summary>
+        /// Les modèles des états rendus, dans l'ordre des pages
+        /// </summary>
+        public List<string> Modeles { get; } = new List<string>();
+
         public CustomReportFormater(bool Specimen, string TexteSpecimen)
         {
+            _Specimen = Specimen;
+            _TexteSpecimen = TexteSpecimen;
+        }
+
+        /// <summary>
+        /// Dessine la page d'un état, de la taille donnée en millimètres (A4 sans taille)
+        /// </summary>
+        internal void Ajouter(string Modele, string No, CustomReportOptions Options, XRect? Taille, bool Specimen)
+        {
+            Bouchons.PolicesPdf.Initialiser();
+            PdfPage page = Document.AddPage();
+            if (Taille.HasValue)
+            {
+                page.Width = XUnit.FromMillimeter(Taille.Value.Width);
+                page.Height = XUnit.FromMillimeter(Taille.Value.Height);
+            }
+            List<string> lignes = new List<string>();
+            if (Specimen || _Specimen)
+                lignes.Add(_TexteSpecimen);
+            if (No != null)
+                lignes.Add("N° " + No);
+            foreach (KeyValuePair<string, object> option in Options.Valeurs)
+                lignes.Add(option.Key + " : " + (option.Value is Array tableau ? string.Join(", ", tableau.Cast<object>()) : Convert.ToString(option.Value, LoadResources.LoadPack.CurrentCulture)));
+            using (XGraphics graphique = XGraphics.FromPdfPage(page))
+            {
+                XFont titre = new XFont("DejaVu Sans", 10, XFontStyleEx.Bold), texte = new XFont("DejaVu Sans", 8);
+                int parLigne = Math.Max(10, (int)((page.Width.Point - 20) / 4.6));
+                double y = 20;
+                graphique.DrawString(Modele, titre, XBrushes.Black, 10, y);
+                foreach (string ligne in lignes.SelectMany(l => l.Replace('§', '\n').Split('\n')))
+                    for (int i = 0; i == 0 || i < ligne.Length; i += parLigne)
+                        graphique.DrawString(ligne.Substring(i, Math.Min(parLigne, ligne.Length - i)), texte, XBrushes.Black, 10, y += 12);
+            }
+            Modeles.Add(Modele);
         }
 
         public void Print(string Imprimante)
@@ -34,8 +84,13 @@ namespace CustomReports
     {
         internal const string Issue = "Tickets, vouchers, services and prepaid cards as PDF and e-mail";
 
+        private readonly string _Modele;
+        private CustomReportOptions _Options;
+        private string[] _Nos;
+
         public CustomReport(ContexteMetier ContexteMetier, string Modele)
         {
+            _Modele = Modele;
         }
 
         public string BuildAndRenderToPDF(ContexteMetier ContexteMetier, object Donnees, CustomReportOptions Options, XRect Taille, string Nom, bool Fichier, bool ModeEcole, string specimen, string no)
@@ -48,14 +103,21 @@ namespace CustomReports
             throw new NotImplementedException(Issue);
         }
 
+        /// <summary>
+        /// Prépare l'état des documents donnés par leurs numéros
+        /// </summary>
         public void Build(ContexteMetier ContexteMetier, object Donnees, CustomReportOptions Options, string[] Nos)
         {
-            throw new NotImplementedException(Issue);
+            _Options = Options ?? new CustomReportOptions();
+            _Nos = Nos;
         }
 
+        /// <summary>
+        /// Ajoute au formateur la page de l'état préparé
+        /// </summary>
         public void RenderInto(ContexteMetier ContexteMetier, CustomReportFormater Formater)
         {
-            throw new NotImplementedException(Issue);
+            Formater.Ajouter(_Modele, string.Join(", ", _Nos), _Options, null, false);
         }
     }
 }

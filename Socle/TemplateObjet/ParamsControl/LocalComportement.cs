@@ -8,7 +8,13 @@ namespace TemplateObjet.ParamsControl
     /// </summary>
     public class LocalComportement
     {
-        private const string DocumentsVente = "Sale documents printed on a ticket printer";
+        private readonly IParamsValues _Valeurs;
+
+        public LocalComportement(IParamsValues Valeurs)
+        {
+            _Valeurs = Valeurs;
+        }
+
         private const string DocumentsPDF = "Tickets, vouchers, services and prepaid cards as PDF and e-mail";
 
         /// <summary>
@@ -21,7 +27,7 @@ namespace TemplateObjet.ParamsControl
 
         public OptionVente OptionVente
         {
-            get { throw new NotImplementedException(DocumentsVente); }
+            get { return new OptionVente(_Valeurs); }
         }
     }
 
@@ -30,11 +36,29 @@ namespace TemplateObjet.ParamsControl
     /// </summary>
     public class OptionVente
     {
+        private readonly IParamsValues _Valeurs;
+
+        public OptionVente(IParamsValues Valeurs)
+        {
+            _Valeurs = Valeurs;
+        }
+
         public string ParamsMessageTicketPDF, ParamsMessageCartePrePPDF, ParamsMessageTicketServicePDF, ParamsMessageBonPDF;
 
+        /// <summary>
+        /// Les réglages d'impression d'un type de bon : ParamsBon&lt;type&gt;Titre, TextDebut, TextFin
+        /// et Support (0 physique, 1 virtuel)
+        /// </summary>
         public OptionsBon SelectParamBon(Enum TypeBon)
         {
-            throw new NotImplementedException("Voucher, service, card, customer-label, bar-code, transfer and reservation documents");
+            string cle = "ParamsBon" + TypeBon;
+            return new OptionsBon
+            {
+                Titre = _Valeurs.GetString(cle + "Titre"),
+                TextDebutTicket = _Valeurs.GetString(cle + "TextDebut"),
+                TextFinTicket = _Valeurs.GetString(cle + "TextFin"),
+                Support = (OptionsBon.TSupport)_Valeurs.GetInt32(cle + "Support")
+            };
         }
     }
 }
@@ -48,7 +72,8 @@ namespace TemplateObjet.ParamsControl.TypeParametre
     {
         public enum TSupport
         {
-            Physique
+            Physique,
+            Virtuel
         }
 
         public string Titre = "";
