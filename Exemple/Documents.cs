@@ -23,8 +23,9 @@ namespace Exemple
         public const string Usage = @"
   Documents, sur l'option de port du fichier XML (SerialiseurOption), pour l'utilisateur et le magasin
   du poste (CodeUtilisateur, NoMagasin d'Exemple.exe.config) :
-  ticket <option.xml> <no_ligvte> <sans prix 0|1> [motif]       imprime (et compte) le ticket
-  ticket-tout <option.xml> <no_ligvte>                          le ticket, puis ses bons, services et cartes pré-payées
+  ticket <option.xml> <no_ligvte> <sans prix 0|1> [motif] [e-mail]
+                                                                imprime (et compte) le ticket
+  ticket-tout <option.xml> <no_ligvte> [e-mail]                 le ticket, puis ses bons, services et cartes pré-payées
   bande <option.xml> <no_ligvte>                                la vente sur la bande de contrôle
   z <option.xml> <début> <fin> <mag,...> <caisses *|n-m> <banque 0|1> <bons 0|1> <espèces 0|1>
                                                                 le Z des journées, magasins et caisses
@@ -35,10 +36,10 @@ namespace Exemple
   cheque <option.xml> <date> <ville> <ordre> <montant>          imprime un chèque
   defectueux <option.xml> <message> <code>                      le message d'un article défectueux
   test-ticket <option.xml>                                      le test de l'imprimante de tickets
-  bon <option.xml> <no_bon> <no_magasin>                        imprime un bon (compté si son support est physique)
+  bon <option.xml> <no_bon> <no_magasin> [no_ligvte] [e-mail]   imprime un bon (compté si son support est physique)
   bon-cd <option.xml> <no_ligvte> <rang>                        le bon du rang-ième règlement du ticket (remises comprises)
-  service <option.xml> <no_tssuivi>                             le ticket d'un service vendu
-  carte-pp <option.xml> <no_cpcarte> [no_ligvte]                le ticket d'une carte pré-payée
+  service <option.xml> <no_tssuivi> [e-mail]                    le ticket d'un service vendu
+  carte-pp <option.xml> <no_cpcarte> [no_ligvte] [e-mail]       le ticket d'une carte pré-payée
   etiq-carte <option.xml> <no_cpcarte>                          l'étiquette d'une carte pré-payée
   etiq-clients <option.xml> <no_carte,...|filtre SQL sur membre> <qté> <par code postal 0|1>
                                                                 les étiquettes des clients
@@ -50,15 +51,21 @@ namespace Exemple
   reservation <option.xml> <type>=<no_cdeclient>,... ...        les commandes clients (types : Devis, InternetBon,
                                                                 BonCommande, BonReservation) ; sans ImpreReservationTicket,
                                                                 leurs états dans reservation.pdf
-  test-eltron <option.xml>                                      le test de l'imprimante d'étiquettes";
+  test-eltron <option.xml>                                      le test de l'imprimante d'étiquettes
+  ticket-pdf <option.xml> <no_ligvte> <sans prix 0|1>           un PDF du ticket, de ses bons, services et cartes
+  ticket-mail, ticket-tout-mail, bon-mail, service-mail, carte-pp-mail : de même, le poste envoyant les tickets
+  par e-mail (OptionsTicketMail) : en PDF au client (ou à l'adresse donnée) dans le dossier DossierMail, sinon
+  le PDF part à l'imprimante du réglage Imprimante.Microsoft Print to PDF (hôte:port)";
 
         /// <summary>
         /// Exécute le verbe s'il est un document ; null sinon
         /// </summary>
         public static int? Executer(ContexteMetier contexte, string[] args)
         {
-            string verbe = args[1];
-            if (!Verbes.Contains(verbe))
+            System.Threading.Thread.CurrentThread.CurrentCulture = LoadResources.LoadPack.CurrentCulture;
+            contexte.OptionsTicketMail = args[1].EndsWith("-mail");
+            string verbe = contexte.OptionsTicketMail ? args[1].Substring(0, args[1].Length - 5) : args[1];
+            if (!Verbes.Contains(verbe) || contexte.OptionsTicketMail && !new[] { "ticket", "ticket-tout", "bon", "service", "carte-pp" }.Contains(verbe))
                 return null;
             TOptionPort option = SerialiseurOption.LoadFromXMLWithError(File.ReadAllText(args[2])).OptionPort;
             Params poste = new Params(ConfigurationManager.AppSettings["CodeUtilisateur"], ConfigurationManager.AppSettings["NoMagasin"]);
@@ -67,10 +74,10 @@ namespace Exemple
             switch (verbe)
             {
                 case "ticket":
-                    option.PrintTicket(contexte, long.Parse(args[3]), args[4] == "1", args.Length > 5 ? args[5] : "Impression", "");
+                    option.PrintTicket(contexte, long.Parse(args[3]), args[4] == "1", args.Length > 5 ? args[5] : "Impression", Arg(args, 6));
                     break;
                 case "ticket-tout":
-                    option.PrintTicketAll(contexte, MetierDebit.LoadLigVte(contexte, long.Parse(args[3]), true, true), false, "Impression", "");
+                    option.PrintTicketAll(contexte, MetierDebit.LoadLigVte(contexte, long.Parse(args[3]), true, true), false, "Impression", Arg(args, 4));
                     break;
                 case "bande":
                     option.PrintBandeCaisse(contexte, MetierDebit.LoadLigVte(contexte, long.Parse(args[3]), true, true));
@@ -105,18 +112,20 @@ namespace Exemple
                     option.TestImpressionTicket(contexte);
                     break;
                 case "bon":
-                    option.PrintBon(contexte, MetierBon.Charger(contexte, long.Parse(args[3])), args[4], "");
+                    option.PrintBon(contexte, MetierBon.Charger(contexte, long.Parse(args[3])), args[4], Arg(args, 6),
+                        args.Length > 5 ? MetierDebit.LoadLigVte(contexte, long.Parse(args[5]), true, true) : null);
                     break;
                 case "bon-cd":
                     option.PrintBonCD(contexte, MetierDebit.LoadLigVte(contexte, long.Parse(args[3]), true, true).GetModRegs(true).ElementAt(int.Parse(args[4]) - 1));
                     break;
                 case "service":
                     MetierSuiviService suivi = MetierSuiviService.Charger(contexte, long.Parse(args[3]));
-                    option.TicketService(contexte, MetierTicketService.LoadFromTicketService(contexte, suivi.GetTSSuivieNoTSParams().ToString()), "",
+                    option.TicketService(contexte, MetierTicketService.LoadFromTicketService(contexte, suivi.GetTSSuivieNoTSParams().ToString()), Arg(args, 4),
                         MetierDebit.LoadLigVte(contexte, suivi.GetTSSuivieNoLigVte(), true, true), suivi.GetTSSuivieNoteClients(), suivi.GetTSSuivieDateRecuperation(), 1, suivi.GetTSSuivieNoTSSuivis());
                     break;
                 case "carte-pp":
-                    option.TicketCartePrePayer(contexte, MetierCPCarte.Charger(contexte, long.Parse(args[3])), "", args.Length > 4 ? MetierDebit.LoadLigVte(contexte, long.Parse(args[4]), true, true) : null);
+                    option.TicketCartePrePayer(contexte, MetierCPCarte.Charger(contexte, long.Parse(args[3])), Arg(args, 5),
+                        args.Length > 4 ? MetierDebit.LoadLigVte(contexte, long.Parse(args[4]), true, true) : null);
                     break;
                 case "etiq-carte":
                     option.PrintEtiquetteCarteInterne(contexte, args[3]);
@@ -156,13 +165,18 @@ namespace Exemple
                 case "test-eltron":
                     option.TestImpressionEltron(contexte);
                     break;
+                case "ticket-pdf":
+                    Console.WriteLine(option.PrintTicketFilePDF(contexte, MetierDebit.LoadLigVte(contexte, long.Parse(args[3]), true, true), args[4] == "1"));
+                    return 0;
             }
             Console.WriteLine(option.IsParametrage ? "{0} : {1} envoyé" : "aucun port paramétré : {1} n'est pas imprimé", option.ParamToString(), verbe);
             return 0;
         }
 
         static readonly string[] Verbes = { "ticket", "ticket-tout", "bande", "z", "ventes", "tiroir", "journal", "cheque", "defectueux", "test-ticket",
-            "bon", "bon-cd", "service", "carte-pp", "etiq-carte", "etiq-clients", "saisie", "saisie-web", "transfert", "reservation", "test-eltron" };
+            "bon", "bon-cd", "service", "carte-pp", "etiq-carte", "etiq-clients", "saisie", "saisie-web", "transfert", "reservation", "test-eltron", "ticket-pdf" };
+
+        static string Arg(string[] args, int rang) { return args.Length > rang ? args[rang] : ""; }
 
         /// <summary>
         /// Une saisie par code barre : les &lt;no_article&gt;:&lt;qté&gt;, les réglages du poste

@@ -111,13 +111,28 @@ CREATE TABLE mvtdet (
     t_datevaleur date
 );
 
--- Magasins : nom, société, pays et monnaie (symbole) des tickets
+-- Magasins : nom, société, pays et monnaie (symbole) des tickets ; adresse, e-mail (l'expéditeur
+-- des tickets par e-mail), site et logos (numéros de photos) des e-mails
 CREATE TABLE magasin (
     no_magasin text PRIMARY KEY,
     libelle text,
     societe text,
     no_pays bigint NOT NULL DEFAULT 0,
-    symbole_monnaie text NOT NULL DEFAULT '€'
+    symbole_monnaie text NOT NULL DEFAULT '€',
+    adresse1 text,
+    adresse2 text,
+    adresse3 text,
+    codepostal text,
+    ville text,
+    email text,
+    web text,
+    logos bigint[]
+);
+
+-- Photos (logos des magasins)
+CREATE TABLE photo (
+    no_photo bigint PRIMARY KEY,
+    image bytea
 );
 
 -- Journées de vente d'un magasin ; nb_tiroir : ouvertures du tiroir-caisse

@@ -181,13 +181,13 @@ namespace piu_Ventes.CdeClient
 namespace norteRo.Metier.Fournisseur
 {
     /// <summary>
-    /// Les photos d'une séquence
+    /// Les photos (table photo : l'image d'un numéro)
     /// </summary>
     public static class MetierSequencePhoto
     {
         public static Stream GetPhotoStream(ContexteMetier ContexteMetier, ulong No_Photo)
         {
-            throw new NotImplementedException("Tickets, vouchers, services and prepaid cards as PDF and e-mail");
+            return new MemoryStream(piu_Ventes.Ligne.LireUne(ContexteMetier, "SELECT image FROM photo WHERE no_photo = " + No_Photo, "Photo", No_Photo).Val<byte[]>("image"));
         }
     }
 }

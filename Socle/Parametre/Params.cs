@@ -35,6 +35,7 @@ namespace Parametre
         /// </summary>
         public void Charger(ContexteMetier ContexteMetier, ParamsSet Declares)
         {
+            SystemCache.Magasins.Contexte = ContexteMetier;
             ContexteMetier.SQLReader(string.Format("SELECT cle, valeur FROM paramutilisateur WHERE code_utilisateur = '{0}'", Code_Utilisateur.Replace("'", "''")),
                 r => _Valeurs[r.DataReader.GetString(0)] = r.DataReader.IsDBNull(1) ? "" : r.DataReader.GetString(1));
             Instructions manquants = new Instructions();

@@ -1,10 +1,14 @@
 // Bouchon : tient lieu du moteur d'états de Polaris (CustomReports), qui met en page un
 // modèle d'état nommé avec ses options. Celui-ci dessine, avec PDFsharp, une page par état :
 // le nom du modèle, SPECIMEN en mode école, le numéro du document et chaque option reçue
-// (clé : valeur). Le formateur réunit les pages des états rendus en un document PDF.
+// (clé : valeur). Le formateur réunit les pages des états rendus en un document PDF ; il
+// l'imprime en l'envoyant à l'imprimante que désigne le réglage Imprimante.<nom> du poste
+// (paramutilisateur, "hôte:port" d'une imprimante réseau, port brut).
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
+using System.Net.Sockets;
 using PdfSharp.Drawing;
 using PdfSharp.Pdf;
 using RepGestionBase;
@@ -26,6 +30,7 @@ namespace CustomReports
     /// </summary>
     public class CustomReportFormater
     {
+        internal ContexteMetier Contexte;
         private readonly bool _Specimen;
         private readonly string _TexteSpecimen;
 
@@ -45,7 +50,7 @@ namespace CustomReports
         /// <summary>
         /// Dessine la page d'un état, de la taille donnée en millimètres (A4 sans taille)
         /// </summary>
-        internal void Ajouter(string Modele, string No, CustomReportOptions Options, XRect? Taille, bool Specimen)
+        internal void Ajouter(string Modele, string No, CustomReportOptions Options, XRect? Taille)
         {
             Bouchons.PolicesPdf.Initialiser();
             PdfPage page = Document.AddPage();
@@ -55,7 +60,7 @@ namespace CustomReports
                 page.Height = XUnit.FromMillimeter(Taille.Value.Height);
             }
             List<string> lignes = new List<string>();
-            if (Specimen || _Specimen)
+            if (_Specimen)
                 lignes.Add(_TexteSpecimen);
             if (No != null)
                 lignes.Add("N° " + No);
@@ -74,16 +79,25 @@ namespace CustomReports
             Modeles.Add(Modele);
         }
 
+        /// <summary>
+        /// Envoie le PDF à l'imprimante nommée
+        /// </summary>
         public void Print(string Imprimante)
         {
-            throw new NotImplementedException(CustomReport.Issue);
+            string[] adresse = Contexte.UserParams.GetString("Imprimante." + Imprimante).Split(':');
+            if (adresse.Length != 2)
+                throw new InvalidOperationException("Imprimante non paramétrée : Imprimante." + Imprimante);
+            using (MemoryStream pdf = new MemoryStream())
+            using (TcpClient client = new TcpClient(adresse[0], int.Parse(adresse[1])))
+            {
+                Document.Save(pdf, false);
+                client.GetStream().Write(pdf.ToArray(), 0, (int)pdf.Length);
+            }
         }
     }
 
     public class CustomReport
     {
-        internal const string Issue = "Tickets, vouchers, services and prepaid cards as PDF and e-mail";
-
         private readonly string _Modele;
         private CustomReportOptions _Options;
         private string[] _Nos;
@@ -93,14 +107,23 @@ namespace CustomReports
             _Modele = Modele;
         }
 
+        /// <summary>
+        /// L'état dans un fichier PDF du dossier temporaire, de la taille donnée ; son chemin
+        /// </summary>
         public string BuildAndRenderToPDF(ContexteMetier ContexteMetier, object Donnees, CustomReportOptions Options, XRect Taille, string Nom, bool Fichier, bool ModeEcole, string specimen, string no)
         {
-            throw new NotImplementedException(Issue);
+            CustomReportFormater rendu = new CustomReportFormater(ModeEcole, specimen) { Contexte = ContexteMetier };
+            rendu.Ajouter(_Modele, no, Options, Taille);
+            string chemin = Path.Combine(Path.GetTempPath(), (Nom == "" ? _Modele + " " + no : Nom) + " " + Guid.NewGuid().ToString("N").Substring(0, 8) + ".pdf");
+            rendu.Document.Save(chemin);
+            return chemin;
         }
 
         public CustomReportFormater BuildAndRender(ContexteMetier ContexteMetier, object Donnees, CustomReportOptions Options, object Formater, bool ModeEcole, string specimen, string no)
         {
-            throw new NotImplementedException(Issue);
+            CustomReportFormater rendu = new CustomReportFormater(ModeEcole, specimen) { Contexte = ContexteMetier };
+            rendu.Ajouter(_Modele, no, Options, null);
+            return rendu;
         }
 
         /// <summary>
@@ -117,7 +140,8 @@ namespace CustomReports
         /// </summary>
         public void RenderInto(ContexteMetier ContexteMetier, CustomReportFormater Formater)
         {
-            Formater.Ajouter(_Modele, string.Join(", ", _Nos), _Options, null, false);
+            Formater.Contexte = ContexteMetier;
+            Formater.Ajouter(_Modele, string.Join(", ", _Nos), _Options, null);
         }
     }
 }

@@ -15,14 +15,12 @@ namespace TemplateObjet.ParamsControl
             _Valeurs = Valeurs;
         }
 
-        private const string DocumentsPDF = "Tickets, vouchers, services and prepaid cards as PDF and e-mail";
-
         /// <summary>
-        /// Nombre de décimales des montants imprimés
+        /// Nombre de décimales des montants imprimés : le réglage TailleDecimal, 2 sans réglage
         /// </summary>
         public int TailleDecimal
         {
-            get { throw new NotImplementedException(DocumentsPDF); }
+            get { return _Valeurs.GetString("TailleDecimal") == "" ? 2 : _Valeurs.GetInt32("TailleDecimal"); }
         }
 
         public OptionVente OptionVente
@@ -43,7 +41,13 @@ namespace TemplateObjet.ParamsControl
             _Valeurs = Valeurs;
         }
 
-        public string ParamsMessageTicketPDF, ParamsMessageCartePrePPDF, ParamsMessageTicketServicePDF, ParamsMessageBonPDF;
+        /// <summary>
+        /// Les modèles HTML des e-mails propres à l'utilisateur (vides : ceux de Polaris)
+        /// </summary>
+        public string ParamsMessageTicketPDF { get { return _Valeurs.GetString("ParamsMessageTicketPDF"); } }
+        public string ParamsMessageCartePrePPDF { get { return _Valeurs.GetString("ParamsMessageCartePrePPDF"); } }
+        public string ParamsMessageTicketServicePDF { get { return _Valeurs.GetString("ParamsMessageTicketServicePDF"); } }
+        public string ParamsMessageBonPDF { get { return _Valeurs.GetString("ParamsMessageBonPDF"); } }
 
         /// <summary>
         /// Les réglages d'impression d'un type de bon : ParamsBon&lt;type&gt;Titre, TextDebut, TextFin

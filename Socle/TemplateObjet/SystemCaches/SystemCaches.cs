@@ -1,12 +1,17 @@
-using System;
+using System.Collections.Generic;
+using System.Linq;
+using RepGestionBase;
 
 namespace TemplateObjet.SystemCaches
 {
     /// <summary>
-    /// Les données de référence gardées en mémoire par le poste
+    /// Les données de référence gardées en mémoire par le poste, lues dans la base de ses réglages
     /// </summary>
     public class SystemCaches
     {
+        /// <summary>
+        /// Un magasin : adresse, e-mail, site, logos (numéros de photos), symbole de sa monnaie
+        /// </summary>
         public class Magasin
         {
             public string SymboleMonnaie, EMail, Web, Adresse1, Adresse2, Adresse3, CodePostal, Ville;
@@ -15,9 +20,22 @@ namespace TemplateObjet.SystemCaches
 
         public class CacheMagasins
         {
+            internal ContexteMetier Contexte;
+            private readonly Dictionary<long, Magasin> _Magasins = new Dictionary<long, Magasin>();
+
+            /// <summary>
+            /// Le magasin de code numérique donné (001 pour 1) ; Charger lit la table magasin s'il n'est pas en mémoire
+            /// </summary>
             public Magasin GetByCode(long Code, bool Charger)
             {
-                throw new NotImplementedException("Tickets, vouchers, services and prepaid cards as PDF and e-mail");
+                if (!_Magasins.ContainsKey(Code) && Charger)
+                    Contexte.SQLReader("SELECT no_magasin, symbole_monnaie, email, web, adresse1, adresse2, adresse3, codepostal, ville, logos FROM magasin WHERE no_magasin ~ '^[0-9]+$'", r =>
+                    {
+                        string[] t = Enumerable.Range(0, 9).Select(i => r.DataReader.IsDBNull(i) ? "" : r.DataReader.GetString(i)).ToArray();
+                        _Magasins[long.Parse(t[0])] = new Magasin { SymboleMonnaie = t[1], EMail = t[2], Web = t[3], Adresse1 = t[4], Adresse2 = t[5], Adresse3 = t[6], CodePostal = t[7], Ville = t[8],
+                            LogosMagasin = r.DataReader.IsDBNull(9) ? new string[0] : ((long[])r.DataReader.GetValue(9)).Select(l => l.ToString()).ToArray() };
+                    });
+                return _Magasins.TryGetValue(Code, out Magasin magasin) ? magasin : null;
             }
         }
 
