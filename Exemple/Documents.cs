@@ -24,35 +24,35 @@ namespace Exemple
   Documents, sur l'option de port du fichier XML (SerialiseurOption), pour l'utilisateur et le magasin
   du poste (CodeUtilisateur, NoMagasin d'Exemple.exe.config) :
   ticket <option.xml> <no_ligvte> <sans prix 0|1> [motif] [e-mail]
-                                                                imprime (et compte) le ticket
-  ticket-tout <option.xml> <no_ligvte> [e-mail]                 le ticket, puis ses bons, services et cartes pré-payées
-  bande <option.xml> <no_ligvte>                                la vente sur la bande de contrôle
+                                                                  imprime (et compte) le ticket
+  ticket-tout <option.xml> <no_ligvte> [e-mail]                   le ticket, puis ses bons, services et cartes pré-payées
+  bande <option.xml> <no_ligvte>                                  la vente sur la bande de contrôle
   z <option.xml> <début> <fin> <mag,...> <caisses *|n-m> <banque 0|1> <bons 0|1> <espèces 0|1>
-                                                                le Z des journées, magasins et caisses
+                                                                  le Z des journées, magasins et caisses
   ventes <option.xml> <début> <fin> <mag,...> <caisses *|n-m> <libellés 0|1> [<hh:mm-hh:mm>|*] [<no-no>]
-                                                                l'édition des ventes
-  tiroir <option.xml>                                           ouvre le tiroir-caisse (et le compte)
-  journal <option.xml> <ligne>...                               des lignes sur la bande
-  cheque <option.xml> <date> <ville> <ordre> <montant>          imprime un chèque
-  defectueux <option.xml> <message> <code>                      le message d'un article défectueux
-  test-ticket <option.xml>                                      le test de l'imprimante de tickets
-  bon <option.xml> <no_bon> <no_magasin> [no_ligvte] [e-mail]   imprime un bon (compté si son support est physique)
-  bon-cd <option.xml> <no_ligvte> <rang>                        le bon du rang-ième règlement du ticket (remises comprises)
-  service <option.xml> <no_tssuivi> [e-mail]                    le ticket d'un service vendu
-  carte-pp <option.xml> <no_cpcarte> [no_ligvte] [e-mail]       le ticket d'une carte pré-payée
-  etiq-carte <option.xml> <no_cpcarte>                          l'étiquette d'une carte pré-payée
+                                                                  l'édition des ventes
+  tiroir <option.xml>                                             ouvre le tiroir-caisse (et le compte)
+  journal <option.xml> <ligne>...                                 des lignes sur la bande
+  cheque <option.xml> <date> <ville> <ordre> <montant>            imprime un chèque
+  defectueux <option.xml> <message> <code>                        le message d'un article défectueux
+  test-ticket <option.xml>                                        le test de l'imprimante de tickets
+  bon <option.xml> <no_bon> <no_magasin> [no_ligvte] [e-mail]     imprime un bon (compté si son support est physique)
+  bon-cd <option.xml> <no_ligvte> <rang>                          le bon du rang-ième règlement du ticket (remises comprises)
+  service <option.xml> <no_tssuivi> [e-mail]                      le ticket d'un service vendu
+  carte-pp <option.xml> <no_cpcarte> [no_ligvte] [e-mail]         le ticket d'une carte pré-payée
+  etiq-carte <option.xml> <no_cpcarte>                            l'étiquette d'une carte pré-payée
   etiq-clients <option.xml> <no_carte,...|filtre SQL sur membre> <qté> <par code postal 0|1>
-                                                                les étiquettes des clients
+                                                                  les étiquettes des clients
   saisie <option.xml> <code 0|1> <libellé 0|1> <tri 0|1|2> <no_article>:<qté>...
-                                                                les étiquettes d'une saisie par code barre
-  saisie-web <option.xml> <no_article>:<qté>...                 de même, réglées par les réglages optionsprint*
+                                                                  les étiquettes d'une saisie par code barre
+  saisie-web <option.xml> <no_article>:<qté>...                   de même, réglées par les réglages optionsprint*
   transfert <option.xml> <magasin destinataire> <no_article>:<qté>...
-                                                                le bon de transfert d'une saisie
-  reservation <option.xml> <type>=<no_cdeclient>,... ...        les commandes clients (types : Devis, InternetBon,
-                                                                BonCommande, BonReservation) ; sans ImpreReservationTicket,
-                                                                leurs états dans reservation.pdf
-  test-eltron <option.xml>                                      le test de l'imprimante d'étiquettes
-  ticket-pdf <option.xml> <no_ligvte> <sans prix 0|1>           un PDF du ticket, de ses bons, services et cartes
+                                                                  le bon de transfert d'une saisie
+  reservation <option.xml> <type>=<no_cdeclient>,... ...          les commandes clients (types : Devis, InternetBon,
+                                                                  BonCommande, BonReservation) ; sans ImpreReservationTicket,
+                                                                  leurs états dans reservation.pdf
+  test-eltron <option.xml>                                        le test de l'imprimante d'étiquettes
+  ticket-pdf <option.xml> <no_ligvte> <sans prix 0|1>             un PDF du ticket, de ses bons, services et cartes
   ticket-mail, ticket-tout-mail, bon-mail, service-mail, carte-pp-mail : de même, le poste envoyant les tickets
   par e-mail (OptionsTicketMail) : en PDF au client (ou à l'adresse donnée) dans le dossier DossierMail, sinon
   le PDF part à l'imprimante du réglage Imprimante.Microsoft Print to PDF (hôte:port)";

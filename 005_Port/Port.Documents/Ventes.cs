@@ -8,8 +8,8 @@ using RepGestionBase;
 namespace Port.Documents
 {
     /// <summary>
-    /// Le ticket de caisse : Print(ctx, MetierDebit, sans prix) ; sans prix, c'est un ticket cadeau,
-    /// sans montant ni fidélité
+    /// Le ticket de caisse : Print(ctx, MetierDebit, sans prix, physique) ; sans prix, c'est un ticket
+    /// cadeau, sans montant ni fidélité (physique, vrai quand le ticket vient ici, ne change rien)
     /// </summary>
     public class Ticket : DocumentTicket
     {
