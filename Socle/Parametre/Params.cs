@@ -26,6 +26,7 @@ namespace Parametre
         {
             this.Code_Utilisateur = Code_Utilisateur;
             this.No_Magasin = No_Magasin;
+            LocalComportement = new LocalComportement(this);
         }
 
         /// <summary>
@@ -34,6 +35,7 @@ namespace Parametre
         /// </summary>
         public void Charger(ContexteMetier ContexteMetier, ParamsSet Declares)
         {
+            SystemCache.Magasins.Contexte = ContexteMetier;
             ContexteMetier.SQLReader(string.Format("SELECT cle, valeur FROM paramutilisateur WHERE code_utilisateur = '{0}'", Code_Utilisateur.Replace("'", "''")),
                 r => _Valeurs[r.DataReader.GetString(0)] = r.DataReader.IsDBNull(1) ? "" : r.DataReader.GetString(1));
             Instructions manquants = new Instructions();
@@ -51,7 +53,7 @@ namespace Parametre
                 throw new RepException(reponse);
         }
 
-        public LocalComportement LocalComportement { get; } = new LocalComportement();
+        public LocalComportement LocalComportement { get; }
 
         public SystemCaches SystemCache { get; } = new SystemCaches();
 

@@ -8,20 +8,24 @@ namespace TemplateObjet.ParamsControl
     /// </summary>
     public partial class LocalComportement
     {
-        private const string DocumentsVente = "Sale documents printed on a ticket printer";
-        private const string DocumentsPDF = "Tickets, vouchers, services and prepaid cards as PDF and e-mail";
+        private readonly IParamsValues _Valeurs;
+
+        public LocalComportement(IParamsValues Valeurs)
+        {
+            _Valeurs = Valeurs;
+        }
 
         /// <summary>
-        /// Nombre de décimales des montants imprimés
+        /// Nombre de décimales des montants imprimés : le réglage TailleDecimal, 2 sans réglage
         /// </summary>
         public int TailleDecimal
         {
-            get { throw new NotImplementedException(DocumentsPDF); }
+            get { return _Valeurs.GetString("TailleDecimal") == "" ? 2 : _Valeurs.GetInt32("TailleDecimal"); }
         }
 
         public OptionVente OptionVente
         {
-            get { throw new NotImplementedException(DocumentsVente); }
+            get { return new OptionVente(_Valeurs); }
         }
     }
 
@@ -30,11 +34,35 @@ namespace TemplateObjet.ParamsControl
     /// </summary>
     public class OptionVente
     {
-        public string ParamsMessageTicketPDF, ParamsMessageCartePrePPDF, ParamsMessageTicketServicePDF, ParamsMessageBonPDF;
+        private readonly IParamsValues _Valeurs;
 
+        public OptionVente(IParamsValues Valeurs)
+        {
+            _Valeurs = Valeurs;
+        }
+
+        /// <summary>
+        /// Les modèles HTML des e-mails propres à l'utilisateur (vides : ceux de Polaris)
+        /// </summary>
+        public string ParamsMessageTicketPDF { get { return _Valeurs.GetString("ParamsMessageTicketPDF"); } }
+        public string ParamsMessageCartePrePPDF { get { return _Valeurs.GetString("ParamsMessageCartePrePPDF"); } }
+        public string ParamsMessageTicketServicePDF { get { return _Valeurs.GetString("ParamsMessageTicketServicePDF"); } }
+        public string ParamsMessageBonPDF { get { return _Valeurs.GetString("ParamsMessageBonPDF"); } }
+
+        /// <summary>
+        /// Les réglages d'impression d'un type de bon : ParamsBon&lt;type&gt;Titre, TextDebut, TextFin
+        /// et Support (0 physique, 1 virtuel)
+        /// </summary>
         public OptionsBon SelectParamBon(Enum TypeBon)
         {
-            throw new NotImplementedException("Voucher, service, card, customer-label, bar-code, transfer and reservation documents");
+            string cle = "ParamsBon" + TypeBon;
+            return new OptionsBon
+            {
+                Titre = _Valeurs.GetString(cle + "Titre"),
+                TextDebutTicket = _Valeurs.GetString(cle + "TextDebut"),
+                TextFinTicket = _Valeurs.GetString(cle + "TextFin"),
+                Support = (OptionsBon.TSupport)_Valeurs.GetInt32(cle + "Support")
+            };
         }
     }
 }
@@ -48,7 +76,8 @@ namespace TemplateObjet.ParamsControl.TypeParametre
     {
         public enum TSupport
         {
-            Physique
+            Physique,
+            Virtuel
         }
 
         public string Titre = "";
