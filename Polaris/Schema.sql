@@ -312,12 +312,6 @@ CREATE TABLE paramutilisateur (
     PRIMARY KEY (code_utilisateur, cle)
 );
 
--- Magasins
-CREATE TABLE magasin (
-    no_magasin text PRIMARY KEY,
-    libelle text
-);
-
 -- Droits des utilisateurs (constantes de IOLicence.CSTRights)
 CREATE TABLE droitutilisateur (
     code_utilisateur text,
