@@ -53,7 +53,17 @@ namespace Polaris.Tests
         public void Dispose()
         {
             NpgsqlConnection.ClearAllPools();
-            Executer(Entretien, "DROP DATABASE IF EXISTS " + Nom + " WITH (FORCE)");
+            // un autovacuum encore connecté (que le rôle ne peut arrêter) fait échouer la suppression : on réessaie
+            for (int essai = 1; ; essai++)
+                try
+                {
+                    Executer(Entretien, "DROP DATABASE IF EXISTS " + Nom + " WITH (FORCE)");
+                    return;
+                }
+                catch (PostgresException) when (essai < 10)
+                {
+                    System.Threading.Thread.Sleep(500);
+                }
         }
     }
 }

@@ -61,8 +61,9 @@ namespace Polaris.Tests
             Assert.Equal(new[] { "P1", "P2", "P4", "P5" }, References(liste));
             liste.Selected = 1;
             Bouton("vButtonReImpression").PerformClick();
-            Poste.Attendre(() => (int)Base.Lire("SELECT statut FROM prepaimpression WHERE no_prepaimpression = 'P2'") == 1);
-            Assert.Equal((int)TypeAction.ReImpression, Base.Lire("SELECT action FROM logprepaimpression WHERE no_prepaimpression = 'P2' AND code_utilisateur = 'U'"));
+            Poste.Attendre(() => Base.Lire("SELECT action FROM logprepaimpression WHERE no_prepaimpression = 'P2' AND code_utilisateur = 'U'") is int action
+                && action == (int)TypeAction.ReImpression);
+            Assert.Equal(1, Base.Lire("SELECT statut FROM prepaimpression WHERE no_prepaimpression = 'P2'"));
         }
 
         [Fact]

@@ -1,8 +1,8 @@
 // Tient lieu d'une imprimante réseau d'étiquettes ou de tickets (l'appareil). Elle écoute
 // sur 127.0.0.1 seulement, sur deux ports :
 //  - un port brut, comme le port 9100 des imprimantes (type de port IP) : chaque connexion
-//    est un travail, tous les octets reçus jusqu'à ce que le client ferme ; une connexion
-//    qui n'envoie rien n'imprime rien et ne fait pas de fichier ;
+//    est un travail, tous les octets reçus jusqu'à ce que le client ferme, servis l'un après
+//    l'autre ; une connexion qui n'envoie rien n'imprime rien et ne fait pas de fichier ;
 //  - un port IPP (HTTP + IPP/1.1, type de port IPP) : voir Imprimante.Ipp.cs.
 // Chaque travail va dans <dossier>/travail-<n>.raw ou .ipp, n sur 4 chiffres, un compteur
 // commun aux deux ports qui part de 1 (ou, si le dossier a déjà des travail-*, du plus
@@ -132,7 +132,11 @@ namespace ImprimanteTest
                 }
                 lock (_Verrou)
                     _Connexions.Add(client);
-                new Thread(() => Servir(client, servir)) { IsBackground = true }.Start();
+                // le port brut imprime les travaux l'un après l'autre, dans l'ordre des connexions
+                if (servir == ServirRaw)
+                    Servir(client, servir);
+                else
+                    new Thread(() => Servir(client, servir)) { IsBackground = true }.Start();
             }
         }
 
