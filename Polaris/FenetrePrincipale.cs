@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using System.Windows.Forms;
 using AvForm;
 using ElneVel.PreparationImpression;
@@ -18,12 +19,20 @@ namespace Polaris
             menu.Items.Add(fichier);
             ToolStripMenuItem ecrans = new ToolStripMenuItem("Écrans");
             ecrans.DropDownItems.Add("Préparations d'impression", null, (sender, e) => new PrepasImpression().Show(this));
+            ecrans.DropDownItems.Add("Fiche stock", null, (sender, e) =>
+            {
+                VForm fiche = new VForm { Text = "Fiche stock", ClientSize = new System.Drawing.Size(1000, 640) };
+                fiche.Controls.Add(new FicheStock.TabFicheStock { Dock = DockStyle.Fill });
+                fiche.Show(this);
+            });
             menu.Items.Add(ecrans);
             MainMenuStrip = menu;
             Controls.Add(menu);
             Text = string.Format("Polaris - magasin {0} - utilisateur {1}", NoMagasin, CodeUtilisateur);
             ClientSize = new System.Drawing.Size(800, 500);
             StartPosition = FormStartPosition.CenterScreen;
+            // Les écrans ouverts se ferment avec la fenêtre principale (Mono ne le fait pas de lui-même)
+            FormClosing += (sender, e) => OwnedForms.ToList().ForEach(ecran => ecran.Close());
         }
     }
 }

@@ -61,6 +61,7 @@ namespace Polaris
                 plugin.SetParamsList(declares);
             CurrentUser.Params = new Params(CodeUtilisateur, NoMagasin);
             CurrentUser.Params.Charger(new ContexteMetier(ChaineDeConnexion), declares);
+            CurrentUser.ConfortParams = new TemplateObjet.UserConfort(ChaineDeConnexion, CodeUtilisateur);
             SGBDM.Connecter(ChaineDeConnexion, CodeUtilisateur);
         }
 

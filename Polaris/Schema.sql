@@ -6,16 +6,28 @@ CREATE TABLE classification (
     no_classificationlien bigint
 );
 
+-- unite : RepCommon.SystemeMetrique ; tailleenvente, tailleenachat : quantités de stock d'une
+-- unité vendue, achetée ; no_grille_taille : ses tailles (libtaille)
 CREATE TABLE modele (
     no_modele bigint PRIMARY KEY,
     no_marque bigint,
-    no_classification bigint
+    no_classification bigint,
+    libelle text,
+    no_grille_taille bigint,
+    unite integer NOT NULL DEFAULT 0,
+    tailleenvente integer NOT NULL DEFAULT 1,
+    tailleenachat integer NOT NULL DEFAULT 1
 );
 
+-- Critères d'un modèle ; dates de livraison : 0001-01-01 tant qu'il n'y en a pas
 CREATE TABLE critmod (
     no_critmod bigint PRIMARY KEY,
     no_modele bigint,
-    quarantaine integer NOT NULL DEFAULT 0
+    quarantaine integer NOT NULL DEFAULT 0,
+    libelle text,
+    no_collection bigint,
+    premiere_date_liv date NOT NULL DEFAULT '0001-01-01',
+    derniere_date_liv date NOT NULL DEFAULT '0001-01-01'
 );
 
 CREATE TABLE collection (
@@ -91,24 +103,61 @@ CREATE TABLE detmvt (
     t_flag_type integer
 );
 
--- Stock par article (critère, taille, magasin)
+-- Stock par article (critère, taille, magasin). Compteurs : std stock de début, cde commandes
+-- fournisseur, qcip/qcim commandes internes +/-, qlv réceptions, qrc/qrd transferts +/-,
+-- qtrarep/qtraem transit +/-, qvt ventes, qvs ventes au rabais, qsm stock d'alerte, qrev commandes
+-- client. Prix : pa achat, pa_hc catalogue fournisseur, pva vente T.T.C., pvaht vente H.T. La fiche
+-- stock lit pa, pamp et pva non nuls (pa différent de 0) pour chaque article d'un critère.
 CREATE TABLE article (
     no_article bigint PRIMARY KEY,
     no_critmod bigint,
     no_magasin text,
     pamp numeric,
-    stock integer
+    stock integer,
+    no_libtaille bigint,
+    std integer NOT NULL DEFAULT 0,
+    cde integer NOT NULL DEFAULT 0,
+    qcip integer NOT NULL DEFAULT 0,
+    qcim integer NOT NULL DEFAULT 0,
+    qlv integer NOT NULL DEFAULT 0,
+    qrc integer NOT NULL DEFAULT 0,
+    qrd integer NOT NULL DEFAULT 0,
+    qtrarep integer NOT NULL DEFAULT 0,
+    qtraem integer NOT NULL DEFAULT 0,
+    qvt integer NOT NULL DEFAULT 0,
+    qvs integer NOT NULL DEFAULT 0,
+    qsm integer NOT NULL DEFAULT 0,
+    qrev integer NOT NULL DEFAULT 0,
+    pa numeric NOT NULL DEFAULT 0,
+    pa_hc numeric NOT NULL DEFAULT 0,
+    pva numeric NOT NULL DEFAULT 0,
+    pvaht numeric NOT NULL DEFAULT 0
 );
 
 CREATE TABLE mvtdet (
+    no_mvtlig bigint,
     no_article bigint,
     qt_mvt numeric,
     t_typeent integer,
     t_datevaleur date
 );
 
--- Ventes
+-- Ventes : entvte une journée de vente d'un magasin, ligvte un ticket, detvte ses lignes
+-- (statutvte 2 : vendu au rabais)
+CREATE TABLE entvte (
+    no_entvte bigint PRIMARY KEY,
+    no_magasin text,
+    date_vte date
+);
+
+CREATE TABLE ligvte (
+    no_ligvte bigint PRIMARY KEY,
+    no_entvte bigint
+);
+
 CREATE TABLE detvte (
+    no_ligvte bigint,
+    statutvte integer NOT NULL DEFAULT 0,
     no_article bigint,
     qt_vte numeric,
     pamp numeric,
@@ -139,10 +188,13 @@ CREATE TABLE paramutilisateur (
     PRIMARY KEY (code_utilisateur, cle)
 );
 
--- Magasins
+-- Magasins ; no_monnaies : la monnaie du magasin (la fiche stock en lit le symbole),
+-- mdefault : la monnaie dans laquelle ses prix d'articles sont enregistrés
 CREATE TABLE magasin (
     no_magasin text PRIMARY KEY,
-    libelle text
+    libelle text,
+    no_monnaies text,
+    mdefault text
 );
 
 -- Droits des utilisateurs (constantes de IOLicence.CSTRights)
@@ -166,7 +218,10 @@ CREATE TABLE mvtent (
 
 CREATE TABLE mvtmagasin (
     no_mvtmagasin bigint PRIMARY KEY,
-    no_mvtent bigint
+    no_mvtent bigint,
+    no_magasin text,
+    datevaleur date,
+    no_collection bigint
 );
 
 CREATE TABLE mvtlig (
@@ -203,3 +258,38 @@ CREATE TABLE logprepaimpression (
     base text,
     datelog timestamp
 );
+
+-- Fiche stock : tailles des grilles, monnaies (taux : valeur d'une unité de la monnaie de
+-- référence), prix d'achat des articles en monnaie d'achat, réglages de confort de l'interface
+CREATE TABLE libtaille (
+    no_libtaille bigint PRIMARY KEY,
+    no_grille_taille bigint,
+    ordre integer,
+    libelle text
+);
+
+CREATE TABLE monnaies (
+    no_monnaies text PRIMARY KEY,
+    symbole text NOT NULL,
+    taux numeric NOT NULL DEFAULT 1
+);
+
+CREATE TABLE pamonnaies (
+    no_article bigint,
+    no_monnaies text,
+    premier_pa numeric,
+    pa_hc numeric,
+    pamp numeric,
+    PRIMARY KEY (no_article, no_monnaies)
+);
+
+CREATE TABLE confortutilisateur (
+    no_confortutilisateur text PRIMARY KEY,
+    valeur text
+);
+
+-- Un prix enregistré dans la monnaie source converti dans la monnaie cible ; inchangé si l'une manque
+CREATE FUNCTION getprix(prix numeric, cible text, source text) RETURNS numeric AS $$
+    SELECT CASE WHEN cible = source THEN prix
+        ELSE prix * COALESCE((SELECT taux FROM monnaies WHERE no_monnaies = cible) / (SELECT taux FROM monnaies WHERE no_monnaies = source), 1) END
+$$ LANGUAGE sql STABLE;

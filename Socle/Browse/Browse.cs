@@ -12,7 +12,7 @@ namespace Browse
     /// <summary>
     /// Une colonne de liste lue en base : ChampSQL est son expression dans le SELECT
     /// </summary>
-    public class BrowseColumnHeader : BColumnHeader
+    public partial class BrowseColumnHeader : BColumnHeader
     {
         public string ChampSQL { get; set; } = "";
         public bool AutoGt { get; set; }
@@ -23,7 +23,15 @@ namespace Browse
         /// <summary>
         /// Un magasin : son code, pris dans la table magasin de l'alias donné
         /// </summary>
-        Mag
+        Mag,
+        /// <summary>
+        /// La colonne garde le format de sa conception
+        /// </summary>
+        ExceptionFormatHeader,
+        /// <summary>
+        /// Un prix de vente de l'article (premier alias) dans la monnaie du second alias
+        /// </summary>
+        FormatHeaderKarch
     }
 
     public static class AutoFormat
@@ -77,7 +85,8 @@ namespace Browse
                 .Concat(new[] { SqlChampDeReference == "" ? "NULL" : SqlChampDeReference });
             if (SqlAddColSelect != "")
                 champs = champs.Concat(new[] { SqlAddColSelect });
-            return string.Format("SELECT {0} FROM {1}{2} ORDER BY 1", string.Join(", ", champs), SqlAddTable, SqlAddWhere.Trim() == "" ? "" : " WHERE " + SqlAddWhere);
+            return string.Format("SELECT {0} FROM {1}{2}{3} ORDER BY 1", string.Join(", ", champs), SqlAddTable, SqlAddWhere.Trim() == "" ? "" : " WHERE " + SqlAddWhere,
+                ActiveGroupeBy && SqlManualGroupBy != "" ? " GROUP BY " + SqlManualGroupBy : "");
         }
 
         /// <summary>
@@ -85,6 +94,11 @@ namespace Browse
         /// </summary>
         public void GeneListe()
         {
+            if (CreeGT)
+            {
+                GeneListeGT();
+                return;
+            }
             Task.Run(() => Lire()).ContinueWith(lecture => BeginInvoke((Action)(() =>
             {
                 if (lecture.Exception != null)

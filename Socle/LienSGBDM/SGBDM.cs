@@ -51,7 +51,7 @@ namespace LienSGBDM
     /// <summary>
     /// Ce que le réplicateur sait de l'utilisateur connecté
     /// </summary>
-    public class ConnexionReplicateur
+    public partial class ConnexionReplicateur
     {
         public Droits CurrentRights { get; }
 

@@ -16,7 +16,7 @@ namespace Listes
     /// <summary>
     /// Une cellule d'une ligne
     /// </summary>
-    public struct BListViewModule
+    public partial struct BListViewModule
     {
         public object donnee;
     }
@@ -24,7 +24,7 @@ namespace Listes
     /// <summary>
     /// Une ligne : une cellule par colonne, puis la valeur de référence et les valeurs ajoutées
     /// </summary>
-    public class BListViewItem
+    public partial class BListViewItem
     {
         public BListViewModule[] data;
     }
@@ -48,7 +48,7 @@ namespace Listes
     /// <summary>
     /// Une colonne d'une liste
     /// </summary>
-    public class BColumnHeader : Component
+    public partial class BColumnHeader : Component
     {
         private bool _NonVisible;
 
@@ -287,6 +287,7 @@ namespace Listes
                     }
                     Vue.Items.Add(vue);
                 }
+                Habiller(visibles);
             }
             finally
             {

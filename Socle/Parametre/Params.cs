@@ -75,7 +75,7 @@ namespace Parametre
     /// <summary>
     /// L'utilisateur connecté au poste
     /// </summary>
-    public static class CurrentUser
+    public static partial class CurrentUser
     {
         public static Params Params { get; set; }
     }

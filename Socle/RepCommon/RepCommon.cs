@@ -15,7 +15,23 @@ namespace RepCommon
         Normal,
         Code,
         Date,
-        Number
+        Number,
+        /// <summary>
+        /// Quantité ou prix H.T. : le texte rangé avec la valeur
+        /// </summary>
+        NumQtePrixHT,
+        /// <summary>
+        /// Prix avec le symbole de sa monnaie
+        /// </summary>
+        NumPrixEuro,
+        /// <summary>
+        /// Date, vide quand elle n'est pas renseignée
+        /// </summary>
+        VideQDate,
+        /// <summary>
+        /// Prix H.T. sans symbole
+        /// </summary>
+        NumQBoolPrixSansSymHT
     }
 
     /// <summary>
@@ -30,7 +46,7 @@ namespace RepCommon
     /// <summary>
     /// Les mises en forme des cellules de listes (procStyle)
     /// </summary>
-    public static class ProcedureFormatage
+    public static partial class ProcedureFormatage
     {
         /// <summary>
         /// Un code tel qu'il est enregistré, sans séparateur de milliers
@@ -45,6 +61,8 @@ namespace RepCommon
         /// </summary>
         public static string Texte(object Donnee, ColumnCasing Format)
         {
+            if (TexteNumerique(Donnee, Format) is string texte)
+                return texte;
             if (Donnee is object[] valeurs)
                 Donnee = valeurs.Length > 1 ? valeurs[1] : valeurs[0];
             CultureInfo culture = LoadResources.LoadPack.CurrentCulture;

@@ -80,7 +80,7 @@ namespace FicheStock
             browse2.SqlAddTable = string.Format(_SQL, 0);
             monnaiesAchat1.Check = (bool)Parametre.CurrentUser.ConfortParams.GetParam("Detail SF", "monnaiesAchat1.Check", false);
             monnaiesAchat1.Choix = (string)Parametre.CurrentUser.ConfortParams.GetParam("Detail SF", "monnaiesAchat1.Choix", "");
-            browse2.SqlManualGroupBy = "c.no_critmod, qcdeint, c.Premiere_Date_Liv, c.Derniere_Date_Liv, lt.ordre, COALESCE(mo.Symbole, '')";
+            browse2.SqlManualGroupBy = "c.no_critmod, c.Premiere_Date_Liv, c.Derniere_Date_Liv, lt.ordre, COALESCE(mo.Symbole, ''), mon.symbole, a.no_libtaille, a.no_magasin, m.unite, m.tailleenvente, m.tailleenachat, co.date_debut, a.no_critmod, co.no_collection";
 
             Browse.AutoFormat.ForceFormat(bPa, pTypeFormatage: Browse.FormatHeaderType.ExceptionFormatHeader, "");
             Browse.AutoFormat.ForceFormat(bPa_HC, pTypeFormatage: Browse.FormatHeaderType.ExceptionFormatHeader, "");
@@ -256,7 +256,7 @@ namespace FicheStock
                 }
 
                 #region Masquer ou montrer les prix
-                if (LienSGBDM.SGBDM.Replicateur?.CurrentRights == null || !LienSGBDM.SGBDM.Replicateur.CurrentRights.ContainsAll(Parametre.RECUP_STOCKARRIERE_PA))
+                if (LienSGBDM.SGBDM.Replicateur?.CurrentRights == null || !LienSGBDM.SGBDM.Replicateur.CurrentRights.ContainsAll(CSTRights.RECUP_STOCKARRIERE_PA))
                 {
                     Browse1.BeginUpdate();
                     try

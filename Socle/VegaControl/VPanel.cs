@@ -1,0 +1,11 @@
+using System.Windows.Forms;
+
+namespace VegaControl
+{
+    /// <summary>
+    /// Panneau aux couleurs du thème
+    /// </summary>
+    public class VPanel : Panel
+    {
+    }
+}
