@@ -135,11 +135,11 @@ CREATE TABLE article (
 );
 
 CREATE TABLE mvtdet (
-    no_mvtlig bigint,
     no_article bigint,
     qt_mvt numeric,
     t_typeent integer,
-    t_datevaleur date
+    t_datevaleur date,
+    no_mvtlig bigint
 );
 
 -- Ventes : entvte une journée de vente d'un magasin, ligvte un ticket, detvte ses lignes
@@ -156,12 +156,12 @@ CREATE TABLE ligvte (
 );
 
 CREATE TABLE detvte (
-    no_ligvte bigint,
-    statutvte integer NOT NULL DEFAULT 0,
     no_article bigint,
     qt_vte numeric,
     pamp numeric,
-    date_vte date
+    date_vte date,
+    no_ligvte bigint,
+    statutvte integer NOT NULL DEFAULT 0
 );
 
 -- Modèles en attente de création (le modèle est en JSON)

@@ -7,6 +7,7 @@ using System.Windows.Forms;
 using LienSGBDM;
 using Listes;
 using Npgsql;
+using RepGestionBase;
 
 namespace Browse
 {
@@ -52,51 +53,77 @@ namespace Browse
         public event PEventAddColonneTaille AvantAddColonneTaille;
 
         /// <summary>
-        /// Relit la grille en tâche de fond ; seule la dernière lecture demandée est affichée
+        /// Lit les tailles en tâche de fond, en fait les colonnes sur le fil de l'interface, puis lit
+        /// la grille en tâche de fond ; seule la dernière lecture demandée est affichée
         /// </summary>
         private void GeneListeGT()
         {
             int lecture = ++_LectureGT;
-            Task.Run(() => LireGT()).ContinueWith(t => BeginInvoke((Action)(() =>
+            Task.Run(() => LireTailles()).ContinueWith(tailles => BeginInvoke((Action)(() =>
             {
-                if (t.Exception != null)
-                    MessageBox.Show(this, t.Exception.InnerException.Message, "Polaris", MessageBoxButtons.OK, MessageBoxIcon.Error);
-                else if (lecture == _LectureGT)
+                if (lecture != _LectureGT || Erreur(tailles))
+                    return;
+                BrowseColumnHeader[] colonnesTailles = AjouterTailles(tailles.Result);
+                Task.Run(() => LireGT(colonnesTailles)).ContinueWith(lignes => BeginInvoke((Action)(() =>
                 {
+                    if (lecture != _LectureGT || Erreur(lignes))
+                        return;
                     Items.Clear();
-                    Items.AddRange(t.Result);
+                    Items.AddRange(lignes.Result);
                     OnApresConstructionListe();
                     Redessiner();
-                }
+                })));
             })));
         }
 
-        private BListViewItemCollection LireGT()
+        private bool Erreur(Task lecture)
+        {
+            if (lecture.Exception != null)
+                MessageBox.Show(this, lecture.Exception.InnerException.Message, "Polaris", MessageBoxButtons.OK, MessageBoxIcon.Error);
+            return lecture.Exception != null;
+        }
+
+        /// <summary>
+        /// Les tailles de la grille (libellé, ordre), au plus NombreMaxTaille
+        /// </summary>
+        private List<KeyValuePair<string, int>> LireTailles()
+        {
+            List<KeyValuePair<string, int>> tailles = new List<KeyValuePair<string, int>>();
+            int max = Parametre.CurrentUser.Params.LocalComportement.NombreMaxTaille;
+            new ContexteMetier(SGBDM.ListeConnexions.ChaineDeConnexion).SQLReader(string.Format("SELECT {0}, {1} FROM {2}{3} ORDER BY {1} LIMIT {4}", SqlChampGT, SqlOrderGT, SqlTableGT,
+                SqlWhereGT.Trim() == "" ? "" : " WHERE " + SqlWhereGT, max), r => tailles.Add(new KeyValuePair<string, int>(Convert.ToString(r.DataReader.GetValue(0)), Convert.ToInt32(r.DataReader.GetValue(1)))));
+            return tailles;
+        }
+
+        /// <summary>
+        /// Remplace les colonnes de tailles ; rend pour chaque ordre k + 1 sa colonne
+        /// </summary>
+        private BrowseColumnHeader[] AjouterTailles(List<KeyValuePair<string, int>> Tailles)
+        {
+            if (_NbColonnesDeclarees < 0)
+                _NbColonnesDeclarees = Columns.Count;
+            Columns.RemoveRange(_NbColonnesDeclarees, Columns.Count - _NbColonnesDeclarees);
+            BrowseColumnHeader[] colonnesTailles = new BrowseColumnHeader[Tailles.Count == 0 ? 0 : Tailles.Max(t => t.Value)];
+            foreach (KeyValuePair<string, int> taille in Tailles)
+            {
+                BrowseColumnHeader colonne = new BrowseColumnHeader { Text = taille.Key, Index = Columns.Count, ListView = this };
+                AvantAddColonneTaille?.Invoke(this, new BrowseEventColonnneTaille(colonne));
+                Columns.Add(colonne);
+                colonnesTailles[taille.Value - 1] = colonne;
+            }
+            return colonnesTailles;
+        }
+
+        /// <summary>
+        /// Lit la grille : la première ligne lue fait la ligne de référence, procGT reçoit chaque ligne lue
+        /// </summary>
+        private BListViewItemCollection LireGT(BrowseColumnHeader[] ColonnesTailles)
         {
             BListViewItemCollection lignes = new BListViewItemCollection();
             lock (_VerrouGT)
                 using (NpgsqlConnection connexion = new NpgsqlConnection(SGBDM.ListeConnexions.ChaineDeConnexion))
                 {
                     connexion.Open();
-                    if (_NbColonnesDeclarees < 0)
-                        _NbColonnesDeclarees = Columns.Count;
-                    Columns.RemoveRange(_NbColonnesDeclarees, Columns.Count - _NbColonnesDeclarees);
-                    List<KeyValuePair<int, BrowseColumnHeader>> tailles = new List<KeyValuePair<int, BrowseColumnHeader>>();
-                    int max = Parametre.CurrentUser.Params.LocalComportement.NombreMaxTaille;
-                    using (NpgsqlCommand commande = new NpgsqlCommand(string.Format("SELECT {0}, {1} FROM {2}{3} ORDER BY {1}", SqlChampGT, SqlOrderGT, SqlTableGT,
-                        SqlWhereGT.Trim() == "" ? "" : " WHERE " + SqlWhereGT), connexion))
-                    using (NpgsqlDataReader lecteur = commande.ExecuteReader())
-                        while (tailles.Count < max && lecteur.Read())
-                        {
-                            BrowseColumnHeader colonne = new BrowseColumnHeader { Text = Convert.ToString(lecteur.GetValue(0)), Index = Columns.Count, ListView = this };
-                            AvantAddColonneTaille?.Invoke(this, new BrowseEventColonnneTaille(colonne));
-                            Columns.Add(colonne);
-                            tailles.Add(new KeyValuePair<int, BrowseColumnHeader>(Convert.ToInt32(lecteur.GetValue(1)), colonne));
-                        }
-                    BrowseColumnHeader[] colonnesTailles = new BrowseColumnHeader[tailles.Count == 0 ? 0 : tailles.Max(t => t.Key)];
-                    foreach (KeyValuePair<int, BrowseColumnHeader> taille in tailles)
-                        colonnesTailles[taille.Key - 1] = taille.Value;
-
                     using (NpgsqlCommand commande = new NpgsqlCommand(Requete(), connexion))
                     using (NpgsqlDataReader lecteur = commande.ExecuteReader())
                         for (int l = 0; lecteur.Read(); l++)
@@ -108,7 +135,7 @@ namespace Browse
                                     ligne.data[i].donnee = lecteur.IsDBNull(i) ? null : lecteur.GetValue(i);
                                 lignes.Add(ligne);
                             }
-                            procGT(lecteur, l, colonnesTailles, lignes, lignes[0]);
+                            procGT(lecteur, l, ColonnesTailles, lignes, lignes[0]);
                         }
                 }
             return lignes;

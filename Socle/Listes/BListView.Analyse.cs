@@ -227,7 +227,7 @@ namespace Listes
 
         public override string ToString()
         {
-            return _Valeur.ToString("P1", LoadResources.LoadPack.CurrentCulture);
+            return (_Valeur * 100).ToString("0.0", LoadResources.LoadPack.CurrentCulture) + " %";
         }
     }
 }
