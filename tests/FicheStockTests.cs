@@ -160,6 +160,22 @@ namespace Polaris.Tests
         }
 
         [Fact]
+        public void DetacheLOngletMontreLeModeleEtSaFenetreFermeeLeRamene()
+        {
+            Ouvrir();
+            AvForm.FormFlottante.TabForm detail = (AvForm.FormFlottante.TabForm)Fiche.Controls.Find("Detail", true)[0];
+            Control info = detail.Controls.Find("vPanel1", true)[0];
+            detail.Flotter();
+            Form fenetre = detail.FindForm();
+            Assert.Equal("Détail", fenetre.Text);
+            Assert.True(info.Visible);
+            Assert.Equal("Chemise - Bleu", info.Controls[0].Controls[0].Text);
+            fenetre.Close();
+            Assert.IsType<TabPage>(detail.Parent);
+            Assert.False(info.Visible);
+        }
+
+        [Fact]
         public void UneLicenceDUnMagasinMontreLaListeCourte()
         {
             Base.Executer("DELETE FROM magasin WHERE no_magasin = '002'");

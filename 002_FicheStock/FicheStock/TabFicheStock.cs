@@ -78,7 +78,7 @@ namespace FicheStock
             CurrentMagasin.DataChanged += (sender, e) => Notifier();
             vModeleSuivie.SelectedIndexChanged += (sender, e) => Notifier();
             _Onglets.SelectedIndexChanged += (sender, e) => Notifier();
-            _Onglets.MouseDoubleClick += (sender, e) => ((TabForm)_Onglets.SelectedTab.Controls[0]).Flotter();
+            _Onglets.MouseDoubleClick += (sender, e) => _Onglets.SelectedTab.Controls.OfType<TabForm>().FirstOrDefault()?.Flotter();
         }
 
         /// <summary>

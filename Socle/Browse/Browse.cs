@@ -29,7 +29,7 @@ namespace Browse
         /// </summary>
         ExceptionFormatHeader,
         /// <summary>
-        /// Un prix de vente de l'article (premier alias) dans la monnaie du second alias
+        /// Prix de vente d'un article (alias de l'article, de la monnaie) : la colonne garde le format de sa conception
         /// </summary>
         FormatHeaderKarch
     }
