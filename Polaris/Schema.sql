@@ -342,12 +342,13 @@ CREATE TABLE facture (
     action integer
 );
 
--- Réglages des utilisateurs (clé, valeur en texte)
+-- Réglages des utilisateurs (clé, valeur en texte) ; no_paramutilisateur : utilisateur/clé
 CREATE TABLE paramutilisateur (
     code_utilisateur text,
     cle text,
     valeur text,
-    PRIMARY KEY (code_utilisateur, cle)
+    PRIMARY KEY (code_utilisateur, cle),
+    no_paramutilisateur text GENERATED ALWAYS AS (code_utilisateur || '/' || cle) STORED
 );
 
 -- Droits des utilisateurs (constantes de IOLicence.CSTRights)
@@ -446,3 +447,12 @@ CREATE FUNCTION getprix(prix numeric, cible text, source text) RETURNS numeric A
     SELECT CASE WHEN cible = source THEN prix
         ELSE prix * COALESCE((SELECT taux FROM monnaies WHERE no_monnaies = cible) / (SELECT taux FROM monnaies WHERE no_monnaies = source), 1) END
 $$ LANGUAGE sql STABLE;
+
+-- Les imprimantes d'étiquettes du poste : libellé et option de port (XML de SerialiseurOption)
+CREATE TABLE imprimante (
+    libelle text PRIMARY KEY,
+    paramsxml text
+);
+
+-- Numéros des préparations d'impression (IMP000001...)
+CREATE SEQUENCE prepaimpression_no;

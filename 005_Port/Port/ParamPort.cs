@@ -22,7 +22,7 @@ namespace Port
 
         /// <summary>
         /// Les documents, par le nom qualifié de leur classe ; une classe par document sert tous
-        /// les types de port. EtiquetteBons (les étiquettes des bons) reste à l'issue des étiquettes.
+        /// les types de port.
         /// </summary>
         private static readonly DocumentsPort Documents = new DocumentsPort
         {
@@ -46,7 +46,7 @@ namespace Port
             ImpressionTransfert = "Port.Documents.Transfert, Port",
             ImpressionReservation = "Port.Documents.Reservation, Port",
             TestImpressionEltron = "Port.Documents.TestImpressionEltron, Port",
-            EtiquetteBons = null
+            EtiquetteBons = "Port.Documents.EtiquettesBons, Port"
         };
 
         public static OptionsPort OptionPort { get; } = new OptionsPort

@@ -57,6 +57,20 @@ namespace Parametre
 
         public SystemCaches SystemCache { get; } = new SystemCaches();
 
+        /// <summary>
+        /// Enregistre la valeur d'un réglage de l'utilisateur par le réplicateur
+        /// </summary>
+        public void Enregistrer(ContexteMetier ContexteMetier, string Cle, string Valeur)
+        {
+            Instruction instruction = _Valeurs.ContainsKey(Cle)
+                ? new InstructionUpdate("paramutilisateur", new[] { new Field("valeur", Valeur) }, Code_Utilisateur + "/" + Cle)
+                : (Instruction)new InstructionInsert("paramutilisateur", new[] { new Field("code_utilisateur", Code_Utilisateur), new Field("cle", Cle), new Field("valeur", Valeur) });
+            RepMessage reponse = ContexteMetier.SendToReplicateur(instruction, RepPriorities.UTILISATEUR);
+            if (reponse.AnswerCode != Answers.ReplicationQueueReceived)
+                throw new RepException(reponse);
+            _Valeurs[Cle] = Valeur;
+        }
+
         public string GetString(string Cle)
         {
             return _Valeurs.TryGetValue(Cle, out string valeur) ? valeur : "";

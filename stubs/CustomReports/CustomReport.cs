@@ -84,14 +84,10 @@ namespace CustomReports
         /// </summary>
         public void Print(string Imprimante)
         {
-            string[] adresse = Contexte.UserParams.GetString("Imprimante." + Imprimante).Split(':');
-            if (adresse.Length != 2)
-                throw new InvalidOperationException("Imprimante non paramétrée : Imprimante." + Imprimante);
             using (MemoryStream pdf = new MemoryStream())
-            using (TcpClient client = new TcpClient(adresse[0], int.Parse(adresse[1])))
             {
                 Document.Save(pdf, false);
-                client.GetStream().Write(pdf.ToArray(), 0, (int)pdf.Length);
+                Bouchons.ImprimanteReseau.Envoyer(Contexte.UserParams, Imprimante, pdf.ToArray());
             }
         }
     }
@@ -142,6 +138,25 @@ namespace CustomReports
         {
             Formater.Contexte = ContexteMetier;
             Formater.Ajouter(_Modele, string.Join(", ", _Nos), _Options, null);
+        }
+    }
+}
+
+namespace Bouchons
+{
+    /// <summary>
+    /// Les imprimantes du poste : le réglage Imprimante.&lt;nom&gt; donne hôte:port, où le
+    /// document part tel quel sur TCP
+    /// </summary>
+    public static class ImprimanteReseau
+    {
+        public static void Envoyer(TemplateObjet.ParamsControl.IParamsValues Reglages, string Imprimante, byte[] Document)
+        {
+            string[] adresse = Reglages.GetString("Imprimante." + Imprimante).Split(':');
+            if (adresse.Length != 2)
+                throw new InvalidOperationException("Imprimante non paramétrée : Imprimante." + Imprimante);
+            using (TcpClient client = new TcpClient(adresse[0], int.Parse(adresse[1])))
+                client.GetStream().Write(Document, 0, Document.Length);
         }
     }
 }
