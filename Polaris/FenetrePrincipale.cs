@@ -18,6 +18,7 @@ namespace Polaris
             menu.Items.Add(fichier);
             ToolStripMenuItem ecrans = new ToolStripMenuItem("Écrans");
             ecrans.DropDownItems.Add("Préparations d'impression", null, (sender, e) => new PrepasImpression().Show(this));
+            ecrans.DropDownItems.Add("Modification massive des modèles", null, (sender, e) => new FicheStock.Masse.ModificationMassif().Show(this));
             menu.Items.Add(ecrans);
             MainMenuStrip = menu;
             Controls.Add(menu);

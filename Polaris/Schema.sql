@@ -6,23 +6,79 @@ CREATE TABLE classification (
     no_classificationlien bigint
 );
 
+-- Modèles : un modèle est unique par sous-famille, marque et catégories 1 à 4 ;
+-- 16384 est la valeur par défaut d'une référence
 CREATE TABLE modele (
     no_modele bigint PRIMARY KEY,
     no_marque bigint,
-    no_classification bigint
+    no_classification bigint,
+    no_grille_taille bigint,
+    no_etiquette text,
+    no_categorie1 bigint,
+    no_categorie2 bigint,
+    no_categorie3 bigint,
+    no_categorie4 bigint,
+    no_sous_famille bigint,
+    no_groupe_taxe bigint,
+    no_pays bigint,
+    zonage text,
+    codedouane text,
+    poids numeric,
+    garantielegale text,
+    garantiedure text,
+    UNIQUE (no_sous_famille, no_marque, no_categorie1, no_categorie2, no_categorie3, no_categorie4)
 );
 
+-- Critères (déclinaisons) d'un modèle : uniques par modèle et niveaux 1 à 4
 CREATE TABLE critmod (
     no_critmod bigint PRIMARY KEY,
     no_modele bigint,
-    quarantaine integer NOT NULL DEFAULT 0
+    quarantaine integer NOT NULL DEFAULT 0,
+    no_niveau1 bigint,
+    no_niveau2 bigint,
+    no_niveau3 bigint,
+    no_niveau4 bigint,
+    no_collection bigint,
+    no_saison bigint,
+    zonage text,
+    UNIQUE (no_modele, no_niveau1, no_niveau2, no_niveau3, no_niveau4)
+);
+
+-- Propriétés des modèles (1 à 60) et des critères (1 à 40), en texte
+DO $$
+BEGIN
+    FOR i IN 1..60 LOOP
+        EXECUTE format('ALTER TABLE modele ADD COLUMN propriete%s text', i);
+    END LOOP;
+    FOR i IN 1..40 LOOP
+        EXECUTE format('ALTER TABLE critmod ADD COLUMN propriete%s text', i);
+    END LOOP;
+END $$;
+
+-- Tables de référence des modèles et des critères ; catégories et niveaux : type 1 à 4
+CREATE TABLE marque (no_marque bigint PRIMARY KEY, libelle text);
+CREATE TABLE sous_famille (no_sous_famille bigint PRIMARY KEY, libelle text);
+CREATE TABLE saison (no_saison bigint PRIMARY KEY, libelle text);
+CREATE TABLE groupe_taxe (no_groupe_taxe bigint PRIMARY KEY, libelle text);
+CREATE TABLE pays (no_pays bigint PRIMARY KEY, libelle text);
+CREATE TABLE categorie (no_categorie bigint PRIMARY KEY, type integer, libelle text);
+CREATE TABLE niveau (no_niveau bigint PRIMARY KEY, type integer, libelle text);
+CREATE TABLE grille_taille (no_grille_taille bigint PRIMARY KEY, libelle text);
+
+-- Tailles d'une grille, dans leur ordre
+CREATE TABLE libtaille (
+    no_libtaille bigint PRIMARY KEY,
+    no_grille_taille bigint,
+    ordre integer,
+    libelle text
 );
 
 CREATE TABLE collection (
     no_collection bigint PRIMARY KEY,
     date_debut date,
     analysedatedebut date,
-    analysedatefin date
+    analysedatefin date,
+    libelle text
 );
 
 -- Commandes fournisseur ; solde : la commande est close (plus de reliquat attendu)
@@ -97,7 +153,8 @@ CREATE TABLE article (
     no_critmod bigint,
     no_magasin text,
     pamp numeric,
-    stock integer
+    stock integer,
+    no_libtaille bigint
 );
 
 CREATE TABLE mvtdet (

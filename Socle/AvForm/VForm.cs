@@ -13,7 +13,7 @@ namespace AvForm
     /// <summary>
     /// Fenêtre de base des écrans de Polaris
     /// </summary>
-    public class VForm : ThemeForm
+    public partial class VForm : ThemeForm
     {
         protected ToolTip vToolTip = new ToolTip();
 

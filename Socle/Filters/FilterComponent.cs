@@ -3,7 +3,7 @@ namespace Filters
     /// <summary>
     /// Un filtre sur les lignes d'une requête
     /// </summary>
-    public class FilterComponent
+    public class FilterComponent : System.ComponentModel.Component
     {
         /// <summary>
         /// La condition SQL du filtre, vide sans filtre

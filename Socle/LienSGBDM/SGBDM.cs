@@ -93,9 +93,10 @@ namespace LienSGBDM
 
         /// <summary>
         /// Fait proc en tâche de fond avec un contexte sur la base, puis, s'il a réussi,
-        /// apresSucces sur le fil de la fenêtre ; une erreur est affichée
+        /// apresSucces sur le fil de la fenêtre ; une erreur est affichée, ou seulement
+        /// journalisée sans AfficheErreur
         /// </summary>
-        public static void Action(Control owner, Action<ContexteFrontEnd> proc, Action<Traitment> apresSucces = null)
+        public static void Action(Control owner, Action<ContexteFrontEnd> proc, Action<Traitment> apresSucces = null, object ContextDatas = null, bool AfficheErreur = true)
         {
             Traitment traitment = new Traitment();
             traitment.TraitmentProc += (source, stats) => proc(new ContexteFrontEnd(source));
@@ -103,8 +104,13 @@ namespace LienSGBDM
             {
                 if (erreur == null)
                     apresSucces?.Invoke(source);
+                else if (!AfficheErreur)
+                {
+                    traitee = true;
+                    logger.ULog.AppLog.Error(erreur);
+                }
             };
-            traitment.BeginExecute(owner.FindForm() ?? (Form)owner);
+            traitment.BeginExecute(owner.FindForm() ?? (Form)owner, ContextDatas);
         }
     }
 

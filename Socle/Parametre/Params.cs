@@ -26,6 +26,7 @@ namespace Parametre
         {
             this.Code_Utilisateur = Code_Utilisateur;
             this.No_Magasin = No_Magasin;
+            LocalComportement = new LocalComportement(this);
         }
 
         /// <summary>
@@ -51,7 +52,7 @@ namespace Parametre
                 throw new RepException(reponse);
         }
 
-        public LocalComportement LocalComportement { get; } = new LocalComportement();
+        public LocalComportement LocalComportement { get; }
 
         public SystemCaches SystemCache { get; } = new SystemCaches();
 

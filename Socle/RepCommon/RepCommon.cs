@@ -76,6 +76,15 @@ namespace RepCommon
     public static class FormatString
     {
         /// <summary>
+        /// Un libellé affiché : sans espaces autour, commençant par une majuscule
+        /// </summary>
+        public static string Style(string Texte)
+        {
+            Texte = (Texte ?? "").Trim();
+            return Texte == "" ? "" : char.ToUpper(Texte[0], LoadResources.LoadPack.CurrentCulture) + Texte.Substring(1);
+        }
+
+        /// <summary>
         /// Échappe d'une barre oblique inverse les caractères demandés : apostrophes,
         /// guillemets, barres obliques inverses ; les retours à la ligne deviennent \n
         /// </summary>

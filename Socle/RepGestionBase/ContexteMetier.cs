@@ -1,4 +1,6 @@
 using System;
+using System.Collections.Generic;
+using System.Globalization;
 using logger;
 using Npgsql;
 using Parametre;
@@ -60,6 +62,16 @@ namespace RepGestionBase
                         data(resultat);
                 }
             }
+        }
+
+        /// <summary>
+        /// La première colonne de chaque ligne lue, convertie en T
+        /// </summary>
+        public List<T> SqlList<T>(string sql)
+        {
+            List<T> liste = new List<T>();
+            SQLReader(sql, r => liste.Add((T)Convert.ChangeType(r.DataReader.GetValue(0), typeof(T), CultureInfo.InvariantCulture)));
+            return liste;
         }
 
         public RepMessage SendToReplicateur(Instruction Instruction, RepPriorities Priorite, JobTypes? Job = null)

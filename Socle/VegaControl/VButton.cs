@@ -19,7 +19,9 @@ namespace VegaControl.Templates
     {
         Close,
         Delete,
-        Restore_History
+        Restore_History,
+        Valider,
+        Annuler
     }
 
     /// <summary>
@@ -45,6 +47,12 @@ namespace VegaControl.Templates
                         break;
                     case VButtonTemplateType.Restore_History:
                         Text = "Restaurer";
+                        break;
+                    case VButtonTemplateType.Valider:
+                        Text = "Valider";
+                        break;
+                    case VButtonTemplateType.Annuler:
+                        Text = "Annuler";
                         break;
                 }
             }

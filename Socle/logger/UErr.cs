@@ -9,11 +9,19 @@ namespace logger
     {
         public const int _TOptionPort_EstPas_InitPortFormat = 16777262;
         public const int _Erreur_Impossible_Port_Deja_Utilise = 16777275;
+        public const int _Saisie_Obligatoire = 150994945;
+        public const int _Valeur_Inconnue = 150994946;
+        public const int _Filtre_Sans_Modele = 150995091;
+        public const int _Grilles_Taille_Differentes = 150995089;
 
         private static readonly Dictionary<int, string> _Textes = new Dictionary<int, string>
         {
             { _TOptionPort_EstPas_InitPortFormat, "Les options données ne conviennent pas au port {0}" },
             { _Erreur_Impossible_Port_Deja_Utilise, "Impossible d'ouvrir le port : il est absent ou déjà utilisé" },
+            { _Saisie_Obligatoire, "Cette information est obligatoire" },
+            { _Valeur_Inconnue, "Cette valeur n'existe pas : choisissez-la dans la liste" },
+            { _Filtre_Sans_Modele, "Le filtre ne sélectionne aucun modèle" },
+            { _Grilles_Taille_Differentes, "Les modèles du filtre n'ont pas tous la même grille de tailles" },
         };
 
         /// <summary>

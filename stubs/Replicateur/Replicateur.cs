@@ -49,8 +49,29 @@ namespace Bouchons
                             string.Join(", ", insert.Fields.Select(f => Parametre(commande, f.Value))));
                         commande.ExecuteNonQuery();
                         break;
+                    case InstructionUpdate update when !update.Erreur:
+                        // Seule cette modification est abandonnée si elle échoue
+                        using (NpgsqlCommand point = new NpgsqlCommand("SAVEPOINT modification", connexion))
+                        {
+                            point.ExecuteNonQuery();
+                            try
+                            {
+                                Modifier(commande, update.Table, update.Fields, new[] { update.Key });
+                                point.CommandText = "RELEASE SAVEPOINT modification";
+                            }
+                            catch (Exception)
+                            {
+                                point.CommandText = "ROLLBACK TO SAVEPOINT modification";
+                            }
+                            point.ExecuteNonQuery();
+                        }
+                        break;
                     case InstructionUpdate update:
                         Modifier(commande, update.Table, update.Fields, new[] { update.Key });
+                        break;
+                    case InstructionBloc bloc:
+                        foreach (Instruction partie in bloc.Instructions)
+                            Appliquer(connexion, partie);
                         break;
                     case InstructionUpdateMasse masse:
                         Modifier(commande, masse.Table, masse.Fields, masse.Keys);

@@ -54,6 +54,13 @@ namespace RepGestionBase.Replication
     }
 
     /// <summary>
+    /// Des colonnes et leurs valeurs
+    /// </summary>
+    public class Fields : List<Field>
+    {
+    }
+
+    /// <summary>
     /// Création d'une ligne
     /// </summary>
     public class InstructionInsert : Instruction
@@ -74,6 +81,12 @@ namespace RepGestionBase.Replication
     {
         public Field[] Fields { get; }
         public string Key { get; }
+
+        /// <summary>
+        /// Faux : si la modification échoue (contrainte, ligne absente), elle seule est
+        /// abandonnée et le reste du lot est appliqué
+        /// </summary>
+        public bool Erreur { get; set; } = true;
 
         public InstructionUpdate(string Table, Field[] Fields, string Key)
             : base(Table)

@@ -4,7 +4,8 @@ namespace TemplateObjet.ParamsControl
 {
     public enum ParamType
     {
-        LISTBOX
+        LISTBOX,
+        TEXTBOX
     }
 
     /// <summary>

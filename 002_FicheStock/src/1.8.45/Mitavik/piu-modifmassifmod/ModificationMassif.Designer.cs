@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Windows.Forms;
-using AvControl;
 using AvForm;
 using AvSaisie;
 using AvTextBox;

@@ -1,9 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Windows.Forms;
-using AvControl;
 using AvForm;
-using AvForm.VirtualForms;
 using AvSaisie;
 using AvTextBox;
 using DesignProgress;
@@ -565,7 +563,7 @@ namespace FicheStock.Masse
 					if (instructions2.Count > 20)
 					{
 						RepMessage repMessage = SGBDM.SendToReplicateur(Source, instructions2);
-						if (repMessage.AnswerCode != AnswerCode.Ok_Complete)
+						if (repMessage.AnswerCode != Answers.ReplicationQueueReceived)
 						{
 							throw new RepException(repMessage);
 						}
@@ -575,7 +573,7 @@ namespace FicheStock.Masse
 				if (instructions2.Count > 0)
 				{
 					RepMessage repMessage2 = SGBDM.SendToReplicateur(Source, instructions2);
-					if (repMessage2.AnswerCode != AnswerCode.Ok_Complete)
+					if (repMessage2.AnswerCode != Answers.ReplicationQueueReceived)
 					{
 						throw new RepException(repMessage2);
 					}

@@ -1,0 +1,148 @@
+using System.Collections.Generic;
+using System.Drawing;
+using System.Linq;
+using System.Windows.Forms;
+using AvForm;
+using LienSGBDM;
+using logger;
+using RepGestionBase;
+
+namespace AvTextBox
+{
+    /// <summary>
+    /// Un champ de recherche sur une table de référence (TableToUse) : on y tape le libellé
+    /// ou le numéro d'une ligne, ou on la choisit dans la liste (bouton « ... »). Choix est le
+    /// numéro (no_&lt;table&gt;) de la ligne trouvée.
+    /// </summary>
+    public class AvRechFile : UserControl
+    {
+        /// <summary>
+        /// La table cherchée : RC_CATEGORIEn et RC_NIVEAUn sont les lignes de type n des
+        /// tables categorie et niveau
+        /// </summary>
+        public enum table
+        {
+            MC_COLLECTION_MODELE,
+            RC_SOUS_FAMILLE,
+            RC_MARQUE,
+            RC_SAISON,
+            RC_ETIQUETTE,
+            RC_GRILLE_TAILLE,
+            RC_CATEGORIE1,
+            RC_CATEGORIE2,
+            RC_CATEGORIE3,
+            RC_CATEGORIE4,
+            RC_NIVEAU1,
+            RC_NIVEAU2,
+            RC_NIVEAU3,
+            RC_NIVEAU4,
+            MC_GROUPE_TAXE,
+            RC_PAYS
+        }
+
+        private readonly TextBox _Texte = new TextBox { Dock = DockStyle.Fill, Name = "texte" };
+        private readonly Button _Liste = new Button { Text = "...", Dock = DockStyle.Right, Width = 24, Name = "liste" };
+        private string _Choix;
+        private VCtrlHotSpot _Bulle;
+
+        public table TableToUse { get; set; }
+        public Size FormSize { get; set; }
+        public string IgnoreRef { get; set; }
+
+        public int MaxLength
+        {
+            get { return _Texte.MaxLength; }
+            set { _Texte.MaxLength = value; }
+        }
+
+        public AvRechFile()
+        {
+            Size = new Size(152, 23);
+            Controls.Add(_Texte);
+            Controls.Add(_Liste);
+            _Texte.TextChanged += (sender, e) => _Choix = null;
+            _Liste.Click += (sender, e) => Choisir();
+        }
+
+        public override string Text
+        {
+            get { return _Texte.Text; }
+            set { _Texte.Text = value; }
+        }
+
+        /// <summary>
+        /// Le numéro de la ligne choisie, vide sans ligne
+        /// </summary>
+        public string Choix
+        {
+            get
+            {
+                CheckMustExist();
+                return _Choix ?? "";
+            }
+        }
+
+        /// <summary>
+        /// Choisit la ligne de ce numéro (aucune pour null)
+        /// </summary>
+        public long? NextGenChoix
+        {
+            set
+            {
+                _Texte.Text = value == null ? "" : Lignes("no_{0} = " + value).Select(l => l[1]).DefaultIfEmpty(value.ToString()).First();
+                _Choix = value?.ToString();
+            }
+        }
+
+        /// <summary>
+        /// Vrai si le texte désigne une ligne de la table ; sinon, avec AfficheErreur, une
+        /// bulle le dit sous le champ
+        /// </summary>
+        public bool CheckMustExist(bool AfficheErreur = false)
+        {
+            _Bulle?.Close();
+            _Bulle = null;
+            string texte = _Texte.Text.Trim().Replace("'", "''");
+            if (_Choix == null && texte != "")
+                _Choix = Lignes(string.Format("(no_{{0}}::text = '{0}' OR lower(libelle) = lower('{0}'))", texte)).OrderBy(l => l[0] != _Texte.Text.Trim()).Select(l => l[0]).FirstOrDefault();
+            if (_Choix == null && AfficheErreur)
+                _Bulle = new VCtrlHotSpot(this, UErr._Valeur_Inconnue);
+            return _Choix != null;
+        }
+
+        /// <summary>
+        /// Les lignes { numéro, libellé } de la table que garde la condition ({0} : le nom de la table)
+        /// </summary>
+        private List<string[]> Lignes(string Condition)
+        {
+            string nom = TableToUse.ToString();
+            string source = TableToUse == table.MC_COLLECTION_MODELE ? "collection" : nom.Substring(3).TrimEnd('1', '2', '3', '4').ToLowerInvariant();
+            string type = char.IsDigit(nom[nom.Length - 1]) ? " AND type = " + nom[nom.Length - 1] : "";
+            List<string[]> lignes = new List<string[]>();
+            new ContexteMetier(SGBDM.ListeConnexions.ChaineDeConnexion).SQLReader(string.Format("SELECT no_{0}::text, coalesce(libelle, '') FROM {0} WHERE {1}{2} ORDER BY 2",
+                source, string.Format(Condition, source), type), r => lignes.Add(new[] { r.DataReader.GetString(0), r.DataReader.GetString(1) }));
+            return lignes;
+        }
+
+        /// <summary>
+        /// Ouvre la liste des lignes de la table ; un double-clic en choisit une
+        /// </summary>
+        private void Choisir()
+        {
+            List<string[]> lignes = Lignes("true");
+            ListBox liste = new ListBox { Dock = DockStyle.Fill, Name = "lignes" };
+            liste.Items.AddRange(lignes.Select(l => string.Format("{0} ({1})", l[1], l[0])).ToArray());
+            Form fenetre = new Form { Text = "Choisir", Name = "ChoixRechFile", StartPosition = FormStartPosition.CenterParent, ShowInTaskbar = false, ClientSize = FormSize.IsEmpty ? new Size(300, 400) : FormSize };
+            fenetre.Controls.Add(liste);
+            liste.DoubleClick += (sender, e) =>
+            {
+                if (liste.SelectedIndex < 0)
+                    return;
+                _Texte.Text = lignes[liste.SelectedIndex][1];
+                _Choix = lignes[liste.SelectedIndex][0];
+                fenetre.Close();
+            };
+            fenetre.Show(FindForm());
+        }
+    }
+}
