@@ -19,6 +19,7 @@ namespace Polaris
             ToolStripMenuItem ecrans = new ToolStripMenuItem("Écrans");
             ecrans.DropDownItems.Add("Préparations d'impression", null, (sender, e) => new PrepasImpression().Show(this));
             ecrans.DropDownItems.Add("Modification massive des modèles", null, (sender, e) => new FicheStock.Masse.ModificationMassif().Show(this));
+            ecrans.DropDownItems.Add("Modèle", null, (sender, e) => new FicheStock.Modele.FicheModele().Show(this));
             menu.Items.Add(ecrans);
             MainMenuStrip = menu;
             Controls.Add(menu);

@@ -26,12 +26,13 @@ CREATE TABLE modele (
     poids numeric,
     garantielegale text,
     garantiedure text,
+    code text,
     UNIQUE (no_sous_famille, no_marque, no_categorie1, no_categorie2, no_categorie3, no_categorie4)
 );
 
 -- Critères (déclinaisons) d'un modèle : uniques par modèle et niveaux 1 à 4
 CREATE TABLE critmod (
-    no_critmod bigint PRIMARY KEY,
+    no_critmod bigserial PRIMARY KEY,
     no_modele bigint,
     quarantaine integer NOT NULL DEFAULT 0,
     no_niveau1 bigint,
@@ -41,6 +42,9 @@ CREATE TABLE critmod (
     no_collection bigint,
     no_saison bigint,
     zonage text,
+    libelle text,
+    prixdif boolean NOT NULL DEFAULT false,
+    no_sequencephoto bigint,
     UNIQUE (no_modele, no_niveau1, no_niveau2, no_niveau3, no_niveau4)
 );
 
@@ -62,7 +66,7 @@ CREATE TABLE saison (no_saison bigint PRIMARY KEY, libelle text);
 CREATE TABLE groupe_taxe (no_groupe_taxe bigint PRIMARY KEY, libelle text);
 CREATE TABLE pays (no_pays bigint PRIMARY KEY, libelle text);
 CREATE TABLE categorie (no_categorie bigint PRIMARY KEY, type integer, libelle text);
-CREATE TABLE niveau (no_niveau bigint PRIMARY KEY, type integer, libelle text);
+CREATE TABLE niveau (no_niveau bigserial PRIMARY KEY, type integer, libelle text);
 CREATE TABLE grille_taille (no_grille_taille bigint PRIMARY KEY, libelle text);
 
 -- Tailles d'une grille, dans leur ordre

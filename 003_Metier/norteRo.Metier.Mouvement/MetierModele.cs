@@ -53,6 +53,7 @@ namespace norteRo.Metier.Mouvement
             long no = long.Parse(No_Modele, CultureInfo.InvariantCulture);
             modele.Load(Contexte, new ChampWhere("modele", "no_modele = " + no));
             modele.Load(Contexte, new ChampWhere("critmod", "no_modele = " + no + " ORDER BY no_critmod"));
+            modele.ChargerCritMods(Contexte, no);
             return modele;
         }
 

@@ -6,7 +6,7 @@ namespace AvForm
 {
     /// <summary>
     /// Une bulle sous un contrôle : le message numéroté (logger.UErr) qui dit ce qui ne va pas.
-    /// Un clic la ferme.
+    /// Elle se ferme d'un clic, ou seule au bout de 8 secondes.
     /// </summary>
     public class VCtrlHotSpot
     {
@@ -28,6 +28,13 @@ namespace AvForm
             _Bulle.Controls.Add(texte);
             _Bulle.ClientSize = texte.PreferredSize;
             texte.Click += (sender, e) => Close();
+            Timer duree = new Timer { Interval = 8000 };
+            duree.Tick += (sender, e) =>
+            {
+                duree.Dispose();
+                Close();
+            };
+            duree.Start();
             if (Cible.FindForm() is Form fenetre)
                 _Bulle.Show(fenetre);
             else
@@ -36,7 +43,8 @@ namespace AvForm
 
         public void Close()
         {
-            _Bulle.Close();
+            if (!_Bulle.IsDisposed)
+                _Bulle.Close();
         }
     }
 }

@@ -5,7 +5,10 @@ using System.Windows.Forms;
 using AvForm;
 using LienSGBDM;
 using logger;
+using RepClient;
+using RepCommon.Constantes;
 using RepGestionBase;
+using RepGestionBase.Replication;
 
 namespace AvTextBox
 {
@@ -17,8 +20,8 @@ namespace AvTextBox
     public class AvRechFile : UserControl
     {
         /// <summary>
-        /// La table cherchée : RC_CATEGORIEn et RC_NIVEAUn sont les lignes de type n des
-        /// tables categorie et niveau
+        /// La table cherchée : RC_CATEGORIEn, RC_NIVEAUn et TypeNiveaun sont les lignes de
+        /// type n des tables categorie et niveau
         /// </summary>
         public enum table
         {
@@ -37,7 +40,13 @@ namespace AvTextBox
             RC_NIVEAU3,
             RC_NIVEAU4,
             MC_GROUPE_TAXE,
-            RC_PAYS
+            RC_PAYS,
+            TypeNiveau1,
+            TypeNiveau2,
+            TypeNiveau3,
+            TypeNiveau4,
+            TypeCollection,
+            Saison
         }
 
         private readonly TextBox _Texte = new TextBox { Dock = DockStyle.Fill, Name = "texte" };
@@ -48,6 +57,11 @@ namespace AvTextBox
         public table TableToUse { get; set; }
         public Size FormSize { get; set; }
         public string IgnoreRef { get; set; }
+
+        /// <summary>
+        /// Un libellé inconnu crée une ligne de la table (qui a une séquence)
+        /// </summary>
+        public bool ModeCreation { get; set; }
 
         public int MaxLength
         {
@@ -95,16 +109,23 @@ namespace AvTextBox
         }
 
         /// <summary>
-        /// Vrai si le texte désigne une ligne de la table ; sinon, avec AfficheErreur, une
-        /// bulle le dit sous le champ
+        /// Vrai si le texte désigne une ligne de la table (en ModeCreation, la crée s'il n'est pas
+        /// vide) ; sinon, avec AfficheErreur, une bulle le dit sous le champ
         /// </summary>
         public bool CheckMustExist(bool AfficheErreur = false)
         {
             _Bulle?.Close();
             _Bulle = null;
             string texte = _Texte.Text.Trim().Replace("'", "''");
-            if (_Choix == null && texte != "")
-                _Choix = Lignes(string.Format("(no_{{0}}::text = '{0}' OR lower(libelle) = lower('{0}'))", texte)).OrderBy(l => l[0] != _Texte.Text.Trim()).Select(l => l[0]).FirstOrDefault();
+            string[] ligne = _Choix != null || texte == "" ? null
+                : Lignes(string.Format("(no_{{0}}::text = '{0}' OR lower(libelle) = lower('{0}'))", texte)).OrderBy(l => l[0] != _Texte.Text.Trim()).FirstOrDefault();
+            if (ligne != null)
+            {
+                _Texte.Text = ligne[1];
+                _Choix = ligne[0];
+            }
+            if (_Choix == null && ModeCreation && texte != "")
+                _Choix = Creer(_Texte.Text.Trim());
             if (_Choix == null && AfficheErreur)
                 _Bulle = new VCtrlHotSpot(this, UErr._Valeur_Inconnue);
             return _Choix != null;
@@ -115,13 +136,52 @@ namespace AvTextBox
         /// </summary>
         private List<string[]> Lignes(string Condition)
         {
-            string nom = TableToUse.ToString();
-            string source = TableToUse == table.MC_COLLECTION_MODELE ? "collection" : nom.Substring(3).TrimEnd('1', '2', '3', '4').ToLowerInvariant();
-            string type = char.IsDigit(nom[nom.Length - 1]) ? " AND type = " + nom[nom.Length - 1] : "";
+            string source = Source(out string type);
             List<string[]> lignes = new List<string[]>();
             new ContexteMetier(SGBDM.ListeConnexions.ChaineDeConnexion).SQLReader(string.Format("SELECT no_{0}::text, coalesce(libelle, '') FROM {0} WHERE {1}{2} ORDER BY 2",
-                source, string.Format(Condition, source), type), r => lignes.Add(new[] { r.DataReader.GetString(0), r.DataReader.GetString(1) }));
+                source, string.Format(Condition, source), type == null ? "" : " AND type = " + type), r => lignes.Add(new[] { r.DataReader.GetString(0), r.DataReader.GetString(1) }));
             return lignes;
+        }
+
+        /// <summary>
+        /// La table de TableToUse, et le type de ses lignes (null sans type)
+        /// </summary>
+        private string Source(out string Type)
+        {
+            string nom = TableToUse.ToString();
+            Type = char.IsDigit(nom[nom.Length - 1]) ? nom.Substring(nom.Length - 1) : null;
+            switch (TableToUse)
+            {
+                case table.MC_COLLECTION_MODELE:
+                case table.TypeCollection:
+                    return "collection";
+                case table.Saison:
+                    return "saison";
+                case table.TypeNiveau1:
+                case table.TypeNiveau2:
+                case table.TypeNiveau3:
+                case table.TypeNiveau4:
+                    return "niveau";
+                default:
+                    return nom.Substring(3).TrimEnd('1', '2', '3', '4').ToLowerInvariant();
+            }
+        }
+
+        /// <summary>
+        /// Crée, par le réplicateur, la ligne de ce libellé ; rend son numéro
+        /// </summary>
+        private string Creer(string Libelle)
+        {
+            string source = Source(out string type);
+            ContexteMetier contexte = new ContexteMetier(SGBDM.ListeConnexions.ChaineDeConnexion);
+            string no = contexte.SqlList<long>(string.Format("SELECT nextval(pg_get_serial_sequence('{0}', 'no_{0}'))", source))[0].ToString();
+            List<Field> champs = new List<Field> { new Field("no_" + source, no), new Field("libelle", Libelle) };
+            if (type != null)
+                champs.Add(new Field("type", type));
+            RepMessage reponse = contexte.SendToReplicateur(new InstructionInsert(source, champs.ToArray()), RepPriorities.UTILISATEUR);
+            if (reponse.AnswerCode != Answers.ReplicationQueueReceived)
+                throw new RepException(reponse);
+            return no;
         }
 
         /// <summary>

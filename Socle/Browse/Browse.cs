@@ -23,7 +23,18 @@ namespace Browse
         /// <summary>
         /// Un magasin : son code, pris dans la table magasin de l'alias donné
         /// </summary>
-        Mag
+        Mag,
+        /// <summary>
+        /// Le libellé d'un critère
+        /// </summary>
+        CriteresLibelle,
+        /// <summary>
+        /// Un niveau 1 à 4 d'un critère : la colonne prend le libellé de ce niveau (réglages)
+        /// </summary>
+        CriteresTypeModeleNiv1,
+        CriteresTypeModeleNiv2,
+        CriteresTypeModeleNiv3,
+        CriteresTypeModeleNiv4
     }
 
     public static class AutoFormat
@@ -31,14 +42,33 @@ namespace Browse
         /// <summary>
         /// Donne à la colonne l'expression et le format de son type, sur l'alias de table donné
         /// </summary>
-        public static void ForceFormat(BrowseColumnHeader col, FormatHeaderType pTypeFormatage, params string[] alias)
+        public static void ForceFormat(BColumnHeader col, FormatHeaderType pTypeFormatage, params string[] alias)
         {
             string prefixe = alias.Length > 0 && alias[0] != "" ? alias[0] + "." : "";
+            void Champ(string Colonne)
+            {
+                if (col is BrowseColumnHeader colSQL)
+                    colSQL.ChampSQL = prefixe + Colonne;
+            }
             switch (pTypeFormatage)
             {
                 case FormatHeaderType.Mag:
-                    col.ChampSQL = prefixe + "no_magasin";
+                    Champ("no_magasin");
                     col.FormatChamp = RepCommon.ColumnCasing.Code;
+                    break;
+                case FormatHeaderType.CriteresLibelle:
+                    Champ("libelle");
+                    col.FormatChamp = RepCommon.ColumnCasing.Normal;
+                    break;
+                case FormatHeaderType.CriteresTypeModeleNiv1:
+                case FormatHeaderType.CriteresTypeModeleNiv2:
+                case FormatHeaderType.CriteresTypeModeleNiv3:
+                case FormatHeaderType.CriteresTypeModeleNiv4:
+                    int niveau = pTypeFormatage - FormatHeaderType.CriteresLibelle;
+                    TemplateObjet.ParamsControl.LocalComportement comportement = Parametre.CurrentUser.Params.LocalComportement;
+                    Champ("no_niveau" + niveau);
+                    col.Text = RepCommon.FormatString.Style(new[] { comportement.Niveau1, comportement.Niveau2, comportement.Niveau3, comportement.Niveau4 }[niveau - 1]);
+                    col.FormatChamp = RepCommon.ColumnCasing.Recherche;
                     break;
             }
         }

@@ -16,7 +16,7 @@ namespace Listes
     /// <summary>
     /// Une cellule d'une ligne
     /// </summary>
-    public struct BListViewModule
+    public partial struct BListViewModule
     {
         public object donnee;
     }
@@ -48,7 +48,7 @@ namespace Listes
     /// <summary>
     /// Une colonne d'une liste
     /// </summary>
-    public class BColumnHeader : Component
+    public partial class BColumnHeader : Component
     {
         private bool _NonVisible;
 
@@ -278,6 +278,7 @@ namespace Listes
                         BackColor = i % 2 == 0 ? BackColor_ligne1 : BackColor_ligne2,
                         ForeColor = i % 2 == 0 ? ForeColor_ligne1 : ForeColor_ligne2
                     };
+                    Decorer(vue, ligne, visibles);
                     object reference = Reference(ligne);
                     if (reference != null)
                     {

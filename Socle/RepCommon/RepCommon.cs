@@ -15,7 +15,16 @@ namespace RepCommon
         Normal,
         Code,
         Date,
-        Number
+        Number,
+        /// <summary>
+        /// Le libellé d'une valeur choisie par une recherche ({ numéro, libellé })
+        /// </summary>
+        Recherche,
+        Booleen,
+        /// <summary>
+        /// Un texte en majuscules
+        /// </summary>
+        Upper
     }
 
     /// <summary>
@@ -54,6 +63,8 @@ namespace RepCommon
                     return "";
                 case DateTime date when Format == ColumnCasing.Date:
                     return date.ToString("d", culture);
+                case string texte when Format == ColumnCasing.Upper:
+                    return texte.ToUpper(culture);
                 case IFormattable nombre when Format == ColumnCasing.Number:
                     return nombre.ToString("#,##0.##", culture);
                 default:

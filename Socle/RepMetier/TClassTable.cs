@@ -68,6 +68,11 @@ namespace RepMetier
 
         public Comportement Comportement { get { return _Comportement; } }
 
+        /// <summary>
+        /// Vrai tant que la ligne reste à créer en base
+        /// </summary>
+        public bool IsCreation { get { return Creation; } }
+
         internal TClassTable(Comportement Comportement)
         {
             _Comportement = Comportement ?? new Comportement();

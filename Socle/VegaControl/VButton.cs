@@ -21,7 +21,10 @@ namespace VegaControl.Templates
         Delete,
         Restore_History,
         Valider,
-        Annuler
+        Annuler,
+        Creer,
+        Supprimer,
+        SupprimerDisable
     }
 
     /// <summary>
@@ -53,6 +56,14 @@ namespace VegaControl.Templates
                         break;
                     case VButtonTemplateType.Annuler:
                         Text = "Annuler";
+                        break;
+                    case VButtonTemplateType.Creer:
+                        Text = "Créer";
+                        break;
+                    case VButtonTemplateType.Supprimer:
+                    case VButtonTemplateType.SupprimerDisable:
+                        Text = "Supprimer";
+                        Enabled = value == VButtonTemplateType.Supprimer;
                         break;
                 }
             }

@@ -23,6 +23,10 @@ namespace VegaControl
         public string TextInterieur { get; set; }
     }
 
+    public class VUserControl : UserControl
+    {
+    }
+
     public class VTabControl : TabControl
     {
     }

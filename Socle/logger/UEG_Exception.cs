@@ -14,5 +14,11 @@ namespace logger
         {
             this.Code = Code;
         }
+
+        public UEG_Exception(Exception Inner, int Code)
+            : base(UErr.Texte(Code, new object[0]), Inner)
+        {
+            this.Code = Code;
+        }
     }
 }

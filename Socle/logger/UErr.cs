@@ -13,6 +13,8 @@ namespace logger
         public const int _Valeur_Inconnue = 150994946;
         public const int _Filtre_Sans_Modele = 150995091;
         public const int _Grilles_Taille_Differentes = 150995089;
+        public const int _Criteres_En_Double = 150994972;
+        public const int _Creation_Critere_Impossible = 150995023;
 
         private static readonly Dictionary<int, string> _Textes = new Dictionary<int, string>
         {
@@ -22,6 +24,8 @@ namespace logger
             { _Valeur_Inconnue, "Cette valeur n'existe pas : choisissez-la dans la liste" },
             { _Filtre_Sans_Modele, "Le filtre ne sélectionne aucun modèle" },
             { _Grilles_Taille_Differentes, "Les modèles du filtre n'ont pas tous la même grille de tailles" },
+            { _Criteres_En_Double, "Deux critères du modèle ont les mêmes niveaux" },
+            { _Creation_Critere_Impossible, "Impossible de créer le critère" },
         };
 
         /// <summary>

@@ -16,7 +16,10 @@ namespace TemplateObjet.ParamsControl
             PINumerique,
             PINumeriqueInt,
             PIDate,
-            PICheck
+            PICheck,
+            PILibellé,
+            PIMemofiche,
+            PIMenuContext
         }
 
         private readonly IParamsValues _Valeurs;
@@ -45,5 +48,10 @@ namespace TemplateObjet.ParamsControl
         public string Niveau2 { get { return _Valeurs.GetString("ParamsNiveau2"); } }
         public string Niveau3 { get { return _Valeurs.GetString("ParamsNiveau3"); } }
         public string Niveau4 { get { return _Valeurs.GetString("ParamsNiveau4"); } }
+
+        /// <summary>
+        /// Le libellé des critères : 1 obligatoire
+        /// </summary>
+        public int ULibCritere { get { return _Valeurs.GetInt32("ParamsULibCritere"); } }
     }
 }

@@ -1,5 +1,4 @@
 using AvForm;
-using AvForm.VirtualForms;
 using AvTextBox;
 using Browse;
 using DesignProgress;
