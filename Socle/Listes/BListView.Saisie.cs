@@ -145,22 +145,6 @@ namespace Listes
     }
 
     /// <summary>
-    /// Le style d'une cellule (BListView.StyleCase)
-    /// </summary>
-    public class BStyle : System.ComponentModel.Component
-    {
-        public Color BackColor { get; set; }
-        public Color ForeColor { get; set; }
-        public Font Font { get; set; }
-        public Color CadreColor { get; set; }
-        public object IconPackImg { get; set; }
-        public int IconSize { get; set; }
-        public Color SelectBackColor { get; set; }
-        public Font SelectFont { get; set; }
-        public Color SelectForeColor { get; set; }
-    }
-
-    /// <summary>
     /// La modification des cellules : un double-clic (ou F2, ou EditPremiereCase) ouvre
     /// l'éditeur de la colonne sur la cellule, ou coche une colonne à cases ; Entrée, un clic dans la liste ou une autre
     /// édition le valide (ValideChampSaisie) ; un clic sur une colonne à cases la coche
@@ -183,7 +167,6 @@ namespace Listes
         /// Les éditeurs des colonnes ; le premier est l'éditeur de texte
         /// </summary>
         public List<ControlSaisie> ControlSaisies { get; } = new List<ControlSaisie> { new ControlSaisie() };
-        public List<BStyle> StyleCase { get; } = new List<BStyle>();
         public bool FenetrePop { get; set; }
 
         /// <summary>
