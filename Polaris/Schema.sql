@@ -6,9 +6,10 @@ CREATE TABLE classification (
     no_classificationlien bigint
 );
 
--- code_modele, libelle : ce qu'impriment les étiquettes des saisies par code barre
+-- Modèles : un modèle est unique par sous-famille, marque et catégories 1 à 4 ; 16384 est la
+-- valeur par défaut d'une référence ; code_modele, libelle : ce qu'impriment les étiquettes ;
 -- unite : RepCommon.SystemeMetrique ; tailleenvente, tailleenachat : quantités de stock d'une
--- unité vendue, achetée ; no_grille_taille : ses tailles (libtaille)
+-- unité vendue, achetée ; no_grille_taille : ses tailles (libtaille) ; no_etiquette : son format d'étiquette
 CREATE TABLE modele (
     no_modele bigint PRIMARY KEY,
     no_marque bigint,
@@ -18,26 +19,79 @@ CREATE TABLE modele (
     no_grille_taille bigint,
     unite integer NOT NULL DEFAULT 0,
     tailleenvente integer NOT NULL DEFAULT 1,
-    tailleenachat integer NOT NULL DEFAULT 1
+    tailleenachat integer NOT NULL DEFAULT 1,
+    no_etiquette text,
+    no_categorie1 bigint,
+    no_categorie2 bigint,
+    no_categorie3 bigint,
+    no_categorie4 bigint,
+    no_sous_famille bigint,
+    no_groupe_taxe bigint,
+    no_pays bigint,
+    zonage text,
+    codedouane text,
+    poids numeric,
+    garantielegale text,
+    garantiedure text,
+    UNIQUE (no_sous_famille, no_marque, no_categorie1, no_categorie2, no_categorie3, no_categorie4)
 );
 
--- Critères d'un modèle ; libelle : la déclinaison (coloris...) du critère ; dates de
--- livraison : 0001-01-01 tant qu'il n'y en a pas
+-- Critères (déclinaisons) d'un modèle : uniques par modèle et niveaux 1 à 4 ; libelle : la
+-- déclinaison (coloris...) ; dates de livraison : 0001-01-01 tant qu'il n'y en a pas
 CREATE TABLE critmod (
-    no_critmod bigint PRIMARY KEY,
+    no_critmod bigserial PRIMARY KEY,
     no_modele bigint,
     quarantaine integer NOT NULL DEFAULT 0,
     libelle text,
     no_collection bigint,
     premiere_date_liv date NOT NULL DEFAULT '0001-01-01',
-    derniere_date_liv date NOT NULL DEFAULT '0001-01-01'
+    derniere_date_liv date NOT NULL DEFAULT '0001-01-01',
+    no_niveau1 bigint,
+    no_niveau2 bigint,
+    no_niveau3 bigint,
+    no_niveau4 bigint,
+    no_saison bigint,
+    zonage text,
+    prixdif boolean NOT NULL DEFAULT false,
+    no_sequencephoto bigint,
+    UNIQUE (no_modele, no_niveau1, no_niveau2, no_niveau3, no_niveau4)
+);
+
+-- Propriétés des modèles (1 à 60) et des critères (1 à 40), en texte
+DO $$
+BEGIN
+    FOR i IN 1..60 LOOP
+        EXECUTE format('ALTER TABLE modele ADD COLUMN propriete%s text', i);
+    END LOOP;
+    FOR i IN 1..40 LOOP
+        EXECUTE format('ALTER TABLE critmod ADD COLUMN propriete%s text', i);
+    END LOOP;
+END $$;
+
+-- Tables de référence des modèles et des critères ; catégories et niveaux : type 1 à 4
+CREATE TABLE marque (no_marque bigint PRIMARY KEY, libelle text);
+CREATE TABLE sous_famille (no_sous_famille bigint PRIMARY KEY, libelle text);
+CREATE TABLE saison (no_saison bigint PRIMARY KEY, libelle text);
+CREATE TABLE groupe_taxe (no_groupe_taxe bigint PRIMARY KEY, libelle text);
+CREATE TABLE pays (no_pays bigint PRIMARY KEY, libelle text);
+CREATE TABLE categorie (no_categorie bigint PRIMARY KEY, type integer, libelle text);
+CREATE TABLE niveau (no_niveau bigserial PRIMARY KEY, type integer, libelle text);
+CREATE TABLE grille_taille (no_grille_taille bigint PRIMARY KEY, libelle text);
+
+-- Tailles d'une grille, dans leur ordre
+CREATE TABLE libtaille (
+    no_libtaille bigint PRIMARY KEY,
+    no_grille_taille bigint,
+    ordre integer,
+    libelle text
 );
 
 CREATE TABLE collection (
     no_collection bigint PRIMARY KEY,
     date_debut date,
     analysedatedebut date,
-    analysedatefin date
+    analysedatefin date,
+    libelle text
 );
 
 -- Commandes fournisseur ; solde : la commande est close (plus de reliquat attendu)
@@ -413,14 +467,8 @@ CREATE TABLE logprepaimpression (
     datelog timestamp
 );
 
--- Fiche stock : tailles des grilles, monnaies (taux : valeur d'une unité de la monnaie de
--- référence), prix d'achat des articles en monnaie d'achat, réglages de confort de l'interface
-CREATE TABLE libtaille (
-    no_libtaille bigint PRIMARY KEY,
-    no_grille_taille bigint,
-    ordre integer,
-    libelle text
-);
+-- Fiche stock : monnaies (taux : valeur d'une unité de la monnaie de référence), prix
+-- d'achat des articles en monnaie d'achat, réglages de confort de l'interface
 
 CREATE TABLE monnaies (
     no_monnaies text PRIMARY KEY,

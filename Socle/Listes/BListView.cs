@@ -278,6 +278,7 @@ namespace Listes
                         BackColor = i % 2 == 0 ? BackColor_ligne1 : BackColor_ligne2,
                         ForeColor = i % 2 == 0 ? ForeColor_ligne1 : ForeColor_ligne2
                     };
+                    Decorer(vue, ligne, visibles);
                     object reference = Reference(ligne);
                     if (reference != null)
                     {

@@ -26,7 +26,7 @@ namespace Listes
     public partial class BListView
     {
         /// <summary>
-        /// Les styles de cellules de la liste
+        /// Les styles des cellules : une cellule d'Apparence n (n >= 2) prend StyleCase[n - 2]
         /// </summary>
         public List<BStyle> StyleCase { get; } = new List<BStyle>();
     }

@@ -31,7 +31,16 @@ namespace RepCommon
         /// <summary>
         /// Prix H.T. sans symbole
         /// </summary>
-        NumQBoolPrixSansSymHT
+        NumQBoolPrixSansSymHT,
+        /// <summary>
+        /// Le libellé d'une valeur choisie par une recherche ({ numéro, libellé })
+        /// </summary>
+        Recherche,
+        Booleen,
+        /// <summary>
+        /// Un texte en majuscules
+        /// </summary>
+        Upper
     }
 
     /// <summary>
@@ -72,6 +81,8 @@ namespace RepCommon
                     return "";
                 case DateTime date when Format == ColumnCasing.Date:
                     return date.ToString("d", culture);
+                case string chaine when Format == ColumnCasing.Upper:
+                    return chaine.ToUpper(culture);
                 case IFormattable nombre when Format == ColumnCasing.Number:
                     return nombre.ToString("#,##0.##", culture);
                 default:
@@ -93,6 +104,15 @@ namespace RepCommon
 
     public static class FormatString
     {
+        /// <summary>
+        /// Un libellé affiché : sans espaces autour, commençant par une majuscule
+        /// </summary>
+        public static string Style(string Texte)
+        {
+            Texte = (Texte ?? "").Trim();
+            return Texte == "" ? "" : char.ToUpper(Texte[0], LoadResources.LoadPack.CurrentCulture) + Texte.Substring(1);
+        }
+
         /// <summary>
         /// Échappe d'une barre oblique inverse les caractères demandés : apostrophes,
         /// guillemets, barres obliques inverses ; les retours à la ligne deviennent \n

@@ -19,7 +19,12 @@ namespace VegaControl.Templates
     {
         Close,
         Delete,
-        Restore_History
+        Restore_History,
+        Valider,
+        Annuler,
+        Creer,
+        Supprimer,
+        SupprimerDisable
     }
 
     /// <summary>
@@ -45,6 +50,20 @@ namespace VegaControl.Templates
                         break;
                     case VButtonTemplateType.Restore_History:
                         Text = "Restaurer";
+                        break;
+                    case VButtonTemplateType.Valider:
+                        Text = "Valider";
+                        break;
+                    case VButtonTemplateType.Annuler:
+                        Text = "Annuler";
+                        break;
+                    case VButtonTemplateType.Creer:
+                        Text = "Créer";
+                        break;
+                    case VButtonTemplateType.Supprimer:
+                    case VButtonTemplateType.SupprimerDisable:
+                        Text = "Supprimer";
+                        Enabled = value == VButtonTemplateType.Supprimer;
                         break;
                 }
             }
