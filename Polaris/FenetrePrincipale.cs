@@ -25,6 +25,7 @@ namespace Polaris
                 fiche.Controls.Add(new FicheStock.TabFicheStock { Dock = DockStyle.Fill });
                 fiche.Show(this);
             });
+            ecrans.DropDownItems.Add("Mouvements de stock", null, (sender, e) => new ElneVel.LocalControls.ListeMouvements().Show(this));
             ecrans.DropDownItems.Add("Modification massive des modèles", null, (sender, e) => new FicheStock.Masse.ModificationMassif().Show(this));
             ecrans.DropDownItems.Add("Modèle", null, (sender, e) => new FicheStock.Modele.FicheModele().Show(this));
             menu.Items.Add(ecrans);

@@ -412,10 +412,16 @@ CREATE TABLE droitutilisateur (
     PRIMARY KEY (code_utilisateur, droit)
 );
 
--- Formats d'étiquettes
+-- Formats d'étiquettes : type (RepCommon.TypeEtiquette), taille d'une étiquette (mm),
+-- étiquettes par ligne (colonnes) et par colonne (lignes) d'une planche A4
 CREATE TABLE etiquette (
     no_etiquette text PRIMARY KEY,
-    libelle text
+    libelle text,
+    typeetiquette integer NOT NULL DEFAULT 0,
+    largeur numeric NOT NULL DEFAULT 70,
+    hauteur numeric NOT NULL DEFAULT 36,
+    colonnes integer NOT NULL DEFAULT 3,
+    lignes integer NOT NULL DEFAULT 8
 );
 
 -- Mouvements entre magasins : entête, magasin, ligne

@@ -33,8 +33,11 @@ namespace FicheStock
 
         private readonly ComboBox _Modeles = new ComboBox { DropDownStyle = ComboBoxStyle.DropDownList, Dock = DockStyle.Left, Width = 260 };
         private readonly List<long> _NoModeles = new List<long>();
-        private readonly TabControl _Onglets = new TabControl { Dock = DockStyle.Fill };
+        private readonly TabControl _Onglets = new TabControl { Dock = DockStyle.Fill, Name = "onglets" };
         private readonly List<TabForm> _TabForms = new List<TabForm>();
+        private readonly Etiquette.EditEtiquette _Etiquettes = new Etiquette.EditEtiquette();
+        private readonly ComboBox _Articles = new ComboBox { DropDownStyle = ComboBoxStyle.DropDownList, Dock = DockStyle.Top, Name = "articles" };
+        private readonly List<long> _NoArticles = new List<long>();
 
         /// <summary>
         /// Levé quand la fiche montre un autre modèle
@@ -63,6 +66,11 @@ namespace FicheStock
             choix.Controls.AddRange(new Control[] { vModeleSuivie, CurrentMagasin, _Modeles });
             Controls.AddRange(new Control[] { _Onglets, BrowseCritmod, choix });
             AjouterOnglet(new Detail());
+            TabPage etiquettes = new TabPage("Étiquettes");
+            _Etiquettes.Dock = DockStyle.Fill;
+            etiquettes.Controls.AddRange(new Control[] { _Etiquettes, _Articles });
+            _Onglets.TabPages.Add(etiquettes);
+            _Articles.SelectedIndexChanged += (sender, e) => _Etiquettes.ChangeToModele(_NoArticles[_Articles.SelectedIndex].ToString(CultureInfo.InvariantCulture));
 
             _Modeles.SelectedIndexChanged += (sender, e) =>
             {
@@ -93,6 +101,7 @@ namespace FicheStock
         {
             base.OnLoad(e);
             FindForm().FormClosed += (sender, fermeture) => _TabForms.ForEach(onglet => onglet.Fermer());
+            _Etiquettes.Init(FindForm());
             new ContexteMetier(SGBDM.ListeConnexions.ChaineDeConnexion).SQLReader("SELECT no_modele, libelle FROM modele ORDER BY libelle, no_modele", r =>
             {
                 _NoModeles.Add(r.DataReader.GetInt64(0));
@@ -121,6 +130,23 @@ namespace FicheStock
                 return;
             foreach (TabForm onglet in _TabForms)
                 onglet.ContextControlChanged(this, !(onglet.Parent is TabPage page) || page == _Onglets.SelectedTab);
+            ListerArticles();
+        }
+
+        /// <summary>
+        /// Les articles (tailles) du critère choisi, dans le magasin choisi (ou tous), pour l'onglet Étiquettes
+        /// </summary>
+        private void ListerArticles()
+        {
+            _Articles.Items.Clear();
+            _NoArticles.Clear();
+            new ContexteMetier(SGBDM.ListeConnexions.ChaineDeConnexion).SQLReader(string.Format(
+                "SELECT a.no_article, coalesce(lt.libelle, '') || ' - ' || a.no_magasin FROM article AS a LEFT JOIN libtaille AS lt USING (no_libtaille) WHERE a.no_critmod = {0}{1} ORDER BY lt.ordre, a.no_magasin",
+                GetNoCritmods()[0], CurrentMagasin.Checked ? "" : " AND a.no_magasin = '" + CurrentMagasin.Choix.Replace("'", "''") + "'"), r =>
+                {
+                    _NoArticles.Add(r.DataReader.GetInt64(0));
+                    _Articles.Items.Add(r.DataReader.GetString(1));
+                });
         }
     }
 }

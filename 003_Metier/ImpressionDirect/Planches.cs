@@ -38,6 +38,11 @@ namespace ImpressionDirect
             ForcedQty = Params.GetString("ParamsEtqQuantite");
             Vitrine = Params.GetBool("ParamsEtqVitrine");
         }
+
+        public ParamsEtiqEdit Copie()
+        {
+            return (ParamsEtiqEdit)MemberwiseClone();
+        }
     }
 }
 
@@ -99,28 +104,48 @@ namespace ImpressionDirect.PlanchesEtiquettes
         }
 
         /// <summary>
+        /// Par type de mouvement : ses lignes, données ou de ses bons ({0} lignes, {1} bons), et la
+        /// quantité de chaque article de lignes données ({0})
+        /// </summary>
+        private static readonly Dictionary<MetierMvt.TypeRealMvt, string[]> Requetes = new Dictionary<MetierMvt.TypeRealMvt, string[]>
+        {
+            { MetierMvt.TypeRealMvt.ReceptionFournisseur, new[] { "SELECT no_ligmvt FROM ligmvt WHERE no_ligmvt::text IN ({0}) OR no_entmvt::text IN ({1})",
+                "SELECT no_article, sum(qt_liv) FROM detmvt WHERE no_ligmvt::text IN ({0})" } },
+            { MetierMvt.TypeRealMvt.mouvEntree, new[] { "SELECT l.no_mvtlig FROM mvtlig AS l JOIN mvtmagasin AS m USING (no_mvtmagasin) WHERE l.no_mvtlig::text IN ({0}) OR m.no_mvtent::text IN ({1})",
+                "SELECT no_article, sum(qt_mvt) FROM mvtdet WHERE no_mvtlig::text IN ({0})" } },
+            { MetierMvt.TypeRealMvt.Vente, new[] { "SELECT no_ligvte FROM ligvte WHERE no_ligvte::text IN ({0}) OR no_entvte::text IN ({1})",
+                "SELECT no_article, sum(qt_vte) FROM detvte WHERE no_ligvte::text IN ({0})" } }
+        };
+
+        private static string Liste(IEnumerable<string> Nos)
+        {
+            return Nos != null && Nos.Any() ? StringSQL.GenerationIN(Nos) : "NULL";
+        }
+
+        private static string[] Requete(MetierMvt.TypeRealMvt TypeMvt)
+        {
+            if (!Requetes.TryGetValue(TypeMvt, out string[] requetes))
+                throw new NotSupportedException("Les lignes de commande fournisseur n'ont pas d'articles : pas d'étiquettes à éditer");
+            return requetes;
+        }
+
+        /// <summary>
+        /// Les lignes données, et celles des mouvements donnés
+        /// </summary>
+        public static string[] ObtainLignes(ContexteMetier Contexte, MetierMvt.TypeRealMvt TypeMvt, string[] NoBons, IEnumerable<string> NoLigBons)
+        {
+            List<string> lignes = new List<string>();
+            Contexte.SQLReader(string.Format(Requete(TypeMvt)[0], Liste(NoLigBons), Liste(NoBons)) + " ORDER BY 1", r => lignes.Add(Convert.ToString(r.DataReader.GetValue(0))));
+            return lignes.ToArray();
+        }
+
+        /// <summary>
         /// Les articles des lignes de mouvements données, ou de tous les mouvements donnés, et leur quantité
         /// </summary>
         private static List<KeyValuePair<long, int>> Quantites(ContexteMetier Contexte, MetierMvt.TypeRealMvt TypeMvt, string[] NoBons, IEnumerable<string> NoLigBons)
         {
-            string requete;
-            switch (TypeMvt)
-            {
-                case MetierMvt.TypeRealMvt.ReceptionFournisseur:
-                    requete = "SELECT d.no_article, sum(d.qt_liv) FROM detmvt AS d JOIN ligmvt AS l USING (no_ligmvt) WHERE l.no_ligmvt::text IN ({0}) OR l.no_entmvt::text IN ({1})";
-                    break;
-                case MetierMvt.TypeRealMvt.mouvEntree:
-                    requete = "SELECT d.no_article, sum(d.qt_mvt) FROM mvtdet AS d JOIN mvtlig AS l USING (no_mvtlig) JOIN mvtmagasin AS m USING (no_mvtmagasin) WHERE l.no_mvtlig::text IN ({0}) OR m.no_mvtent::text IN ({1})";
-                    break;
-                case MetierMvt.TypeRealMvt.Vente:
-                    requete = "SELECT d.no_article, sum(d.qt_vte) FROM detvte AS d JOIN ligvte AS l USING (no_ligvte) WHERE l.no_ligvte::text IN ({0}) OR l.no_entvte::text IN ({1})";
-                    break;
-                default:
-                    throw new NotSupportedException("Les lignes de commande fournisseur n'ont pas d'articles : pas d'étiquettes à éditer");
-            }
-            Func<IEnumerable<string>, string> liste = nos => nos != null && nos.Any() ? StringSQL.GenerationIN(nos) : "NULL";
             List<KeyValuePair<long, int>> quantites = new List<KeyValuePair<long, int>>();
-            Contexte.SQLReader(string.Format(requete, liste(NoLigBons), liste(NoBons)) + " GROUP BY d.no_article ORDER BY d.no_article",
+            Contexte.SQLReader(string.Format(Requete(TypeMvt)[1], Liste(ObtainLignes(Contexte, TypeMvt, NoBons, NoLigBons))) + " GROUP BY no_article ORDER BY no_article",
                 r => quantites.Add(new KeyValuePair<long, int>(r.DataReader.GetInt64(0), Convert.ToInt32(r.DataReader.GetValue(1)))));
             return quantites;
         }

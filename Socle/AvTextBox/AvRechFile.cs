@@ -52,6 +52,7 @@ namespace AvTextBox
         private readonly TextBox _Texte = new TextBox { Dock = DockStyle.Fill, Name = "texte" };
         private readonly Button _Liste = new Button { Text = "...", Dock = DockStyle.Right, Width = 24, Name = "liste" };
         private string _Choix;
+        private string _Condition = "";
         private VCtrlHotSpot _Bulle;
 
         public table TableToUse { get; set; }
@@ -94,6 +95,19 @@ namespace AvTextBox
                 CheckMustExist();
                 return _Choix ?? "";
             }
+            set
+            {
+                _Texte.Text = string.IsNullOrEmpty(value) ? "" : Lignes("no_{0}::text = '" + value.Replace("'", "''") + "'").Select(l => l[1]).DefaultIfEmpty(value).First();
+                _Choix = string.IsNullOrEmpty(value) ? null : value;
+            }
+        }
+
+        /// <summary>
+        /// Une condition SQL de plus sur les lignes proposées (« AND ... »)
+        /// </summary>
+        public void SetSQLAddCondition(string Condition)
+        {
+            _Condition = Condition;
         }
 
         /// <summary>
@@ -138,8 +152,8 @@ namespace AvTextBox
         {
             string source = Source(out string type);
             List<string[]> lignes = new List<string[]>();
-            new ContexteMetier(SGBDM.ListeConnexions.ChaineDeConnexion).SQLReader(string.Format("SELECT no_{0}::text, coalesce(libelle, '') FROM {0} WHERE {1}{2} ORDER BY 2",
-                source, string.Format(Condition, source), type == null ? "" : " AND type = " + type), r => lignes.Add(new[] { r.DataReader.GetString(0), r.DataReader.GetString(1) }));
+            new ContexteMetier(SGBDM.ListeConnexions.ChaineDeConnexion).SQLReader(string.Format("SELECT no_{0}::text, coalesce(libelle, '') FROM {0} WHERE {1}{2} {3} ORDER BY 2",
+                source, string.Format(Condition, source), type == null ? "" : " AND type = " + type, _Condition), r => lignes.Add(new[] { r.DataReader.GetString(0), r.DataReader.GetString(1) }));
             return lignes;
         }
 

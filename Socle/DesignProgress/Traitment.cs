@@ -112,6 +112,24 @@ namespace DesignProgress
                 throw new OperationCanceledException("Traitement annulé");
         }
 
+        /// <summary>
+        /// Ajoute le travail (TraitmentProc)
+        /// </summary>
+        public Traitment OnDo(PTraitmentProc Travail)
+        {
+            TraitmentProc += Travail;
+            return this;
+        }
+
+        /// <summary>
+        /// Ajoute la fin (TraitmentComplete)
+        /// </summary>
+        public Traitment OnEnd(PTraitmentComplete Fin)
+        {
+            TraitmentComplete += Fin;
+            return this;
+        }
+
         public void BeginExecute(Form owner, object ContextDatas = null)
         {
             this.ContextDatas = ContextDatas;

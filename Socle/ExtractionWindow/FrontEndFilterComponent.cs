@@ -34,6 +34,7 @@ namespace ExtractionWindow
     public class FrontEndFilterComponent : FilterComponent
     {
         private string _From = "";
+        private readonly HashSet<string> _Impossibles = new HashSet<string>(System.StringComparer.OrdinalIgnoreCase);
 
         public QuarantineState IncludeQuarantineDatas { get; set; }
         public string Name_OwnedFilter { get; set; }
@@ -55,6 +56,14 @@ namespace ExtractionWindow
         }
 
         /// <summary>
+        /// Les colonnes que le filtre ne propose pas
+        /// </summary>
+        public void AddImpossibleExtraction(string[] Colonnes)
+        {
+            _Impossibles.UnionWith(Colonnes);
+        }
+
+        /// <summary>
         /// Les colonnes des tables de la requête, en alias.colonne
         /// </summary>
         public List<string> Champs()
@@ -63,7 +72,11 @@ namespace ExtractionWindow
             ContexteMetier contexte = new ContexteMetier(SGBDM.ListeConnexions.ChaineDeConnexion);
             foreach (Match table in Regex.Matches(_From, @"(\w+)\s+AS\s+(\w+)", RegexOptions.IgnoreCase))
                 contexte.SQLReader(string.Format("SELECT column_name FROM information_schema.columns WHERE table_schema = current_schema() AND table_name = '{0}' ORDER BY ordinal_position",
-                    table.Groups[1].Value.ToLowerInvariant()), r => champs.Add(table.Groups[2].Value + "." + r.DataReader.GetString(0)));
+                    table.Groups[1].Value.ToLowerInvariant()), r =>
+                    {
+                        if (!_Impossibles.Contains(r.DataReader.GetString(0)))
+                            champs.Add(table.Groups[2].Value + "." + r.DataReader.GetString(0));
+                    });
             return champs;
         }
 

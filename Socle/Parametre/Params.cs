@@ -82,6 +82,11 @@ namespace Parametre
             return valeur == "1" || valeur.Equals("true", StringComparison.OrdinalIgnoreCase);
         }
 
+        public long GetInt64(string Cle)
+        {
+            return long.TryParse(GetString(Cle), NumberStyles.Integer, CultureInfo.InvariantCulture, out long valeur) ? valeur : 0;
+        }
+
         public int GetInt32(string Cle)
         {
             return int.TryParse(GetString(Cle), NumberStyles.Integer, CultureInfo.InvariantCulture, out int valeur) ? valeur : 0;

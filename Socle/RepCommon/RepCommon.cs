@@ -44,6 +44,14 @@ namespace RepCommon
     }
 
     /// <summary>
+    /// Le type d'un format d'étiquette (etiquette.typeetiquette)
+    /// </summary>
+    public enum TypeEtiquette
+    {
+        Produit = 0
+    }
+
+    /// <summary>
     /// Une ligne en quarantaine est retirée des listes sans être effacée
     /// </summary>
     public enum TypeQuarantaine

@@ -30,6 +30,15 @@ namespace RepGestionSQL
         }
 
         /// <summary>
+        /// Ajoute un lecteur du résultat (DatasTraitment)
+        /// </summary>
+        public SQLDirectReader OnData(SQLDataTraitment Lecteur)
+        {
+            DatasTraitment += Lecteur;
+            return this;
+        }
+
+        /// <summary>
         /// Exécute la requête tout de suite et la donne à DatasTraitment
         /// </summary>
         public void Execute(Traitment Source)

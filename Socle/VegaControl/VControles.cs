@@ -25,6 +25,25 @@ namespace VegaControl
 
     public class VUserControl : UserControl
     {
+        /// <summary>
+        /// Ferme la boîte à outils de la fenêtre où se trouve le contrôle
+        /// </summary>
+        protected void CloseToolbox()
+        {
+            (FindForm() as AvForm.VForm)?.CloseIntegratedToolbox(this);
+        }
+    }
+
+    public class VRadioButton : RadioButton
+    {
+    }
+
+    public class VNumericUpDown : NumericUpDown
+    {
+        public long ValueInt
+        {
+            get { return (long)Value; }
+        }
     }
 
     public class VTabControl : TabControl

@@ -11,6 +11,7 @@ namespace logger
         public const int _Erreur_Impossible_Port_Deja_Utilise = 16777275;
         public const int _Document_Introuvable = 16777301;
         public const int _Saisie_Obligatoire = 150994945;
+        public const int _Format_Etiquette_Obligatoire = 0x020000A2;
         public const int _Valeur_Inconnue = 150994946;
         public const int _Filtre_Sans_Modele = 150995091;
         public const int _Grilles_Taille_Differentes = 150995089;
@@ -23,6 +24,7 @@ namespace logger
             { _Erreur_Impossible_Port_Deja_Utilise, "Impossible d'ouvrir le port : il est absent ou déjà utilisé" },
             { _Document_Introuvable, "{0} {1} introuvable" },
             { _Saisie_Obligatoire, "Cette information est obligatoire" },
+            { _Format_Etiquette_Obligatoire, "Choisissez un format d'étiquette" },
             { _Valeur_Inconnue, "Cette valeur n'existe pas : choisissez-la dans la liste" },
             { _Filtre_Sans_Modele, "Le filtre ne sélectionne aucun modèle" },
             { _Grilles_Taille_Differentes, "Les modèles du filtre n'ont pas tous la même grille de tailles" },

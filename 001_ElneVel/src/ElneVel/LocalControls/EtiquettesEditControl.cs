@@ -229,7 +229,7 @@ namespace ElneVel.LocalControls
 							});
 						FormSelPort.ShowDialog((FindForm() as VForm));
 					}
-					if(currentPort.TypeDePort == TypeDePort.none)
+					if(currentPort.TypeDePort == TypeDePort.Aucun)
 					{
 						MessageBox.Show(this._FormParent, LoadPack.Translate("Aucun port d'imprimante de paramétré"), LoadPack.Translate("Erreur de paramétrage"), MessageBoxButtons.OK, MessageBoxIcon.Warning);
 						return;
@@ -561,7 +561,7 @@ namespace ElneVel.LocalControls
 			this.avRechFileEtqOverride.Name = "avRechFileEtqOverride";
 			this.avRechFileEtqOverride.Size = new System.Drawing.Size(271, 23);
 			this.avRechFileEtqOverride.TabIndex = 6;
-			this.avRechFileEtqOverride.TableToUse = AvTextBox.AvRechFile.table.Etiquettes;
+			this.avRechFileEtqOverride.TableToUse = AvTextBox.AvRechFile.table.RC_ETIQUETTE;
 			// 
 			// avRechFileTypeEtiToPrint
 			// 
@@ -575,7 +575,7 @@ namespace ElneVel.LocalControls
 			this.avRechFileTypeEtiToPrint.Name = "avRechFileTypeEtiToPrint";
 			this.avRechFileTypeEtiToPrint.Size = new System.Drawing.Size(271, 23);
 			this.avRechFileTypeEtiToPrint.TabIndex = 5;
-			this.avRechFileTypeEtiToPrint.TableToUse = AvTextBox.AvRechFile.table.Etiquettes;
+			this.avRechFileTypeEtiToPrint.TableToUse = AvTextBox.AvRechFile.table.RC_ETIQUETTE;
 			// 
 			// vCheckBoxOverrideEtqFormat
 			// 

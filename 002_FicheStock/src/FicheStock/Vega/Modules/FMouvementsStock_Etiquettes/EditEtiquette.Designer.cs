@@ -43,7 +43,7 @@ namespace FicheStock.Etiquette
 			this.avRechFileEtq.Name = "avRechFileEtq";
 			this.avRechFileEtq.Size = new System.Drawing.Size(240, 21);
 			this.avRechFileEtq.TabIndex = 1;
-			this.avRechFileEtq.TableToUse = AvTextBox.AvRechFile.table.Etiquette;
+			this.avRechFileEtq.TableToUse = AvTextBox.AvRechFile.table.RC_ETIQUETTE;
 			// 
 			// vNumericUpDown1
 			// 

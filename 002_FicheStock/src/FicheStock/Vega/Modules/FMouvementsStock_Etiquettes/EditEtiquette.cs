@@ -85,7 +85,7 @@ namespace FicheStock.Etiquette
 							var option = new OptionBons();
 
 							option.Ligne = new List<string>(new string[] { _No_Article });
-							option.Mode = OptionBons.Modes.Etiquette;
+							option.Mode = OptionBons.Modes.Article;
 							option.Qte = (int)vNumericUpDown1.ValueInt;
                             option.No_Etiquette = no_etiquette_default;
                             option.PrintToEtqNo = avRechFileEtq.Choix; 
@@ -114,7 +114,7 @@ namespace FicheStock.Etiquette
 						var option = new OptionBons();
 
 						option.Ligne = new List<string>(new string[] { _No_Article });
-						option.Mode = OptionBons.Modes.Etiquette;
+						option.Mode = OptionBons.Modes.Article;
 						option.Qte = (int)vNumericUpDown1.ValueInt;
                         option.No_Etiquette = no_etiquette_default;
                         option.PrintToEtqNo = avRechFileEtq.Choix; 
