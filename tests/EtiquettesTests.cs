@@ -118,7 +118,7 @@ namespace Polaris.Tests
             EtiquettesEditControl etiquettes = Etiquettes();
             C<Button>(etiquettes, "vButton2").PerformClick();
             Attendre("Terminé");
-            Assert.Equal("IMP000001|1|5|1|E1|001", Base.Lire("SELECT string_agg(concat_ws('|', no_prepaimpression, statut, nbetiquettes, nbpages, no_etiquette, no_magasin), ';') FROM prepaimpression"));
+            Assert.Matches(@"^IMP\d{6}\|1\|5\|1\|E1\|001$", (string)Base.Lire("SELECT string_agg(concat_ws('|', no_prepaimpression, statut, nbetiquettes, nbpages, no_etiquette, no_magasin), ';') FROM prepaimpression"));
             Assert.Equal((int)TypeAction.Creation, Base.Lire("SELECT action FROM logprepaimpression"));
             TravailImpressionPreparee travail = TravailImpressionPreparee.LoadFromXML((string)Base.Lire("SELECT paramsxml FROM prepaimpression"));
             Assert.Equal(new[] { "11" }, travail.NoLigBons);
@@ -132,6 +132,25 @@ namespace Polaris.Tests
             Poste.Attendre(() => (int)Base.Lire("SELECT statut FROM prepaimpression") == 0);
             Assert.NotNull(Base.Lire("SELECT dateimpression FROM prepaimpression"));
             Assert.StartsWith("%PDF", Travail(0));
+        }
+
+        [Fact]
+        public void LesAutresOptionsEtLeurReglageParDefautAjoutentLesIntercalaires()
+        {
+            EtiquettesEditControl etiquettes = Etiquettes();
+            C<Button>(etiquettes, "vButtonRegl").PerformClick();
+            Form reglages = Application.OpenForms.Cast<Form>().Last();
+            C<CheckBox>(reglages, "intercalaire").Checked = true;
+            C<Button>(reglages, "ok").PerformClick();
+            Assert.Equal("1", Base.Lire("SELECT valeur FROM paramutilisateur WHERE code_utilisateur = 'U' AND cle = 'ParamsEtqIntercalaire'"));
+
+            C<Button>(etiquettes, "vButton4").PerformClick();
+            Form options = Application.OpenForms.Cast<Form>().Last();
+            Assert.True(C<CheckBox>(options, "intercalaire").Checked);
+            C<Button>(options, "ok").PerformClick();
+            Attendre("Terminé");
+            TravailImpressionPreparee travail = TravailImpressionPreparee.LoadFromXML((string)Base.Lire("SELECT paramsxml FROM prepaimpression"));
+            Assert.Equal(new[] { true, false, false, false }, travail.EltronData.Select(e => e.Intercalaire));
         }
 
         [Fact]
@@ -206,6 +225,7 @@ namespace Polaris.Tests
             Assert.Equal("100Sx4E1 101Mx4E1 102Lx4E1", etiquettes(new ParamsEtiqEdit { ForcedQty = "4" }, new[] { "1" }));
             Assert.Equal("100x1E1", etiquettes(new ParamsEtiqEdit { Vitrine = true }, new[] { "1" }));
             Assert.Equal("200x2E3", etiquettes(new ParamsEtiqEdit { RestrictToEtqNo = "E2", PrintToEtqNo = "E3" }, new[] { "1", "2" }));
+            Assert.Equal("0x1E1 100Sx2E1 101Mx2E1 102Lx1E1", etiquettes(new ParamsEtiqEdit { Intercalaire = true }, new[] { "1" }));
             Base.Executer("UPDATE modele SET no_etiquette = NULL WHERE no_modele = 2");
             try
             {

@@ -92,6 +92,11 @@ namespace EditionsSpec.TravailPrepare
         public string No_Etiquette = "";
 
         /// <summary>
+        /// Une étiquette qui sépare les modèles : le modèle seul
+        /// </summary>
+        public bool Intercalaire;
+
+        /// <summary>
         /// Les étiquettes des articles, dans l'ordre donné, avec leur nombre ; un article inconnu n'en a pas
         /// </summary>
         public static List<InfoEtiquetteEltron> Charger(ContexteMetier Contexte, IEnumerable<KeyValuePair<long, int>> Quantites)

@@ -14,8 +14,9 @@ namespace ImpressionDirect
     /// <summary>
     /// Les options d'une édition d'étiquettes : ne garder que les modèles d'un format
     /// (RestrictToEtqNo), tout imprimer dans un autre format (PrintToEtqNo), forcer le nombre
-    /// d'étiquettes par article (ForcedQty), ou une étiquette vitrine par critère (Vitrine).
-    /// Vide : l'option n'est pas prise.
+    /// d'étiquettes par article (ForcedQty), ou une étiquette vitrine par critère (Vitrine) ;
+    /// une étiquette intercalaire avant celles de chaque modèle (Intercalaire). Vide : l'option
+    /// n'est pas prise.
     /// </summary>
     public class ParamsEtiqEdit
     {
@@ -23,20 +24,18 @@ namespace ImpressionDirect
         public string PrintToEtqNo = "";
         public string ForcedQty = "";
         public bool Vitrine;
+        public bool Intercalaire;
 
         public ParamsEtiqEdit()
         {
         }
 
         /// <summary>
-        /// Les options par défaut de l'utilisateur
+        /// Les options par défaut de l'utilisateur (les autres viennent de la boîte à outils)
         /// </summary>
         public ParamsEtiqEdit(IParamsValues Params)
         {
-            RestrictToEtqNo = Params.GetString("ParamsEtqRestreindre");
-            PrintToEtqNo = Params.GetString("ParamsEtqFormat");
-            ForcedQty = Params.GetString("ParamsEtqQuantite");
-            Vitrine = Params.GetBool("ParamsEtqVitrine");
+            Intercalaire = Params.GetBool("ParamsEtqIntercalaire");
         }
 
         public ParamsEtiqEdit Copie()
@@ -100,6 +99,11 @@ namespace ImpressionDirect.PlanchesEtiquettes
             List<InfoEtiquetteEltron> resultat = etiquettes.ToList();
             if (!string.IsNullOrEmpty(Args.PrintToEtqNo))
                 resultat.ForEach(e => e.No_Etiquette = Args.PrintToEtqNo);
+            if (Args.Intercalaire)
+                resultat = resultat.GroupBy(e => e.CodeModele).SelectMany(modele => new[] { new InfoEtiquetteEltron
+                {
+                    CodeModele = modele.Key, Libelle = modele.First().Libelle, No_Etiquette = modele.First().No_Etiquette, Quantite = 1, Intercalaire = true
+                } }.Concat(modele)).ToList();
             return resultat;
         }
 

@@ -11,7 +11,8 @@ namespace Port.Documents
     /// Les étiquettes d'articles sur l'imprimante Eltron : Print(ctx, OptionBons) : celles déjà
     /// calculées d'une préparation, celles d'un article (Qte fois), ou celles des lignes de
     /// mouvements (Qte fois chacune si Qte est donnée) ; par étiquette, le modèle, la
-    /// déclinaison et la taille, le prix et le code barre de l'article
+    /// déclinaison et la taille, le prix et le code barre de l'article ; le modèle seul sur
+    /// une étiquette intercalaire
     /// </summary>
     public class EtiquettesBons : DocumentEtiquette
     {
@@ -26,6 +27,11 @@ namespace Port.Documents
             {
                 Nouvelle();
                 TexteEtiquette(20, 10, 3, (etiquette.CodeModele + " " + etiquette.Libelle).Trim());
+                if (etiquette.Intercalaire)
+                {
+                    Imprimer(1);
+                    continue;
+                }
                 TexteEtiquette(20, 45, 2, (etiquette.Critere + " " + etiquette.Taille).Trim());
                 TexteEtiquette(20, 75, 4, Periode.Montant(etiquette.Prix));
                 CodeBarre(20, 115, etiquette.NoArticle.ToString());

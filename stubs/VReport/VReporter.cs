@@ -85,7 +85,7 @@ namespace LienSGBDM.Impressions
                         (float)(5 + place / Planche.Format.Colonnes * Planche.Format.Hauteur) * PixelsParMm,
                         (float)Planche.Format.Largeur * PixelsParMm, (float)Planche.Format.Hauteur * PixelsParMm);
                     graphique.DrawRectangle(Pens.Gray, cadre.X, cadre.Y, cadre.Width, cadre.Height);
-                    string[] lignes =
+                    string[] lignes = etiquette.Intercalaire ? new[] { (etiquette.CodeModele + " " + etiquette.Libelle).Trim() } : new[]
                     {
                         (etiquette.CodeModele + " " + etiquette.Libelle).Trim(), (etiquette.Critere + " " + etiquette.Taille).Trim(),
                         etiquette.Prix.ToString("C", Culture), "|||| " + etiquette.NoArticle + " ||||"
