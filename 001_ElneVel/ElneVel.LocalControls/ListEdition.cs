@@ -13,7 +13,6 @@ using LienSGBDM.Impressions;
 using LoadResources;
 using norteRo.Metier.Mouvement;
 using Port;
-using RepClient;
 using RepCommon.Constantes;
 using RepGestionBase.Replication;
 
@@ -156,9 +155,7 @@ namespace ElneVel.LocalControls
                 }));
                 prepas.Add(new ParamsImpression(no, TypeImpression.Etiquettes, xml, format.Libelle, pages + etiquettes, pages, "", ""));
             }
-            RepMessage reponse = Contexte.SendToReplicateur(instructions, RepPriorities.UTILISATEUR, JobTypes.ImpressionsPreparees);
-            if (reponse.AnswerCode != Answers.ReplicationQueueReceived)
-                throw new RepException(reponse);
+            Contexte.Envoyer(instructions, RepPriorities.UTILISATEUR, JobTypes.ImpressionsPreparees);
             ManagePrepaImpression.Log(Contexte.ProgressTraitment, TypeAction.Creation, prepas, SGBDM.ListeConnexions.BaseSchema);
         }
     }

@@ -4,7 +4,6 @@ using System.Linq;
 using DesignProgress;
 using LienSGBDM;
 using Parametre;
-using RepClient;
 using RepCommon.Constantes;
 using RepGestionBase.Replication;
 using TemplateObjet.API;
@@ -64,9 +63,7 @@ namespace ElneVel.PreparationImpression
                 new Field("typeimpression", (int)p.typeImpression), new Field("libelle", p.Libelle), new Field("nbpages", p.NbPages),
                 new Field("code_utilisateur", CurrentUser.Params.Code_Utilisateur), new Field("base", BaseSchema), new Field("datelog", DateTime.Now)
             })));
-            RepMessage reponse = SGBDM.SendToReplicateur(Source, traces);
-            if (reponse.AnswerCode != Answers.ReplicationQueueReceived)
-                throw new RepException(reponse);
+            new ContexteFrontEnd(Source).Envoyer(traces, RepPriorities.UTILISATEUR);
         }
     }
 }

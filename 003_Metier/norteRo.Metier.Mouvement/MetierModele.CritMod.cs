@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
-using RepClient;
 using RepCommon;
 using RepGestionBase;
 using RepGestionBase.Replication;
@@ -211,9 +210,7 @@ namespace norteRo.Metier.Mouvement
             }
             if (instructions.Count == 0)
                 return;
-            RepMessage reponse = Contexte.SendToReplicateur(instructions, RepPriorities);
-            if (reponse.AnswerCode != Answers.ReplicationQueueReceived)
-                throw new RepException(reponse);
+            Contexte.Envoyer(instructions, RepPriorities);
         }
     }
 }

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
 using logger;
-using RepClient;
 using RepCommon.Constantes;
 using RepGestionBase;
 using RepGestionBase.Replication;
@@ -170,9 +169,7 @@ namespace norteRo.Metier.Mouvement
                     no.ToString(CultureInfo.InvariantCulture)));
             if (ListInsPlus != null)
                 instructions.AddRange(ListInsPlus);
-            RepMessage reponse = ContexteMetier.SendToReplicateur(instructions, RepPriorities.UTILISATEUR);
-            if (reponse.AnswerCode != Answers.ReplicationQueueReceived)
-                throw new RepException(reponse);
+            ContexteMetier.Envoyer(instructions, RepPriorities.UTILISATEUR);
 
             foreach (MetierMvt mvt in DicMetierMvt.Values)
             {

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
-using RepClient;
 using RepCommon.Constantes;
 using RepGestionBase;
 using RepGestionBase.Replication;
@@ -70,9 +69,7 @@ namespace piu_Ventes
         {
             Instructions lot = new Instructions();
             lot.AddRange(Ecritures);
-            RepMessage reponse = ContexteMetier.SendToReplicateur(lot, RepPriorities.High);
-            if (reponse.AnswerCode != Answers.ReplicationQueueReceived)
-                throw new RepException(reponse);
+            ContexteMetier.Envoyer(lot, RepPriorities.High);
         }
     }
 }

@@ -5,7 +5,6 @@ using System.Windows.Forms;
 using AvForm;
 using LienSGBDM;
 using logger;
-using RepClient;
 using RepCommon.Constantes;
 using RepGestionBase;
 using RepGestionBase.Replication;
@@ -192,9 +191,7 @@ namespace AvTextBox
             List<Field> champs = new List<Field> { new Field("no_" + source, no), new Field("libelle", Libelle) };
             if (type != null)
                 champs.Add(new Field("type", type));
-            RepMessage reponse = contexte.SendToReplicateur(new InstructionInsert(source, champs.ToArray()), RepPriorities.UTILISATEUR);
-            if (reponse.AnswerCode != Answers.ReplicationQueueReceived)
-                throw new RepException(reponse);
+            contexte.Envoyer(new InstructionInsert(source, champs.ToArray()), RepPriorities.UTILISATEUR);
             return no;
         }
 

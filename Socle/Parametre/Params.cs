@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
-using RepClient;
 using RepCommon.Constantes;
 using RepGestionBase;
 using RepGestionBase.Replication;
@@ -48,9 +47,7 @@ namespace Parametre
             }
             if (manquants.Count == 0)
                 return;
-            RepMessage reponse = ContexteMetier.SendToReplicateur(manquants, RepPriorities.UTILISATEUR);
-            if (reponse.AnswerCode != Answers.ReplicationQueueReceived)
-                throw new RepException(reponse);
+            ContexteMetier.Envoyer(manquants, RepPriorities.UTILISATEUR);
         }
 
         public LocalComportement LocalComportement { get; }
@@ -65,9 +62,7 @@ namespace Parametre
             Instruction instruction = _Valeurs.ContainsKey(Cle)
                 ? new InstructionUpdate("paramutilisateur", new[] { new Field("valeur", Valeur) }, Code_Utilisateur + "/" + Cle)
                 : (Instruction)new InstructionInsert("paramutilisateur", new[] { new Field("code_utilisateur", Code_Utilisateur), new Field("cle", Cle), new Field("valeur", Valeur) });
-            RepMessage reponse = ContexteMetier.SendToReplicateur(instruction, RepPriorities.UTILISATEUR);
-            if (reponse.AnswerCode != Answers.ReplicationQueueReceived)
-                throw new RepException(reponse);
+            ContexteMetier.Envoyer(instruction, RepPriorities.UTILISATEUR);
             _Valeurs[Cle] = Valeur;
         }
 

@@ -78,6 +78,21 @@ namespace RepGestionBase
             return liste;
         }
 
+        /// <summary>
+        /// Envoie au réplicateur ; un refus lève RepException
+        /// </summary>
+        public void Envoyer(Instruction Instruction, RepPriorities Priorite, JobTypes? Job = null)
+        {
+            Envoyer(new Instructions { Instruction }, Priorite, Job);
+        }
+
+        public void Envoyer(Instructions Instructions, RepPriorities Priorite, JobTypes? Job = null)
+        {
+            RepMessage reponse = SendToReplicateur(Instructions, Priorite, Job);
+            if (reponse.AnswerCode != Answers.ReplicationQueueReceived)
+                throw new RepException(reponse);
+        }
+
         public RepMessage SendToReplicateur(Instruction Instruction, RepPriorities Priorite, JobTypes? Job = null)
         {
             return SendToReplicateur(new Instructions { Instruction }, Priorite, Job);

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
 using logger;
-using RepClient;
 using RepCommon.Constantes;
 using RepGestionBase;
 using RepGestionBase.Replication;
@@ -144,9 +143,7 @@ namespace RepMetier
 
             foreach (Instructions lot in TransactionClient ? new[] { instructions } : instructions.Select(i => new Instructions { i }))
             {
-                RepMessage reponse = ContexteMetier.SendToReplicateur(lot, RepPriorities);
-                if (reponse.AnswerCode != Answers.ReplicationQueueReceived)
-                    throw new RepException(reponse);
+                ContexteMetier.Envoyer(lot, RepPriorities);
             }
             foreach (TClassTables table in Tables)
                 foreach (TClassTable ligne in table.Lignes)

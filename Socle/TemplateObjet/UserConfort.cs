@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Globalization;
-using RepClient;
 using RepCommon.Constantes;
 using RepGestionBase;
 using RepGestionBase.Replication;
@@ -45,9 +44,7 @@ namespace TemplateObjet
                 return;
             Instruction instruction = existe ? new InstructionUpdate("confortutilisateur", new[] { new Field("valeur", texte) }, nom)
                 : (Instruction)new InstructionInsert("confortutilisateur", new[] { new Field("no_confortutilisateur", nom), new Field("valeur", texte) });
-            RepMessage reponse = new ContexteMetier(_ChaineDeConnexion).SendToReplicateur(instruction, RepPriorities.UTILISATEUR);
-            if (reponse.AnswerCode != Answers.ReplicationQueueReceived)
-                throw new RepException(reponse);
+            new ContexteMetier(_ChaineDeConnexion).Envoyer(instruction, RepPriorities.UTILISATEUR);
             _Valeurs[nom] = texte;
         }
 

@@ -1,6 +1,5 @@
 using System;
 using System.IO;
-using RepClient;
 using RepCommon.Constantes;
 using RepGestionBase;
 using RepGestionBase.Replication;
@@ -90,12 +89,10 @@ namespace logger
 
         public void AuditFonctionEditeur(FonctionEditeurAuditNF525 Fonction, string Texte)
         {
-            RepMessage reponse = _Contexte.SendToReplicateur(new InstructionInsert("auditnf525", new[] {
+            _Contexte.Envoyer(new InstructionInsert("auditnf525", new[] {
                 new Field("fonction", Fonction.ToString()), new Field("texte", Texte),
                 new Field("code_utilisateur", _Contexte.UserParams?.Code_Utilisateur), new Field("no_magasin", _Contexte.UserParams?.No_Magasin) }),
                 RepPriorities.High);
-            if (reponse.AnswerCode != Answers.ReplicationQueueReceived)
-                throw new RepException(reponse);
         }
     }
 }
