@@ -75,7 +75,7 @@ namespace Exemple
                     port.Open();
                     port.Write(args[3]);
                     port.Close();
-                    Console.WriteLine("{0} : {1} octets écrits", option.ParamToString(), args[3].Length);
+                    Console.WriteLine("{0} : {1} caractères écrits", option.ParamToString(), args[3].Length);
                     return 0;
                 case "port-tester":
                     TOptionPort essai = SerialiseurOption.LoadFromXMLWithError(File.ReadAllText(args[2])).OptionPort;

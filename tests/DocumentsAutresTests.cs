@@ -104,12 +104,15 @@ namespace Polaris.Tests
         {
             Option.PrintEtiquetteClient(Contexte, new OptionClients("70,80,81,90") { Qte = 2, TrieCodePostal = true });
             Option.PrintEtiquetteClient(Contexte, new OptionClients(new FilterComponent { SQLFilter = "ville = 'Lyon'" }, false));
+            Option.PrintEtiquetteClient(Contexte, new OptionClients(new FilterComponent { SQLFilter = "ville = 'Lyon'" }, true));
             Assert.Equal("N\nA20,10,0,3,1,1,N,\"Dupont Marie\"\nA20,45,0,3,1,1,N,\"12 rue de la République\"\nA20,115,0,3,1,1,N,\"69001 LYON\"\nP2\n"
                 + "N\nA20,10,0,3,1,1,N,\"Albert Jean\"\nA20,45,0,3,1,1,N,\"1 quai Ouest\"\nA20,115,0,3,1,1,N,\"69002 LYON\"\nP2\n"
                 + "N\nA20,10,0,3,1,1,N,\"Martin Paul\"\nA20,45,0,3,1,1,N,\"3 rue Neuve\"\nA20,115,0,3,1,1,N,\"75002 PARIS\"\nP2\n", Travail(0));
             string lyon = Travail(1);
             Assert.True(lyon.IndexOf("Albert Jean") < lyon.IndexOf("Dupont Marie"));
             Assert.DoesNotContain("Martin", lyon);
+            string lyonParCodePostal = Travail(2);
+            Assert.True(lyonParCodePostal.IndexOf("Dupont Marie") < lyonParCodePostal.IndexOf("Albert Jean"));
         }
 
         [Fact]

@@ -135,6 +135,22 @@ namespace Polaris.Tests
         }
 
         [Fact]
+        public void ImprimerUnePreparationSurLEltronSansPortLeDit()
+        {
+            EtiquettesEditControl etiquettes = Etiquettes("ParamsEltronBon", "1");
+            C<Button>(etiquettes, "vButton2").PerformClick();
+            Attendre("Terminé");
+            Form prepas = Ecran("Préparations d'impression", "Impressions préparées");
+            Browse.Browse liste = C<Browse.Browse>(prepas, "listeAvecBouton1");
+            Poste.Attendre(() => liste.Items.Count == 1);
+            liste.Selected = 0;
+            Poste.RepondreOK();
+            C<Button>(prepas, "vButtonImprimer").PerformClick();
+            Poste.Attendre(() => Poste.DernierMessage == "Aucun port d'imprimante paramétré");
+            Assert.Equal(1, Base.Lire("SELECT statut FROM prepaimpression"));
+        }
+
+        [Fact]
         public void LesAutresOptionsEtLeurReglageParDefautAjoutentLesIntercalaires()
         {
             EtiquettesEditControl etiquettes = Etiquettes();

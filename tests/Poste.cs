@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
 using Xunit;
@@ -26,10 +27,16 @@ namespace Polaris.Tests
         }
 
         /// <summary>
+        /// Le texte de la dernière boîte de message à laquelle RepondreOK a répondu
+        /// </summary>
+        public static string DernierMessage;
+
+        /// <summary>
         /// Répond OK à la prochaine boîte de message
         /// </summary>
         public static void RepondreOK()
         {
+            DernierMessage = null;
             System.Windows.Forms.Timer minuterie = new System.Windows.Forms.Timer { Interval = 200 };
             minuterie.Tick += (sender, e) =>
             {
@@ -37,6 +44,7 @@ namespace Polaris.Tests
                 if (boite == null)
                     return;
                 minuterie.Dispose();
+                DernierMessage = (string)boite.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(boite);
                 boite.DialogResult = DialogResult.OK;
             };
             minuterie.Start();

@@ -87,7 +87,7 @@ namespace DesignProgress
     /// <summary>
     /// Un travail en tâche de fond avec sa fenêtre d'attente : TraitmentProc tourne sur un
     /// autre fil, puis TraitmentComplete sur celui de la fenêtre (Error vaut null si tout va
-    /// bien) ; une erreur que personne ne traite est affichée.
+    /// bien) ; une erreur que personne ne traite, ou que TraitmentComplete lève, est affichée.
     /// </summary>
     public class Traitment
     {
@@ -156,7 +156,15 @@ namespace DesignProgress
                 attente.Close();
                 Exception erreur = travail.Exception?.InnerException;
                 bool traitee = false;
-                TraitmentComplete?.Invoke(this, erreur, ref traitee);
+                try
+                {
+                    TraitmentComplete?.Invoke(this, erreur, ref traitee);
+                }
+                catch (Exception ex)
+                {
+                    erreur = ex;
+                    traitee = false;
+                }
                 if (erreur != null && !traitee)
                     MessageBox.Show(owner, erreur.Message, "Polaris", MessageBoxButtons.OK, MessageBoxIcon.Error);
             })));

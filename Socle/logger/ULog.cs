@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Windows.Forms;
 using RepCommon.Constantes;
 using RepGestionBase;
 using RepGestionBase.Replication;
@@ -48,9 +49,15 @@ namespace logger
             Ecrire("Avertissement", message, ex);
         }
 
+        /// <summary>
+        /// Journalise l'erreur ; celle de l'utilisateur (UEG_Exception) lui est aussi dite quand le
+        /// programme a une fenêtre ouverte (Exemple.exe n'en a pas : il ne fait que journaliser)
+        /// </summary>
         public void Error(Exception ex)
         {
             Ecrire("Erreur", ex.Message, ex);
+            if (ex is UEG_Exception && Application.OpenForms.Count > 0)
+                MessageBox.Show(ex.Message, "Polaris", MessageBoxButtons.OK, MessageBoxIcon.Error);
         }
 
         public void Error(string message, Exception ex)

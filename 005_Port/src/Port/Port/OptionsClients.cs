@@ -17,6 +17,7 @@ namespace Port
 		public OptionClients(Filters.FilterComponent FilterComponent, bool TrieCodePostal)
 				: this()
 		{
+			this.TrieCodePostal = TrieCodePostal;
 			string swhere = FilterComponent.SQLFilter;
 			System.Text.StringBuilder request = new System.Text.StringBuilder();
 			request.Append("SELECT (array_accum(tmp.no_carte) :: bigint[])[1] ");
