@@ -84,6 +84,12 @@ namespace Polaris.Tests
             Assert.Equal(2, Base.Lire("SELECT nb_impression FROM ligvte WHERE no_ligvte = 11"));
             Assert.Equal("Impression n° 1 : T0000000000011 : Vente|Impression n° 2 : T0000000000011 : Demande du client",
                 Base.Lire("SELECT string_agg(texte, '|' ORDER BY no_auditnf525) FROM auditnf525 WHERE fonction = 'Ticket' AND texte LIKE 'Impression%11 :%'"));
+            // une journée d'un magasin absent de la table magasin : les montants gardent le symbole par défaut
+            Base.Executer(@"INSERT INTO entvte (no_entvte, no_magasin, date_vte) VALUES (1009, '009', '2026-05-01');
+                INSERT INTO ligvte (no_ligvte, no_entvte, heure, pvttc) VALUES (19, 1009, '2026-05-01 09:00', 5);
+                INSERT INTO detvte (no_article, qt_vte, no_ligvte, libelle, pvttc) VALUES (503, 1, 19, 'Chaussettes', 5)");
+            Option.PrintTicket(Contexte, 19L, false, "Vente", "");
+            Assert.Contains("5,00 €", Travail(2));
         }
 
         [Fact]

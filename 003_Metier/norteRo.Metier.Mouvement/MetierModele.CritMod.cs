@@ -81,7 +81,8 @@ namespace norteRo.Metier.Mouvement
         }
 
         /// <summary>
-        /// Les critères du modèle, hors supprimés ; la liste suit les ajouts et suppressions
+        /// Les critères du modèle, ceux déjà en quarantaine compris (la liste ne les laisse ni modifier
+        /// ni supprimer), hors ceux supprimés depuis le chargement ; la liste suit les ajouts et suppressions
         /// </summary>
         public List<CritMod> GetCritMods()
         {

@@ -226,12 +226,12 @@ namespace piu_Ventes
         public DateTime GetEntVteDateVte() { return _EntVte.Val<DateTime>("date_vte"); }
 
         /// <summary>
-        /// Les nombres et montants à la française, dans la monnaie du magasin
+        /// Les nombres et montants à la française, dans la monnaie du magasin (l'euro sans magasin)
         /// </summary>
         public NumberFormatInfo GetNumberFormatInfo()
         {
             NumberFormatInfo format = (NumberFormatInfo)CultureInfo.GetCultureInfo("fr-FR").NumberFormat.Clone();
-            format.CurrencySymbol = _EntVte.Val<string>("symbole_monnaie");
+            format.CurrencySymbol = _EntVte.Val<string>("symbole_monnaie") ?? format.CurrencySymbol;
             return format;
         }
 
