@@ -52,6 +52,11 @@ namespace Polaris.Tests
             Assert.False(Bouton("vButtonReImpression").Enabled);
             Assert.False(Bouton("vButtonDelete").Enabled);
             Assert.False(Bouton("vButtonImprimer").Enabled);
+            // la liste réaffichée garde la ligne courante d'une sélection multiple
+            ListView vue = liste.Controls.OfType<ListView>().First();
+            vue.Items[0].Selected = vue.Items[2].Selected = vue.Items[2].Focused = true;
+            liste.Redessiner();
+            Assert.Equal(2, liste.Selected);
         }
 
         [Fact]

@@ -131,7 +131,7 @@ namespace Browse
                             if (lignes.Count == 0)
                             {
                                 BListViewItem ligne = new BListViewItem { data = new BListViewModule[lecteur.FieldCount] };
-                                for (int i = Columns.Count; i < lecteur.FieldCount; i++)
+                                for (int i = 0; i < lecteur.FieldCount; i++)
                                     ligne.data[i].donnee = lecteur.IsDBNull(i) ? null : lecteur.GetValue(i);
                                 lignes.Add(ligne);
                             }

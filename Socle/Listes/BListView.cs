@@ -279,6 +279,7 @@ namespace Listes
                         ForeColor = i % 2 == 0 ? ForeColor_ligne1 : ForeColor_ligne2
                     };
                     Decorer(vue, ligne, visibles);
+                    Vue.Items.Add(vue);
                     object reference = Reference(ligne);
                     if (reference != null)
                     {
@@ -286,7 +287,6 @@ namespace Listes
                         vue.Selected = selection.Contains(reference);
                         vue.Focused = Equals(reference, courante);
                     }
-                    Vue.Items.Add(vue);
                 }
                 Habiller(visibles);
             }

@@ -38,7 +38,7 @@ namespace logger
         public static string Texte(int Code, object[] Args)
         {
             return _Textes.TryGetValue(Code, out string texte)
-                ? string.Format(texte, Args)
+                ? (Args.Length > 0 ? string.Format(texte, Args) : texte)
                 : string.Format("Erreur {0}{1}", Code, Args.Length > 0 ? " : " + string.Join(", ", Args) : "");
         }
     }
