@@ -107,6 +107,7 @@ namespace Polaris.Tests
 
             C<Button>(etiquettes.Parent, "boutonetiquettes").PerformClick();
             C<RadioButton>(etiquettes, "vRadioDirecte").Checked = true;
+            C<CheckBox>(etiquettes, "vCheckBoxQty").Checked = true;
             C<Button>(etiquettes, "vButton1").PerformClick();
             Attendre("Terminé");
             Assert.StartsWith("%PDF", Travail(0));
@@ -174,7 +175,7 @@ namespace Polaris.Tests
         {
             string port = new SerialiseurOption(new TOptionIP { PortName = "http://127.0.0.1:" + Imprimante.PortRaw }).ToXML();
             EtiquettesEditControl etiquettes = Etiquettes("ParamsEltronBon", "1", "ParamsPortEltron", port);
-            C<RadioButton>(etiquettes, "vCheckBoxQty").Checked = true;
+            C<CheckBox>(etiquettes, "vCheckBoxQty").Checked = true;
             C<NumericUpDown>(etiquettes, "vNumericUpDownQty").Value = 3;
             C<Button>(etiquettes, "vButton1").PerformClick();
             Attendre("Terminé");

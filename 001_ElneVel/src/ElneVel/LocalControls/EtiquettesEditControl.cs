@@ -60,7 +60,7 @@ namespace ElneVel.LocalControls
 		private VButton vButton2;
 		private VButton vButton1;
 		private VRadioButton vRadiovitrine;
-		private VRadioButton vCheckBoxQty;
+		private VCheckBox vCheckBoxQty;
 		private VRadioButton vRadioButtonStock;
 		private VRadioButton vRadioDirecte;
 
@@ -368,7 +368,7 @@ namespace ElneVel.LocalControls
 			this.vPanel3 = new VegaControl.VPanel();
 			this.vRadioDirecte = new VegaControl.VRadioButton();
 			this.vRadiovitrine = new VegaControl.VRadioButton();
-			this.vCheckBoxQty = new VegaControl.VRadioButton();
+			this.vCheckBoxQty = new VegaControl.VCheckBox();
 			this.vRadioButtonStock = new VegaControl.VRadioButton();
 			this.vButtonRegl = new VegaControl.VButton();
 			this.avRechFileEtqOverride = new AvTextBox.AvRechFile();
