@@ -32,9 +32,9 @@ namespace Polaris.Tests
         public static string DernierMessage;
 
         /// <summary>
-        /// Répond OK à la prochaine boîte de message
+        /// Répond OK (ou la réponse donnée) à la prochaine boîte de message
         /// </summary>
-        public static void RepondreOK()
+        public static void RepondreOK(DialogResult Reponse = DialogResult.OK)
         {
             DernierMessage = null;
             System.Windows.Forms.Timer minuterie = new System.Windows.Forms.Timer { Interval = 200 };
@@ -45,7 +45,7 @@ namespace Polaris.Tests
                     return;
                 minuterie.Dispose();
                 DernierMessage = (string)boite.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(boite);
-                boite.DialogResult = DialogResult.OK;
+                boite.DialogResult = Reponse;
             };
             minuterie.Start();
         }

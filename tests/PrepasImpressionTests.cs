@@ -82,5 +82,13 @@ namespace Polaris.Tests
             supprimer.PerformClick();
             Poste.Attendre(() => (int)Base.Lire("SELECT quarantaine FROM prepaimpression WHERE no_prepaimpression = 'P5'") == 0);
         }
+
+        [Fact]
+        public void ImprimerUnPdfSansLecteurProposeDeLInstaller()
+        {
+            Poste.RepondreOK(DialogResult.Cancel);
+            PrepasImpression.ImprimePDF(null, null, "prepa.pdf");
+            Assert.StartsWith("Vous devez installer Foxit Reader", Poste.DernierMessage);
+        }
     }
 }

@@ -521,7 +521,7 @@ namespace ElneVel.PreparationImpression
             RegistryKey foxitReader = computerRegistry.OpenSubKey("Foxit Software");
             if (foxitReader == null)
             {
-                foxitReader = computerRegistry.OpenSubKey("Wow6432Node").OpenSubKey("Foxit Software");
+                foxitReader = computerRegistry.OpenSubKey("Wow6432Node")?.OpenSubKey("Foxit Software");
             }
             string exe = "";
             try
