@@ -47,7 +47,7 @@ namespace ElneVel.LocalControls
 
         private void Valider()
         {
-            Params = new ParamsEtiqEdit { Intercalaire = _Intercalaire.Checked };
+            Params.Intercalaire = _Intercalaire.Checked;
             if (!TmpMode)
                 CurrentUser.Params.Enregistrer(new ContexteMetier(SGBDM.ListeConnexions.ChaineDeConnexion), "ParamsEtqIntercalaire", _Intercalaire.Checked ? "1" : "0");
             DialogResult = DialogResult.OK;
