@@ -339,7 +339,7 @@ namespace ElneVel.LocalControls
 
 		private void EtiquettesEditControl_Load(object sender, EventArgs e)
 		{
-			if (Parametre.CurrentUser.ConfortParams.GetParam("{72865774-5254-4D81-A4B4-3EA9DE4F6CE8}", "edite", "0") == "1")
+			if ((string)Parametre.CurrentUser.ConfortParams.GetParam("{72865774-5254-4D81-A4B4-3EA9DE4F6CE8}", "edite", "0") == "1")
 				vRadioDirecte.Checked = true; 
 		}
 
