@@ -228,6 +228,7 @@ namespace ElneVel.LocalControls
 								}
 							});
 						FormSelPort.ShowDialog((FindForm() as VForm));
+						FormSelPort.Dispose();
 					}
 					if(currentPort.TypeDePort == TypeDePort.Aucun)
 					{

@@ -177,7 +177,7 @@ namespace ElneVel.PreparationImpression
             {
                 if (nomFichierPDF == null)
                 {
-                    nomFichierPDF = Path.GetTempFileName() + ".pdf";
+                    nomFichierPDF = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName() + ".pdf");
                     using (FileStream dest = File.Create(nomFichierPDF))
                     {
                         dataPDF.CopyTo(dest);
@@ -344,6 +344,7 @@ namespace ElneVel.PreparationImpression
                                         }
                                     };
                                     sel.ShowDialog((ThemeForm)FindForm());
+                                    sel.Dispose();
                                 }
                                 if (port == null)
                                 {
