@@ -60,7 +60,7 @@ namespace ElneVel.LocalControls
 		private VButton vButton2;
 		private VButton vButton1;
 		private VRadioButton vRadiovitrine;
-		private VRadioButton vCheckBoxQty;
+		private VCheckBox vCheckBoxQty;
 		private VRadioButton vRadioButtonStock;
 		private VRadioButton vRadioDirecte;
 
@@ -228,6 +228,7 @@ namespace ElneVel.LocalControls
 								}
 							});
 						FormSelPort.ShowDialog((FindForm() as VForm));
+						FormSelPort.Dispose();
 					}
 					if(currentPort.TypeDePort == TypeDePort.Aucun)
 					{
@@ -339,7 +340,7 @@ namespace ElneVel.LocalControls
 
 		private void EtiquettesEditControl_Load(object sender, EventArgs e)
 		{
-			if (Parametre.CurrentUser.ConfortParams.GetParam("{72865774-5254-4D81-A4B4-3EA9DE4F6CE8}", "edite", "0") == "1")
+			if ((string)Parametre.CurrentUser.ConfortParams.GetParam("{72865774-5254-4D81-A4B4-3EA9DE4F6CE8}", "edite", "0") == "1")
 				vRadioDirecte.Checked = true; 
 		}
 
@@ -368,7 +369,7 @@ namespace ElneVel.LocalControls
 			this.vPanel3 = new VegaControl.VPanel();
 			this.vRadioDirecte = new VegaControl.VRadioButton();
 			this.vRadiovitrine = new VegaControl.VRadioButton();
-			this.vCheckBoxQty = new VegaControl.VRadioButton();
+			this.vCheckBoxQty = new VegaControl.VCheckBox();
 			this.vRadioButtonStock = new VegaControl.VRadioButton();
 			this.vButtonRegl = new VegaControl.VButton();
 			this.avRechFileEtqOverride = new AvTextBox.AvRechFile();
