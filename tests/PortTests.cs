@@ -4,6 +4,7 @@ using System.IO;
 using System.Linq;
 using System.Text;
 using System.Threading;
+using System.Threading.Tasks;
 using ImprimanteTest;
 using Port;
 using Xunit;
@@ -78,6 +79,18 @@ namespace Polaris.Tests
             port.Write("fin");
             port.Close();
             Assert.Equal("fin", Travail(1));
+        }
+
+        [Fact]
+        public void UnPortQuiNeSOuvrePasSOuvreEncoreDUnAutreFil()
+        {
+            IPort[] ports = { new TOptionIP { PortName = "http://127.0.0.1:1" }.CreatePort(), new TOptionIPP { PortName = "127.0.0.1:6310" }.CreatePort(),
+                new TOptionLPT { PortName = Path.Combine(Dossier, "absent", "lpt1") }.CreatePort(), new TOptionRS232 { PortName = Path.Combine(Dossier, "ttyAbsent") }.CreatePort() };
+            foreach (IPort port in ports)
+            {
+                Assert.ThrowsAny<Exception>(() => port.Open());
+                Assert.True(Task.Run(() => Assert.ThrowsAny<Exception>(() => port.Open())).Wait(5000), port.GetType().Name);
+            }
         }
 
         [Fact]

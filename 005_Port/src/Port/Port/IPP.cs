@@ -88,33 +88,41 @@ namespace Port
 		public virtual void Open()
 		{
 			Monitor.Enter(_Mutex);
-			lock (_MutexOpen)
+			try
 			{
-				if (_OpenPort.ContainsKey(_OptionIPP.PortName))
+				lock (_MutexOpen)
 				{
-					if (_OpenPort[_OptionIPP.PortName].Cpt > 0)
+					if (_OpenPort.ContainsKey(_OptionIPP.PortName))
 					{
-						_DonneePort = _OpenPort[_OptionIPP.PortName].Donneeport;
-						if (!_OpenPort[_OptionIPP.PortName].Donneeport._Open)
+						if (_OpenPort[_OptionIPP.PortName].Cpt > 0)
+						{
+							_DonneePort = _OpenPort[_OptionIPP.PortName].Donneeport;
+							if (!_OpenPort[_OptionIPP.PortName].Donneeport._Open)
+								_Open();
+							_OpenPort[_OptionIPP.PortName].Cpt++;
+						}
+						else
+						{
+							_DonneePort = _OpenPort[_OptionIPP.PortName].Donneeport;
 							_Open();
-						_OpenPort[_OptionIPP.PortName].Cpt++;
+							_OpenPort[_OptionIPP.PortName].Cpt = 1;
+						}
 					}
 					else
 					{
-						_DonneePort = _OpenPort[_OptionIPP.PortName].Donneeport;
+						cpt = 0;
 						_Open();
-						_OpenPort[_OptionIPP.PortName].Cpt = 1;
+						GestionPort g = new GestionPort();
+						g.Cpt = 1;
+						g.Donneeport = _DonneePort;
+						_OpenPort.Add(_OptionIPP.PortName, g);
 					}
 				}
-				else
-				{
-					cpt = 0;
-					_Open();
-					GestionPort g = new GestionPort();
-					g.Cpt = 1;
-					g.Donneeport = _DonneePort;
-					_OpenPort.Add(_OptionIPP.PortName, g);
-				}
+			}
+			catch
+			{
+				Monitor.Exit(_Mutex);
+				throw;
 			}
 		}
 
@@ -140,7 +148,8 @@ namespace Port
 			}
 			finally
 			{
-				Monitor.Exit(_Mutex);
+				if (Monitor.IsEntered(_Mutex))
+					Monitor.Exit(_Mutex);
 			}
 		}
 

@@ -90,32 +90,40 @@ namespace Port
 		public virtual void Open()
 		{
 			Monitor.Enter(_Mutex);
-			lock (_MutexOpen)
+			try
 			{
-				if (_OpenPort.ContainsKey(_OptionIP.PortName))
+				lock (_MutexOpen)
 				{
-					if (_OpenPort[_OptionIP.PortName].Cpt > 0)
+					if (_OpenPort.ContainsKey(_OptionIP.PortName))
 					{
-						_DonneePort = _OpenPort[_OptionIP.PortName].Donneeport;
-						if (!_OpenPort[_OptionIP.PortName].Donneeport._Open)
+						if (_OpenPort[_OptionIP.PortName].Cpt > 0)
+						{
+							_DonneePort = _OpenPort[_OptionIP.PortName].Donneeport;
+							if (!_OpenPort[_OptionIP.PortName].Donneeport._Open)
+								_Open();
+							_OpenPort[_OptionIP.PortName].Cpt++;
+						}
+						else
+						{
+							_DonneePort = _OpenPort[_OptionIP.PortName].Donneeport;
 							_Open();
-						_OpenPort[_OptionIP.PortName].Cpt++;
+							_OpenPort[_OptionIP.PortName].Cpt = 1;
+						}
 					}
 					else
 					{
-						_DonneePort = _OpenPort[_OptionIP.PortName].Donneeport;
 						_Open();
-						_OpenPort[_OptionIP.PortName].Cpt = 1;
+						GestionPort g = new GestionPort();
+						g.Cpt = 1;
+						g.Donneeport = _DonneePort;
+						_OpenPort.Add(_OptionIP.PortName, g);
 					}
 				}
-				else
-				{
-					_Open();
-					GestionPort g = new GestionPort();
-					g.Cpt = 1;
-					g.Donneeport = _DonneePort;
-					_OpenPort.Add(_OptionIP.PortName, g);
-				}
+			}
+			catch
+			{
+				Monitor.Exit(_Mutex);
+				throw;
 			}
 		}
 
@@ -141,7 +149,8 @@ namespace Port
 			}
 			finally
 			{
-				Monitor.Exit(_Mutex);
+				if (Monitor.IsEntered(_Mutex))
+					Monitor.Exit(_Mutex);
 			}
 		}
 

@@ -71,32 +71,40 @@ namespace Port
 		public virtual void Open()
 		{
 				Monitor.Enter(_Mutex);
-				lock (_MutexOpen)
+				try
 				{
-					if (_OpenPort.ContainsKey(_OptionLPT.PortName))
+					lock (_MutexOpen)
 					{
-						if (_OpenPort[_OptionLPT.PortName].Cpt > 0)
+						if (_OpenPort.ContainsKey(_OptionLPT.PortName))
 						{
-							_DonneePort = _OpenPort[_OptionLPT.PortName].Donneeport;
-							if (!_OpenPort[_OptionLPT.PortName].Donneeport._Open)
+							if (_OpenPort[_OptionLPT.PortName].Cpt > 0)
+							{
+								_DonneePort = _OpenPort[_OptionLPT.PortName].Donneeport;
+								if (!_OpenPort[_OptionLPT.PortName].Donneeport._Open)
+									_Open();
+								_OpenPort[_OptionLPT.PortName].Cpt++;
+							}
+							else
+							{
+								_DonneePort = _OpenPort[_OptionLPT.PortName].Donneeport;
 								_Open();
-							_OpenPort[_OptionLPT.PortName].Cpt++;
+								_OpenPort[_OptionLPT.PortName].Cpt = 1;
+							}
 						}
 						else
 						{
-							_DonneePort = _OpenPort[_OptionLPT.PortName].Donneeport;
 							_Open();
-							_OpenPort[_OptionLPT.PortName].Cpt = 1;
+							GestionPort g = new GestionPort();
+							g.Cpt = 1;
+							g.Donneeport = _DonneePort;
+							_OpenPort.Add(_OptionLPT.PortName, g);
 						}
 					}
-					else
-					{
-						_Open();
-						GestionPort g = new GestionPort();
-						g.Cpt = 1;
-						g.Donneeport = _DonneePort;
-						_OpenPort.Add(_OptionLPT.PortName, g);
-					}
+				}
+				catch
+				{
+					Monitor.Exit(_Mutex);
+					throw;
 				}
 			}
 
@@ -122,7 +130,8 @@ namespace Port
 			}
 			finally
 			{
-				Monitor.Exit(_Mutex);
+				if (Monitor.IsEntered(_Mutex))
+					Monitor.Exit(_Mutex);
 			}
 		}
 

@@ -109,37 +109,45 @@ namespace Port
         {
             System.Threading.Monitor.Enter(_Mutex);
 
-            lock (_MutexOpen)
+            try
             {
-                if (_OpenPort.ContainsKey(_SerialPort.PortName))
+                lock (_MutexOpen)
                 {
-                    if (_OpenPort[_SerialPort.PortName].Cpt > 0)
+                    if (_OpenPort.ContainsKey(_SerialPort.PortName))
                     {
-                        if (!_OpenPort[_SerialPort.PortName].SerialPort.IsOpen)
-                            _OpenPort[_SerialPort.PortName].SerialPort.Open();
-                        _SerialPort = _OpenPort[_SerialPort.PortName].SerialPort;
-                        _OpenPort[_SerialPort.PortName].Cpt++;
+                        if (_OpenPort[_SerialPort.PortName].Cpt > 0)
+                        {
+                            if (!_OpenPort[_SerialPort.PortName].SerialPort.IsOpen)
+                                _OpenPort[_SerialPort.PortName].SerialPort.Open();
+                            _SerialPort = _OpenPort[_SerialPort.PortName].SerialPort;
+                            _OpenPort[_SerialPort.PortName].Cpt++;
+                        }
+                        else
+                        {
+                            _SerialPort.Open();
+                            _OpenPort[_SerialPort.PortName].SerialPort = _SerialPort;
+                            _OpenPort[_SerialPort.PortName].Cpt = 1;
+                            _SerialPort.DtrEnable = true;
+                        }
                     }
                     else
                     {
                         _SerialPort.Open();
-                        _OpenPort[_SerialPort.PortName].SerialPort = _SerialPort;
-                        _OpenPort[_SerialPort.PortName].Cpt = 1;
+                        GestionPort g = new GestionPort();
+                        g.Cpt = 1;
+                        g.SerialPort = _SerialPort;
+                        _OpenPort.Add(_SerialPort.PortName, g);
                         _SerialPort.DtrEnable = true;
                     }
+                    _SerialPort.ErrorReceived += new SerialErrorReceivedEventHandler(_SerialPort_ErrorReceived);
+                    _SerialPort.DataReceived += new SerialDataReceivedEventHandler(_SerialPort_DataReceived);
+                    _SerialPort.PinChanged += new SerialPinChangedEventHandler(_SerialPort_PinChanged);
                 }
-                else
-                {
-                    _SerialPort.Open();
-                    GestionPort g = new GestionPort();
-                    g.Cpt = 1;
-                    g.SerialPort = _SerialPort;
-                    _OpenPort.Add(_SerialPort.PortName, g);
-                    _SerialPort.DtrEnable = true;
-                }
-                _SerialPort.ErrorReceived += new SerialErrorReceivedEventHandler(_SerialPort_ErrorReceived);
-                _SerialPort.DataReceived += new SerialDataReceivedEventHandler(_SerialPort_DataReceived);
-                _SerialPort.PinChanged += new SerialPinChangedEventHandler(_SerialPort_PinChanged);
+            }
+            catch
+            {
+                System.Threading.Monitor.Exit(_Mutex);
+                throw;
             }
         }
 

@@ -381,37 +381,45 @@ namespace Port
             string Nom = NamePort(_OptionUSB.DiversUSB);   
            
             System.Threading.Monitor.Enter(_Mutex);
-            lock (_MutexOpen)
+            try
             {
-                if (_OpenPort.ContainsKey(Nom))
+                lock (_MutexOpen)
                 {
-                    if (_OpenPort[Nom].Cpt > 0)
+                    if (_OpenPort.ContainsKey(Nom))
                     {
-                        _DonneePort = _OpenPort[Nom].Donneeport;
-                        if (!_OpenPort[Nom].Donneeport._Open)
+                        if (_OpenPort[Nom].Cpt > 0)
                         {
-                            _Open();
+                            _DonneePort = _OpenPort[Nom].Donneeport;
+                            if (!_OpenPort[Nom].Donneeport._Open)
+                            {
+                                _Open();
+                            }
+                            _OpenPort[Nom].Cpt++;
+                            return;
                         }
-                        _OpenPort[Nom].Cpt++;
-                        return;
+                        else
+                        {
+                            _DonneePort = _OpenPort[Nom].Donneeport;
+                            _Open();
+                            _OpenPort[Nom].Cpt = 1;
+                            return;
+                        }
                     }
                     else
                     {
-                        _DonneePort = _OpenPort[Nom].Donneeport;
                         _Open();
-                        _OpenPort[Nom].Cpt = 1;
-                        return;
+
+                        GestionPort gp = new GestionPort();
+                        gp.Cpt = 1;
+                        gp.Donneeport = _DonneePort;
+                        _OpenPort.Add(Nom, gp);
                     }
                 }
-                else
-                {
-                    _Open();
-
-                    GestionPort gp = new GestionPort();
-                    gp.Cpt = 1;
-                    gp.Donneeport = _DonneePort;
-                    _OpenPort.Add(Nom, gp);
-                }
+            }
+            catch
+            {
+                System.Threading.Monitor.Exit(_Mutex);
+                throw;
             }
         }
 
@@ -442,7 +450,8 @@ namespace Port
             }
             finally
             {
-                System.Threading.Monitor.Exit(_Mutex);
+                if (System.Threading.Monitor.IsEntered(_Mutex))
+                    System.Threading.Monitor.Exit(_Mutex);
             }
         }
 
