@@ -82,6 +82,43 @@ namespace Polaris.Tests
         }
 
         [Fact]
+        public void IppReessaieLeTravailJusquAuRetourDeLImprimante()
+        {
+            TOptionIPP option = new TOptionIPP();
+            option.SetUri(Imprimante.UriIpp);
+            Imprimante.Arreter();
+            using (Imprimante relancee = new Imprimante(Imprimante.Dossier, 0, Imprimante.PortIpp))
+            {
+                IPort port = option.CreatePort();
+                port.Open();
+                port.Write("etiquette");
+                Task.Delay(5000).ContinueWith(t => relancee.Demarrer());
+                Assert.True(Task.Run(() => port.Close()).Wait(30000));
+                Assert.Equal("etiquette", File.ReadAllText(Assert.Single(relancee.Travaux)));
+            }
+        }
+
+        [Fact]
+        public void IppTestPortDitSiLImprimanteAPrisLeTravail()
+        {
+            const string fichier = @"C:\var\Polaris\tmp\zebrafic.txt";     // sous Linux, un nom du dossier courant
+            File.WriteAllText(fichier, "test");
+            try
+            {
+                TOptionIPP option = new TOptionIPP();
+                option.SetUri(Imprimante.UriIpp);
+                Assert.True(option.TestPort());
+                Assert.Equal("test", Travail(0));
+                Imprimante.Arreter();
+                Assert.False(option.TestPort());
+            }
+            finally
+            {
+                File.Delete(fichier);
+            }
+        }
+
+        [Fact]
         public void UnPortQuiNeSOuvrePasSOuvreEncoreDUnAutreFil()
         {
             IPort[] ports = { new TOptionIP { PortName = "http://127.0.0.1:1" }.CreatePort(), new TOptionIPP { PortName = "127.0.0.1:6310" }.CreatePort(),

@@ -180,6 +180,7 @@ namespace Port
 				catch
 				{
 					base.Close();
+					throw;
 				}
 			}
 		}
@@ -222,8 +223,6 @@ namespace Port
 				if (memoryStream.Length > 0)
 				{
 					numberPrint++;
-					memoryStream.Seek(0, SeekOrigin.Begin); // Retourner au début du stream avant l'impression
-
 					var client = new SharpIpp.SharpIppClient();
 
 					try
@@ -262,10 +261,11 @@ namespace Port
 							try
 							{
 								// Tentative d'impression
+								memoryStream.Seek(0, SeekOrigin.Begin); // Retourner au début du stream avant chaque tentative
 								var response = client.PrintJobAsync(request);
 
-								// Timeout pour attendre la fin de l'impression
-								await Task.WhenAny(response, Task.Delay(4000)).ConfigureAwait(false);
+								// Attendre la fin de l'impression : une erreur ou un refus de l'imprimante fait échouer la tentative
+								await response.ConfigureAwait(false);
 
 								// Si l'impression s'est bien déroulée
 								success = true;
@@ -398,13 +398,20 @@ namespace Port
 
     public override bool TestPort()
     {
-      TestPortAsync(GetUri());
-      return true;
+      try
+      {
+        TestPortAsync(GetUri()).Wait();
+        return true;
+      }
+      catch
+      {
+        return false;
+      }
     }
 
-    public async void TestPortAsync(Uri printerUri)
+    public async Task TestPortAsync(Uri printerUri)
     {
-			var client = new SharpIpp.SharpIppClient();
+			using (var client = new SharpIpp.SharpIppClient())
       using (FileStream stream = File.Open(@"C:\var\Polaris\tmp\zebrafic.txt", FileMode.Open))
 			try
       {
@@ -436,8 +443,8 @@ namespace Port
 				};
 				var response = client.PrintJobAsync(request);
 
-				// Timeout pour attendre la fin de l'impression
-				await Task.WhenAny(response, Task.Delay(1000)).ConfigureAwait(false);
+				// Attendre la fin de l'impression : une erreur ou un refus de l'imprimante fait échouer le test
+				await response.ConfigureAwait(false);
 			}
       finally
       {
