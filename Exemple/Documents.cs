@@ -27,7 +27,7 @@ namespace Exemple
                                                                   imprime (et compte) le ticket
   ticket-tout <option.xml> <no_ligvte> [e-mail]                   le ticket, puis ses bons, services et cartes pré-payées
   bande <option.xml> <no_ligvte>                                  la vente sur la bande de contrôle
-  z <option.xml> <début> <fin> <mag,...> <caisses *|n-m> <banque 0|1> <bons 0|1> <espèces 0|1>
+  z <option.xml> <début> <fin> <mag,...> <caisses *|n-m> <banque 0|1> <bons 0|1> <espèces 0|1> [cumulé 0|1]
                                                                   le Z des journées, magasins et caisses
   ventes <option.xml> <début> <fin> <mag,...> <caisses *|n-m> <libellés 0|1> [<hh:mm-hh:mm>|*] [<no-no>]
                                                                   l'édition des ventes
@@ -84,7 +84,7 @@ namespace Exemple
                     break;
                 case "z":
                     option.PrintZ(contexte, Date(args[3]), Date(args[4]), args[5].Split(',').ToList(), args[6] == "*", Caisse(args[6], 0), Caisse(args[6], 1),
-                        args[7] == "1", args[8] == "1", args[9] == "1");
+                        args[7] == "1", args[8] == "1", args[9] == "1", args.Length > 10 && args[10] == "1");
                     break;
                 case "ventes":
                     string heures = args.Length > 8 ? args[8] : "*", nos = args.Length > 9 ? args[9] : "*";

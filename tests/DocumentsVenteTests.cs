@@ -107,7 +107,8 @@ namespace Polaris.Tests
         {
             Option.PrintZ(Contexte, new DateTime(2026, 3, 1), new DateTime(2026, 3, 2), new List<string> { "001", "002" }, true, 0, 0, true, true, true);
             Option.PrintZ(Contexte, new DateTime(2026, 3, 1), new DateTime(2026, 3, 1), new List<string> { "001" }, false, 1, 1, false, false, false);
-            string z = Travail(0), caisse1 = Travail(1);
+            Option.PrintZ(Contexte, new DateTime(2026, 3, 1), new DateTime(2026, 3, 2), new List<string> { "001", "002" }, true, 0, 0, false, false, false, true);
+            string z = Travail(0), caisse1 = Travail(1), cumule = Travail(2);
             foreach (string attendu in new[] { "01/03/2026 001 : 2 ticket(s)        114,70", "01/03/2026 002 : 1 ticket(s)         60,00", "02/03/2026 001 : 1 ticket(s)         40,00",
                 "Tickets                                  4", "Articles                                 8", "Chiffre d'affaires TTC              214,70", "Remises accordées                     5,00",
                 "CB - Carte bancaire (2)            90,00", "ES - Espèces (3)                   99,70", "CH - Chèque (1)                    25,00",
@@ -115,6 +116,7 @@ namespace Polaris.Tests
                 Assert.Contains(attendu, z);
             Assert.Contains("Chiffre d'affaires TTC               89,70", caisse1);
             Assert.DoesNotContain("Espèces à remettre", caisse1);
+            Assert.Contains("\n001 : 3 ticket(s)                   154,70\n002 : 1 ticket(s)                    60,00\n", cumule);
         }
 
         [Fact]

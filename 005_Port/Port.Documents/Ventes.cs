@@ -149,8 +149,8 @@ namespace Port.Documents
 
     /// <summary>
     /// Le Z de caisse : Print(ctx, début, fin, magasins, toutes caisses, caisse début, caisse fin,
-    /// remise en banque, bons, remise des espèces). Les ventes par journée et magasin, leur total,
-    /// les remises et les règlements par mode, puis les parties demandées
+    /// remise en banque, bons, remise des espèces, cumulé). Les ventes par journée et magasin (cumulé :
+    /// par magasin sur la période), leur total, les remises et les règlements par mode, puis les parties demandées
     /// </summary>
     public class Z : DocumentTicket
     {
@@ -161,10 +161,11 @@ namespace Port.Documents
             Titre("Z DE CAISSE");
             Periode.EnTete(this, (DateTime)Args[0], (DateTime)Args[1], (List<string>)Args[2], (bool)Args[3], (int)Args[4], (int)Args[5]);
             Trait();
-            List<Ligne> journees = Ligne.Lire(Source, "SELECT e.date_vte, e.no_magasin, count(*) AS nb, COALESCE(sum(l.pvttc), 0) AS total FROM ligvte l JOIN entvte e USING (no_entvte) WHERE "
-                + where + " GROUP BY 1, 2 ORDER BY 1, 2");
+            bool cumule = (bool)Args[9];
+            List<Ligne> journees = Ligne.Lire(Source, "SELECT " + (cumule ? "" : "e.date_vte, ") + "e.no_magasin, count(*) AS nb, COALESCE(sum(l.pvttc), 0) AS total FROM ligvte l JOIN entvte e USING (no_entvte) WHERE "
+                + where + (cumule ? " GROUP BY 1 ORDER BY 1" : " GROUP BY 1, 2 ORDER BY 1, 2"));
             foreach (Ligne j in journees)
-                Aligne(string.Format("{0:dd/MM/yyyy} {1} : {2} ticket(s)", j.Val<DateTime>("date_vte"), j.Val<string>("no_magasin"), j.Val<long>("nb")), Periode.Montant(j.Val<decimal>("total")));
+                Aligne(string.Format(cumule ? "{1} : {2} ticket(s)" : "{0:dd/MM/yyyy} {1} : {2} ticket(s)", j.Val<DateTime>("date_vte"), j.Val<string>("no_magasin"), j.Val<long>("nb")), Periode.Montant(j.Val<decimal>("total")));
             Trait();
             Aligne("Tickets", journees.Sum(j => j.Val<long>("nb")).ToString());
             Aligne("Articles", Ligne.Lire(Source, "SELECT COALESCE(sum(d.qt_vte), 0) AS qte FROM detvte d JOIN ligvte l USING (no_ligvte) JOIN entvte e USING (no_entvte) WHERE " + where)[0]

@@ -565,7 +565,7 @@ namespace Port
 
             IEditPort ePort = (IEditPort)Activator.CreateInstance(Type.GetType(ParamPort.OptionPort.Assembly[(int)TypePortParam].Z));
             ePort.Port = CreatePort();
-            ePort.Print(Source, DateDeb, DateFin, ListMags, TouteCaisse, CaisseDeb, CaisseFin, RemiseBanque, Bons, RemiseEs);
+            ePort.Print(Source, DateDeb, DateFin, ListMags, TouteCaisse, CaisseDeb, CaisseFin, RemiseBanque, Bons, RemiseEs, CumuleZ);
         }
 
         public void OpenTiroir(ContexteMetier Source)
