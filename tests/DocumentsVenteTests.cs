@@ -149,6 +149,10 @@ namespace Polaris.Tests
             Assert.Equal("\x1B@Ouverture caisse 1\nFermeture\ncaisse 1\n", Travail(2));
             Assert.Contains("Couture défaite\nCode : 500\n", Travail(3));
             Assert.Contains("123456789012345678901234567890123456789012", Travail(4));
+            Tiroir tiroir = new Tiroir { Port = Option.CreatePort() };
+            tiroir.Print(Contexte);
+            tiroir.Print(Contexte);
+            Assert.Equal(Travail(5), Travail(6));
         }
 
         [Fact]

@@ -17,6 +17,7 @@ namespace Port.Documents
 
         public void Print(ContexteMetier Source, params object[] Args)
         {
+            _Flux.SetLength(0);
             Ecrire(Source, Args ?? new object[0]);
             Port.Open();
             try
