@@ -224,6 +224,7 @@ namespace Port
             // commun à tous les documents ; il n'y a plus de collection à donner au document.
 
             outputDocument.PageLayout = PdfSharp.Pdf.PdfPageLayout.TwoColumnLeft;
+            Files.RemoveAll(f => f == "" || f == null); // un document qui n'a pas pu être rendu n'a pas de fichier
             int i = 0;
             foreach (string path in Files)
             {
@@ -1070,16 +1071,19 @@ namespace Port
         {
             Bitmap dummyBitmap = new Bitmap(400, 80);
             using (Graphics dummyGraphics = Graphics.FromImage(dummyBitmap))
+            using (StringFormat format = new StringFormat())
+            using (Font font = new Font(fontbarre, 50, FontStyle.Regular))
+            using (SolidBrush brush = new SolidBrush(Color.Black))
             {
                 dummyGraphics.InterpolationMode = InterpolationMode.HighQualityBicubic;
-                StringFormat format = new StringFormat();
                 format.Alignment = StringAlignment.Center;
                 format.LineAlignment = StringAlignment.Center;
                 dummyGraphics.Clear(Color.White);
-                dummyGraphics.DrawString(codebarre, new Font(fontbarre, 50, FontStyle.Regular), new SolidBrush(Color.Black), new PointF(200, 43), format);
+                dummyGraphics.DrawString(codebarre, font, brush, new PointF(200, 43), format);
             }
             MemoryStream stream = new MemoryStream();
             dummyBitmap.Save(stream, ImageFormat.Jpeg);
+            dummyBitmap.Dispose();
             stream.Position = 0;
             return stream;
         }
