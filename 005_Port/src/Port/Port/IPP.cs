@@ -88,33 +88,41 @@ namespace Port
 		public virtual void Open()
 		{
 			Monitor.Enter(_Mutex);
-			lock (_MutexOpen)
+			try
 			{
-				if (_OpenPort.ContainsKey(_OptionIPP.PortName))
+				lock (_MutexOpen)
 				{
-					if (_OpenPort[_OptionIPP.PortName].Cpt > 0)
+					if (_OpenPort.ContainsKey(_OptionIPP.PortName))
 					{
-						_DonneePort = _OpenPort[_OptionIPP.PortName].Donneeport;
-						if (!_OpenPort[_OptionIPP.PortName].Donneeport._Open)
+						if (_OpenPort[_OptionIPP.PortName].Cpt > 0)
+						{
+							_DonneePort = _OpenPort[_OptionIPP.PortName].Donneeport;
+							if (!_OpenPort[_OptionIPP.PortName].Donneeport._Open)
+								_Open();
+							_OpenPort[_OptionIPP.PortName].Cpt++;
+						}
+						else
+						{
+							_DonneePort = _OpenPort[_OptionIPP.PortName].Donneeport;
 							_Open();
-						_OpenPort[_OptionIPP.PortName].Cpt++;
+							_OpenPort[_OptionIPP.PortName].Cpt = 1;
+						}
 					}
 					else
 					{
-						_DonneePort = _OpenPort[_OptionIPP.PortName].Donneeport;
+						cpt = 0;
 						_Open();
-						_OpenPort[_OptionIPP.PortName].Cpt = 1;
+						GestionPort g = new GestionPort();
+						g.Cpt = 1;
+						g.Donneeport = _DonneePort;
+						_OpenPort.Add(_OptionIPP.PortName, g);
 					}
 				}
-				else
-				{
-					cpt = 0;
-					_Open();
-					GestionPort g = new GestionPort();
-					g.Cpt = 1;
-					g.Donneeport = _DonneePort;
-					_OpenPort.Add(_OptionIPP.PortName, g);
-				}
+			}
+			catch
+			{
+				Monitor.Exit(_Mutex);
+				throw;
 			}
 		}
 
@@ -140,7 +148,8 @@ namespace Port
 			}
 			finally
 			{
-				Monitor.Exit(_Mutex);
+				if (Monitor.IsEntered(_Mutex))
+					Monitor.Exit(_Mutex);
 			}
 		}
 
@@ -171,6 +180,7 @@ namespace Port
 				catch
 				{
 					base.Close();
+					throw;
 				}
 			}
 		}
@@ -213,8 +223,6 @@ namespace Port
 				if (memoryStream.Length > 0)
 				{
 					numberPrint++;
-					memoryStream.Seek(0, SeekOrigin.Begin); // Retourner au début du stream avant l'impression
-
 					var client = new SharpIpp.SharpIppClient();
 
 					try
@@ -253,10 +261,11 @@ namespace Port
 							try
 							{
 								// Tentative d'impression
+								memoryStream.Seek(0, SeekOrigin.Begin); // Retourner au début du stream avant chaque tentative
 								var response = client.PrintJobAsync(request);
 
-								// Timeout pour attendre la fin de l'impression
-								await Task.WhenAny(response, Task.Delay(4000)).ConfigureAwait(false);
+								// Attendre la fin de l'impression : une erreur ou un refus de l'imprimante fait échouer la tentative
+								await response.ConfigureAwait(false);
 
 								// Si l'impression s'est bien déroulée
 								success = true;
@@ -389,13 +398,20 @@ namespace Port
 
     public override bool TestPort()
     {
-      TestPortAsync(GetUri());
-      return true;
+      try
+      {
+        TestPortAsync(GetUri()).Wait();
+        return true;
+      }
+      catch
+      {
+        return false;
+      }
     }
 
-    public async void TestPortAsync(Uri printerUri)
+    public async Task TestPortAsync(Uri printerUri)
     {
-			var client = new SharpIpp.SharpIppClient();
+			using (var client = new SharpIpp.SharpIppClient())
       using (FileStream stream = File.Open(@"C:\var\Polaris\tmp\zebrafic.txt", FileMode.Open))
 			try
       {
@@ -427,8 +443,8 @@ namespace Port
 				};
 				var response = client.PrintJobAsync(request);
 
-				// Timeout pour attendre la fin de l'impression
-				await Task.WhenAny(response, Task.Delay(1000)).ConfigureAwait(false);
+				// Attendre la fin de l'impression : une erreur ou un refus de l'imprimante fait échouer le test
+				await response.ConfigureAwait(false);
 			}
       finally
       {
