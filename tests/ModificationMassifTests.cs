@@ -129,6 +129,10 @@ namespace Polaris.Tests
             C<Control>("avRechMarque").Text = "Puma";
             C<Button>("vOk").PerformClick();
             Assert.True(Bulle("Cette valeur n'existe pas : choisissez-la dans la liste"));
+            ((CheckBox)C<Control>("proprieteCritere2").Controls["coche"]).Checked = true;
+            Poste.RepondreOK();
+            C<Button>("vOk").PerformClick();
+            Assert.DoesNotContain(Application.OpenForms.Cast<Form>(), f => f.Text == "Polaris");
             C<Control>("avRechMarque").Text = "Adidas";
             Bouton.FilterComponent.SQLFilter = "";
             C<Button>("vOk").PerformClick();
@@ -160,6 +164,25 @@ namespace Polaris.Tests
             Valider();
             Assert.Equal("1:2|2:2|3:2", Lire("SELECT string_agg(no_modele || ':' || no_grille_taille, '|' ORDER BY no_modele) FROM modele"));
             Assert.Equal("101:21|102:22|103:22|201:22|301:21", Lire("SELECT string_agg(no_article || ':' || no_libtaille, '|' ORDER BY no_article) FROM article"));
+        }
+
+        [Fact]
+        public void UneGrilleChoisieMaisDecocheeNEstPasAppliquee()
+        {
+            Ouvrir("m.no_marque = '1'");
+            Cocher("vCheckGrilletaille");
+            C<Button>("vBChangeGT").PerformClick();
+            Poste.Attendre(() => Application.OpenForms.Cast<Form>().Any(f => f.Text == "Changement de grille de tailles"));
+            Form changement = Application.OpenForms.Cast<Form>().First(f => f.Text == "Changement de grille de tailles");
+            ((ComboBox)changement.Controls["grilles"]).SelectedItem = "T1-T3";
+            ((Button)changement.Controls["valider"]).PerformClick();
+            Poste.Attendre(() => C<Control>("avRechGrilleTaille").Text == "T1-T3");
+            C<CheckBox>("vCheckGrilletaille").Checked = false;
+            Cocher("vCheckZoneM");
+            C<TextBox>("vTextZoneM").Text = "Z";
+            Valider();
+            Assert.Equal("1:1:Z|2:1:Z|3:2", Lire("SELECT string_agg(concat_ws(':', no_modele, no_grille_taille, zonage), '|' ORDER BY no_modele) FROM modele"));
+            Assert.Equal("101:11|102:12|103:13|201:12|301:21", Lire("SELECT string_agg(no_article || ':' || no_libtaille, '|' ORDER BY no_article) FROM article"));
         }
 
         [Fact]

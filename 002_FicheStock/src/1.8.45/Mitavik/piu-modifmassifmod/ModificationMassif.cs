@@ -239,9 +239,10 @@ namespace FicheStock.Masse
 			{
 				result = true;
 			}
+			bool aucuneCoche = false;
 			if (!(vCheckCat1.Checked | vCheckCat2.Checked | vCheckCat3.Checked | vCheckCat4.Checked | vCheckN1.Checked | vCheckN2.Checked | vCheckN3.Checked | vCheckN4.Checked | vCheckCollection.Checked | vCheckEtiquette.Checked | vCheckGrilletaille.Checked | vCheckMarques.Checked | vCheckMarques.Checked | vCheckRFS.Checked | vCheckSaison.Checked | vCheckTaxe.Checked | vCheckPays.Checked | vCheckZoneC.Checked | vCheckZoneM.Checked | vCheckDouane.Checked | vCheckPoid.Checked | vCheckGarantiedure.Checked | vCheckGarantielegale.Checked))
 			{
-				result = true;
+				aucuneCoche = true;
 			}
 			bool proprieteActive = false;
 			foreach (PanelFlowPropriete item in listProprieter)
@@ -251,9 +252,9 @@ namespace FicheStock.Masse
 					proprieteActive = true;
 				}
 			}
-			if (proprieteActive)
+			if (aucuneCoche && !proprieteActive)
 			{
-				result = false;
+				result = true;
 			}
 			if (!filtreBouton1.IsFiltre)
 			{
@@ -488,7 +489,7 @@ namespace FicheStock.Masse
 						InstructionUpdate instructionUpdate = new InstructionUpdate("modele", fields.ToArray(), item);
 						instructionUpdate.Erreur = false;
 						instructions.Add(instructionUpdate);
-						if (_MetierModele != null)
+						if (cB_CHECKBOX_GrilleTaille && _MetierModele != null)
 						{
 							instructions.Add(_MetierModele.ModificationGrille(contexteFrontEnd, _MetierModele.GetModeleleNewNo_Grille_Taille().Value, Convert.ToInt64(item)));
 						}
