@@ -176,6 +176,24 @@ namespace Polaris.Tests
         }
 
         [Fact]
+        public void UnCritereSansPrixDAchatSAfficheAvecUnPrixNul()
+        {
+            Base.Executer("UPDATE article SET pa = 0 WHERE no_article = 4");
+            try
+            {
+                Poste.RepondreOK();
+                Ouvrir(IOLicence.CSTRights.RECUP_STOCKARRIERE_PA);
+                Fiche.BrowseCritmod.Selected = 0;
+                Poste.Attendre(() => Texte("Stocks", "Total") == "1");
+                Assert.Equal("0,00 €", Prix("P.A.H.T.", "€"));
+            }
+            finally
+            {
+                Base.Executer("UPDATE article SET pa = 9 WHERE no_article = 4");
+            }
+        }
+
+        [Fact]
         public void UneLicenceDUnMagasinMontreLaListeCourte()
         {
             Base.Executer("DELETE FROM magasin WHERE no_magasin = '002'");

@@ -1006,7 +1006,7 @@ namespace FicheStock
                 this._Date1 = Reader.GetDateTime(Reader.GetOrdinal("premiere_date_liv"));
                 this._Date2 = Reader.GetDateTime(Reader.GetOrdinal("derniere_date_liv"));
                 this._DicPrix[symbole]._SumPahc += Reader.GetDecimal(Reader.GetOrdinal("pa_hc"));
-                this._DicPrix[symbole]._SumPa += Reader.GetDecimal(Reader.GetOrdinal("pa"));
+                this._DicPrix[symbole]._SumPa += Reader.IsDBNull(Reader.GetOrdinal("pa")) ? 0 : Reader.GetDecimal(Reader.GetOrdinal("pa"));
                 this._DicPrix[symbole]._SumPamp += Reader.GetDecimal(Reader.GetOrdinal("pampm"));
                 this._DicPrix[symbole]._SumPv += Reader.GetDecimal(Reader.GetOrdinal("pv"));
                 this._DicPrix[symbole]._SumPvht += Reader.GetDecimal(Reader.GetOrdinal("pvht"));
