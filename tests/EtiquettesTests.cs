@@ -232,6 +232,30 @@ namespace Polaris.Tests
         }
 
         [Fact]
+        public void LaFicheStockChargeLArticleDUnModeleSansFormat()
+        {
+            Base.Executer("UPDATE modele SET no_etiquette = NULL WHERE no_modele = 2");
+            try
+            {
+                Program.Demarrer(Base.ChaineDeConnexion, "U", "001");
+                Principale = new FenetrePrincipale("U", "001");
+                Principale.Show();
+                Form fiche = Ecran("Fiche stock", "Fiche stock");
+                C<TabControl>(fiche, "onglets").SelectedIndex = 1;
+                ComboBox articles = C<ComboBox>(fiche, "articles");
+                Poste.Attendre(() => articles.Items.Count == 1);
+                Poste.RepondreOK();
+                articles.SelectedIndex = 0;
+                Poste.Attendre(() => Application.OpenForms.Cast<Form>().All(f => f.Text != "Polaris"));
+                Assert.Null(Poste.DernierMessage);
+            }
+            finally
+            {
+                Base.Executer("UPDATE modele SET no_etiquette = 'E2' WHERE no_modele = 2");
+            }
+        }
+
+        [Fact]
         public void LesOptionsDeLEditionReglentLesEtiquettes()
         {
             ContexteMetier contexte = new ContexteMetier(Base.ChaineDeConnexion);

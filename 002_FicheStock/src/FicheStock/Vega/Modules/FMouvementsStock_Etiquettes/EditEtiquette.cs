@@ -49,7 +49,7 @@ namespace FicheStock.Etiquette
 						{
 						reader.CancelCheck();
 
-						no_etiquette_default = result.DataReader.GetString(0);
+						no_etiquette_default = result.DataReader.IsDBNull(0) ? null : result.DataReader.GetString(0);
 						}
 					}).Execute(src);
 
@@ -168,11 +168,11 @@ namespace FicheStock.Etiquette
 
 		private void ce( Traitment Source, Exception Error, ref bool ExceptionHandled )
 			{
-			if (Error == null && no_etiquette_default != null)
+			if (Error == null)
 				{
 				string str = Parametre.CurrentUser.Params.GetInt64("ParamsEtDefaut").ToString();
 
-				if (str != null && str != "" && str != "0")
+				if (no_etiquette_default == null && str != null && str != "" && str != "0")
 					{
 					no_etiquette_default = str;
 					}
