@@ -577,6 +577,13 @@ namespace FicheStock.Modele
                     ContexteFrontEnd con = new ContexteFrontEnd(Source);
                     _MetierModele.AffecteUnePhotoATousLesCriteres(con, Convert.ToInt64(diaporama), _CritmodSelected.MagicCritMod);
                 };
+                T.TraitmentComplete += delegate (Traitment Source, Exception Error, ref bool ExceptionHandled)
+                {
+                    if (Error == null)
+                    {
+                        RestoreDiaporamaToAllCritere();
+                    }
+                };
                 T.BeginExecute(FindForm());
             }
             // Binding du Grid Criteres pour mettre a jour l'état du bouton Afficher
