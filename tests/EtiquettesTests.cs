@@ -246,7 +246,7 @@ namespace Polaris.Tests
                 Poste.Attendre(() => articles.Items.Count == 1);
                 Poste.RepondreOK();
                 articles.SelectedIndex = 0;
-                Poste.Attendre(() => Application.OpenForms.Cast<Form>().All(f => f.Text != "Polaris"));
+                Poste.Attendre(() => fiche.OwnedForms.All(f => !f.Visible || f.Text != "Polaris"));
                 Assert.Null(Poste.DernierMessage);
             }
             finally

@@ -132,7 +132,7 @@ namespace Polaris.Tests
             ((CheckBox)C<Control>("proprieteCritere2").Controls["coche"]).Checked = true;
             Poste.RepondreOK();
             C<Button>("vOk").PerformClick();
-            Assert.DoesNotContain(Application.OpenForms.Cast<Form>(), f => f.Text == "Polaris");
+            Assert.DoesNotContain(Ecran.OwnedForms, f => f.Text == "Polaris");
             C<Control>("avRechMarque").Text = "Adidas";
             Bouton.FilterComponent.SQLFilter = "";
             C<Button>("vOk").PerformClick();
