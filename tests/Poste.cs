@@ -31,13 +31,17 @@ namespace Polaris.Tests
         /// </summary>
         public static string DernierMessage;
 
+        static System.Windows.Forms.Timer Attente;
+
         /// <summary>
-        /// Répond OK (ou la réponse donnée) à la prochaine boîte de message
+        /// Répond OK (ou la réponse donnée) à la prochaine boîte de message ; remplace une attente
+        /// précédente restée sans boîte
         /// </summary>
         public static void RepondreOK(DialogResult Reponse = DialogResult.OK)
         {
             DernierMessage = null;
-            System.Windows.Forms.Timer minuterie = new System.Windows.Forms.Timer { Interval = 200 };
+            Attente?.Dispose();
+            System.Windows.Forms.Timer minuterie = Attente = new System.Windows.Forms.Timer { Interval = 200 };
             minuterie.Tick += (sender, e) =>
             {
                 Form boite = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.GetType().Name == "MessageBoxForm");
