@@ -207,19 +207,27 @@ namespace Polaris.Tests
             Assert.True(format.CheckMustExist());
         }
 
-        [Fact]
-        public void LaFicheStockImprimeLesEtiquettesDeLArticleSurLEltronSaufSiUneEditionEstEnCours()
+        /// <summary>
+        /// La fiche stock ouverte du poste, sur son onglet des étiquettes, ses articles chargés
+        /// </summary>
+        Form FicheStockEtiquettes()
         {
-            string port = new SerialiseurOption(new TOptionIP { PortName = "http://127.0.0.1:" + Imprimante.PortRaw }).ToXML();
-            Base.Executer("INSERT INTO paramutilisateur (code_utilisateur, cle, valeur) VALUES ('U', 'ParamsEltronBon', '1'), ('U', 'ParamsPortEltron', '" + port.Replace("'", "''") + "')");
             Program.Demarrer(Base.ChaineDeConnexion, "U", "001");
             Principale = new FenetrePrincipale("U", "001");
             Principale.Show();
             Form fiche = Ecran("Fiche stock", "Fiche stock");
             C<TabControl>(fiche, "onglets").SelectedIndex = 1;
-            ComboBox articles = C<ComboBox>(fiche, "articles");
-            Poste.Attendre(() => articles.Items.Count == 1);
-            articles.SelectedIndex = 0;
+            Poste.Attendre(() => C<ComboBox>(fiche, "articles").Items.Count == 1);
+            return fiche;
+        }
+
+        [Fact]
+        public void LaFicheStockImprimeLesEtiquettesDeLArticleSurLEltronSaufSiUneEditionEstEnCours()
+        {
+            string port = new SerialiseurOption(new TOptionIP { PortName = "http://127.0.0.1:" + Imprimante.PortRaw }).ToXML();
+            Base.Executer("INSERT INTO paramutilisateur (code_utilisateur, cle, valeur) VALUES ('U', 'ParamsEltronBon', '1'), ('U', 'ParamsPortEltron', '" + port.Replace("'", "''") + "')");
+            Form fiche = FicheStockEtiquettes();
+            C<ComboBox>(fiche, "articles").SelectedIndex = 0;
             Control etiquette = C<Control>(fiche, "EditEtiquette");
             C<NumericUpDown>(etiquette, "vNumericUpDown1").Value = 2;
             C<Button>(etiquette, "vButtonPrint").PerformClick();
@@ -238,15 +246,9 @@ namespace Polaris.Tests
             Base.Executer("UPDATE modele SET no_etiquette = NULL WHERE no_modele = 2");
             try
             {
-                Program.Demarrer(Base.ChaineDeConnexion, "U", "001");
-                Principale = new FenetrePrincipale("U", "001");
-                Principale.Show();
-                Form fiche = Ecran("Fiche stock", "Fiche stock");
-                C<TabControl>(fiche, "onglets").SelectedIndex = 1;
-                ComboBox articles = C<ComboBox>(fiche, "articles");
-                Poste.Attendre(() => articles.Items.Count == 1);
+                Form fiche = FicheStockEtiquettes();
                 Poste.RepondreOK();
-                articles.SelectedIndex = 0;
+                C<ComboBox>(fiche, "articles").SelectedIndex = 0;
                 Poste.Attendre(() => fiche.OwnedForms.All(f => !f.Visible || f.Text != "Polaris"));
                 Assert.Null(Poste.DernierMessage);
             }

@@ -224,7 +224,6 @@ namespace Port
             // commun à tous les documents ; il n'y a plus de collection à donner au document.
 
             outputDocument.PageLayout = PdfSharp.Pdf.PdfPageLayout.TwoColumnLeft;
-            Files.RemoveAll(f => f == "" || f == null); // un document qui n'a pas pu être rendu n'a pas de fichier
             int i = 0;
             foreach (string path in Files)
             {
@@ -253,8 +252,9 @@ namespace Port
 
             }
 
-            outputDocument.Save(Files[0]);
-            return Files[0];
+            string sortie = Files.First(f => f != "" && f != null); // un document qui n'a pas pu être rendu n'a pas de fichier
+            outputDocument.Save(sortie);
+            return sortie;
         }
 
         public void PrintTicketAll(ContexteMetier ContexteMetier, MetierDebit md, bool SansPrix, string Motif, string Email, bool ForcePhysique = false)
