@@ -1,5 +1,5 @@
 // Tient lieu de la requête et de la réponse Print-Job de SharpIpp 0.10 (SharpIpp.Models) :
-// seulement ce qu'appelle 005_Port/src/Port/Port/IPP.cs. Code propre, écrit d'après ses
+// seulement ce qu'appelle Port/Port/IPP.cs. Code propre, écrit d'après ses
 // appelants et la spécification IPP (RFC 8010, RFC 8011), sans rien reprendre du vrai paquet.
 using System;
 using System.IO;

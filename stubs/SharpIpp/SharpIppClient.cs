@@ -1,5 +1,5 @@
 // Tient lieu du client de SharpIpp 0.10 (SharpIpp.SharpIppClient) : seulement ce
-// qu'appelle 005_Port/src/Port/Port/IPP.cs, c'est-à-dire Print-Job. La demande part pour
+// qu'appelle Port/Port/IPP.cs, c'est-à-dire Print-Job. La demande part pour
 // de vrai, en IPP/1.1 sur HTTP (RFC 8010), avec System.Net.Http.HttpClient. Code propre,
 // écrit d'après ses appelants et la spécification du protocole, sans rien reprendre du
 // vrai paquet.

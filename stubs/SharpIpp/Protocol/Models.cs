@@ -1,5 +1,5 @@
 // Tient lieu des modèles de SharpIpp 0.10 (SharpIpp.Protocol.Models) : seulement les
-// membres qu'appelle 005_Port/src/Port/Port/IPP.cs. Code propre, écrit d'après ses
+// membres qu'appelle Port/Port/IPP.cs. Code propre, écrit d'après ses
 // appelants et la spécification IPP (RFC 8010, RFC 8011), sans rien reprendre du vrai paquet.
 namespace SharpIpp.Protocol.Models
 {
