@@ -90,7 +90,7 @@ namespace norteRo.Metier.Mouvement
         {
             public long NoFacture = 0;
 
-            public MetierFacture.TypeRecepteurFacture Type = 0;
+            public TypeRecepteurFacture Type = TypeRecepteurFacture.Client;
 
             public long NoPaysMag = 0;
             public long NoPaysSoc = 0;
@@ -156,14 +156,14 @@ namespace norteRo.Metier.Mouvement
 
         public class SaisieFactureArgsDet
         {
-            public MetierFacture.TypeRecepteurFacture Type = 0;
-            public MetierFacture.ModeFacturationMembre ModeMembre = 0;
+            public TypeRecepteurFacture Type = TypeRecepteurFacture.Client;
+            public ModeFacturationMembre ModeMembre = ModeFacturationMembre.Societe;
             public long NoEmet = 0;
             public long NoRecept = 0;
             public string[] Nos = new string[0];
 
             public SaisieFactureArgsDet() { }
-            public SaisieFactureArgsDet(MetierFacture.TypeRecepteurFacture TypeFact, MetierFacture.ModeFacturationMembre ModeMembre, long NoEmet, long NoRecept, params string[] NosLigVte)
+            public SaisieFactureArgsDet(TypeRecepteurFacture TypeFact, ModeFacturationMembre ModeMembre, long NoEmet, long NoRecept, params string[] NosLigVte)
             {
                 this.Type = TypeFact;
                 this.ModeMembre = ModeMembre;
@@ -175,14 +175,14 @@ namespace norteRo.Metier.Mouvement
 
         public class SaisieFactureArgsTra
         {
-            public MetierFacture.TypeRecepteurFacture Type = 0;
-            public MetierFacture.ModeFacturationTra ModeTra = 0;
+            public TypeRecepteurFacture Type = TypeRecepteurFacture.Client;
+            public ModeFacturationTra ModeTra = ModeFacturationTra.Societe;
             public long NoEmet = 0;
             public long NoRecept = 0;
             public string[] Nos = new string[0];
 
             public SaisieFactureArgsTra() { }
-            public SaisieFactureArgsTra(MetierFacture.TypeRecepteurFacture TypeFact, MetierFacture.ModeFacturationTra ModeTra, long NoEmet, long NoRecept, params string[] NosMvtMag)
+            public SaisieFactureArgsTra(TypeRecepteurFacture TypeFact, ModeFacturationTra ModeTra, long NoEmet, long NoRecept, params string[] NosMvtMag)
             {
                 this.Type = TypeFact;
                 this.ModeTra = ModeTra;
