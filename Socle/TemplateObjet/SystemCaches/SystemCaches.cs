@@ -31,8 +31,8 @@ namespace TemplateObjet.SystemCaches
                 if (!_Magasins.ContainsKey(Code) && Charger)
                     Contexte.SQLReader("SELECT no_magasin, symbole_monnaie, email, web, adresse1, adresse2, adresse3, codepostal, ville, logos FROM magasin WHERE no_magasin ~ '^[0-9]+$'", r =>
                     {
-                        string[] t = Enumerable.Range(0, 9).Select(i => r.DataReader.IsDBNull(i) ? "" : r.DataReader.GetString(i)).ToArray();
-                        _Magasins[long.Parse(t[0])] = new Magasin { SymboleMonnaie = t[1], EMail = t[2], Web = t[3], Adresse1 = t[4], Adresse2 = t[5], Adresse3 = t[6], CodePostal = t[7], Ville = t[8],
+                        string[] valeurs = Enumerable.Range(0, 9).Select(i => r.DataReader.IsDBNull(i) ? "" : r.DataReader.GetString(i)).ToArray();
+                        _Magasins[long.Parse(valeurs[0])] = new Magasin { SymboleMonnaie = valeurs[1], EMail = valeurs[2], Web = valeurs[3], Adresse1 = valeurs[4], Adresse2 = valeurs[5], Adresse3 = valeurs[6], CodePostal = valeurs[7], Ville = valeurs[8],
                             LogosMagasin = r.DataReader.IsDBNull(9) ? new string[0] : ((long[])r.DataReader.GetValue(9)).Select(l => l.ToString()).ToArray() };
                     });
                 return _Magasins.TryGetValue(Code, out Magasin magasin) ? magasin : null;
