@@ -40,70 +40,70 @@ namespace SharpIpp
             Ecrire16(s, OperationPrintJob);
             Ecrire32(s, requestId);
 
-            var d = demande.DocumentAttributes;
-            var t = demande.NewJobAttributes;
+            var document = demande.DocumentAttributes;
+            var travail = demande.NewJobAttributes;
 
             s.WriteByte(GroupeOperation);
             Texte(s, JeuDeCaracteres, "attributes-charset", "utf-8");
             Texte(s, Langue, "attributes-natural-language", "en");
             Texte(s, ValeurUri, "printer-uri", demande.PrinterUri.AbsoluteUri);
-            if (t?.JobName != null)
-                Texte(s, Nom, "job-name", t.JobName);
-            if (t?.IppAttributeFidelity != null)
-                Attribut(s, Booleen, "ipp-attribute-fidelity", new[] { (byte)(t.IppAttributeFidelity.Value ? 1 : 0) });
-            if (d != null)
+            if (travail?.JobName != null)
+                Texte(s, Nom, "job-name", travail.JobName);
+            if (travail?.IppAttributeFidelity != null)
+                Attribut(s, Booleen, "ipp-attribute-fidelity", new[] { (byte)(travail.IppAttributeFidelity.Value ? 1 : 0) });
+            if (document != null)
             {
-                if (d.DocumentName != null)
-                    Texte(s, Nom, "document-name", d.DocumentName);
-                Texte(s, MotCle, "compression", EnMotCle(d.Compression));
-                if (d.DocumentFormat != null)
-                    Texte(s, TypeMime, "document-format", d.DocumentFormat);
-                if (d.DocumentNaturalLanguage != null)
-                    Texte(s, Langue, "document-natural-language", d.DocumentNaturalLanguage);
+                if (document.DocumentName != null)
+                    Texte(s, Nom, "document-name", document.DocumentName);
+                Texte(s, MotCle, "compression", EnMotCle(document.Compression));
+                if (document.DocumentFormat != null)
+                    Texte(s, TypeMime, "document-format", document.DocumentFormat);
+                if (document.DocumentNaturalLanguage != null)
+                    Texte(s, Langue, "document-natural-language", document.DocumentNaturalLanguage);
             }
 
-            if (t != null)
+            if (travail != null)
             {
-                var j = new MemoryStream();
-                if (t.Copies != null)
-                    Attribut(j, Entier, "copies", Octets32(t.Copies.Value));
-                if (t.MultipleDocumentHandling != null)
-                    Texte(j, MotCle, "multiple-document-handling", EnMotCle(t.MultipleDocumentHandling.Value));
-                if (t.Finishings != null)
-                    Attribut(j, Enumere, "finishings", Octets32((int)t.Finishings.Value));
-                if (t.PageRanges != null)
+                var attributsTravail = new MemoryStream();
+                if (travail.Copies != null)
+                    Attribut(attributsTravail, Entier, "copies", Octets32(travail.Copies.Value));
+                if (travail.MultipleDocumentHandling != null)
+                    Texte(attributsTravail, MotCle, "multiple-document-handling", EnMotCle(travail.MultipleDocumentHandling.Value));
+                if (travail.Finishings != null)
+                    Attribut(attributsTravail, Enumere, "finishings", Octets32((int)travail.Finishings.Value));
+                if (travail.PageRanges != null)
                 {
                     string nom = "page-ranges";     // 1setOf : les valeurs suivantes ont un nom vide
-                    foreach (var r in t.PageRanges)
+                    foreach (var r in travail.PageRanges)
                     {
                         var v = new MemoryStream();
                         Ecrire32(v, r.Lower);
                         Ecrire32(v, r.Upper);
-                        Attribut(j, Intervalle, nom, v.ToArray());
+                        Attribut(attributsTravail, Intervalle, nom, v.ToArray());
                         nom = "";
                     }
                 }
-                if (t.Sides != null)
-                    Texte(j, MotCle, "sides", EnMotCle(t.Sides.Value));
-                if (t.NumberUp != null)
-                    Attribut(j, Entier, "number-up", Octets32(t.NumberUp.Value));
-                if (t.OrientationRequested != null)
-                    Attribut(j, Enumere, "orientation-requested", Octets32((int)t.OrientationRequested.Value));
-                if (t.PrinterResolution != null)
+                if (travail.Sides != null)
+                    Texte(attributsTravail, MotCle, "sides", EnMotCle(travail.Sides.Value));
+                if (travail.NumberUp != null)
+                    Attribut(attributsTravail, Entier, "number-up", Octets32(travail.NumberUp.Value));
+                if (travail.OrientationRequested != null)
+                    Attribut(attributsTravail, Enumere, "orientation-requested", Octets32((int)travail.OrientationRequested.Value));
+                if (travail.PrinterResolution != null)
                 {
-                    var r = t.PrinterResolution.Value;
+                    var r = travail.PrinterResolution.Value;
                     var v = new MemoryStream();
                     Ecrire32(v, r.Width);
                     Ecrire32(v, r.Height);
                     v.WriteByte((byte)r.Units);
-                    Attribut(j, ValeurResolution, "printer-resolution", v.ToArray());
+                    Attribut(attributsTravail, ValeurResolution, "printer-resolution", v.ToArray());
                 }
-                if (t.PrintQuality != null)
-                    Attribut(j, Enumere, "print-quality", Octets32((int)t.PrintQuality.Value));
-                if (j.Length > 0)
+                if (travail.PrintQuality != null)
+                    Attribut(attributsTravail, Enumere, "print-quality", Octets32((int)travail.PrintQuality.Value));
+                if (attributsTravail.Length > 0)
                 {
                     s.WriteByte(GroupeTravail);
-                    j.WriteTo(s);
+                    attributsTravail.WriteTo(s);
                 }
             }
 

@@ -72,12 +72,11 @@ namespace SharpIpp
                 return uri;
             if (schema != "ipp" && schema != "ipps")
                 throw new ArgumentException($"Schéma d'adresse d'imprimante inconnu : {uri}");
-            var b = new UriBuilder(uri)
+            return new UriBuilder(uri)
             {
                 Scheme = schema == "ipp" ? "http" : "https",
                 Port = uri.IsDefaultPort || uri.Port < 0 ? 631 : uri.Port,
-            };
-            return b.Uri;
+            }.Uri;
         }
 
         public void Dispose()
