@@ -453,11 +453,11 @@ namespace ElneVel.PreparationImpression
 
         private void DeleteRestore(bool setInQuarantine)
         {
-            TypeQuarantaine bBool = TypeQuarantaine.Aucune;
+            TypeQuarantaine quarantaine = TypeQuarantaine.Aucune;
 
             if (setInQuarantine)
             {
-                bBool = TypeQuarantaine.Quarantaine;
+                quarantaine = TypeQuarantaine.Quarantaine;
             }
 
             Instructions instsQuarantaine = new Instructions();
@@ -475,7 +475,7 @@ namespace ElneVel.PreparationImpression
                 TypeQuarantaine prepaQuarantaine = (TypeQuarantaine)Convert.ToInt32(item.data[listeAvecBouton1.Columns.Count + 1].donnee);
                 if (setInQuarantine && prepaQuarantaine == TypeQuarantaine.Aucune || !setInQuarantine && prepaQuarantaine == TypeQuarantaine.Quarantaine)
                 {
-                    instsQuarantaine.Add(new InstructionQuarantaine("prepaimpression", Convert.ToString(listeAvecBouton1.GetChampDeReference(item)), bBool));
+                    instsQuarantaine.Add(new InstructionQuarantaine("prepaimpression", Convert.ToString(listeAvecBouton1.GetChampDeReference(item)), quarantaine));
                 }
             }
 
