@@ -116,7 +116,7 @@ namespace ElneVel.PreparationImpression
             Dictionary<string, ParamsImpression> nos_prepa = new Dictionary<string, ParamsImpression>();
             foreach (BListViewItem item in listeAvecBouton1.GetMultiSelect())
             {
-                if (Convert.ToInt32(((object[])item.data[bColStatut.Index].donnee)[0]) == 0)
+                if (Convert.ToInt32(((object[])item.data[bColStatut.Index].donnee)[0]) == (int)StatutImpression.Printed)
                 {
                     string no_prepaimpression = item.data[listeAvecBouton1.Columns.Count].donnee.ToString();
                     int nbpages = int.Parse(item.data[bColNbPages.Index].donnee.ToString());
@@ -137,7 +137,7 @@ namespace ElneVel.PreparationImpression
                 {
                     RepMessage _results = SGBDM.SendToReplicateur(Source,
                         new InstructionUpdateMasse("prepaimpression",
-                            new Field[] { new Field("statut", 1) },
+                            new Field[] { new Field("statut", (int)StatutImpression.ToPrint) },
                                 new List<string>(nos_prepa.Keys)));
                     if (_results.AnswerCode != RepClient.Answers.ReplicationQueueReceived)
                     {
@@ -284,7 +284,7 @@ namespace ElneVel.PreparationImpression
             {
                 ctx.SQLReader(queryPrepas.ToString(), data => {
                     string nop = data.DataReader.GetString(0);
-                    if (data.DataReader.GetInt32(1) == 0 && !SGBDM.Replicateur.CurrentRights.ContainsAll(
+                    if (data.DataReader.GetInt32(1) == (int)StatutImpression.Printed && !SGBDM.Replicateur.CurrentRights.ContainsAll(
                                        CSTRights.ApplicationsSpecifique.Gestion_Des_SGBD.Edition_Impressions_Preparees.VisualisationLesImpressionsDuReseau)) 
                     {
                         throw new Exception(LoadPack.Translate("La préparation vient d'être imprimée par un autre utilisateur !"));
@@ -363,7 +363,7 @@ namespace ElneVel.PreparationImpression
                                     this,
                                     (ContexteFrontEnd c) => c.SendToReplicateur(
                                         new InstructionUpdate("prepaimpression",
-                                            new Field[] { new Field("statut", 0), new Field("dateimpression", DateTime.Now) }, kvp.Key), RepPriorities.High, JobTypes.ImpressionsPreparees),
+                                            new Field[] { new Field("statut", (int)StatutImpression.Printed), new Field("dateimpression", DateTime.Now) }, kvp.Key), RepPriorities.High, JobTypes.ImpressionsPreparees),
                                     delegate (Traitment tt)
                                     {
                                         // Paramtrage impression direct.
@@ -417,7 +417,7 @@ namespace ElneVel.PreparationImpression
 
                                         c.SendToReplicateur(
                                             new InstructionUpdate("prepaimpression",
-                                                new Field[] { new Field("statut", 0), new Field("dateimpression", DateTime.Now) }, kvp.Key), RepPriorities.High, JobTypes.ImpressionsPreparees);
+                                                new Field[] { new Field("statut", (int)StatutImpression.Printed), new Field("dateimpression", DateTime.Now) }, kvp.Key), RepPriorities.High, JobTypes.ImpressionsPreparees);
 
                                         foreach (PlancheResult pe in pes)
                                         {
