@@ -276,7 +276,6 @@ namespace ElneVel.PreparationImpression
 
 
             PlancheResult[] pes = null;
-            Traitment t = new Traitment();
             Dictionary<string, ParamsImpression> impressions = new Dictionary<string, ParamsImpression>();
             StringBuilder queryPrepas = new StringBuilder("SELECT no_prepaimpression, statut, typeimpression, paramsxml, libelle, nbpages, nbetiquettes ");
             queryPrepas.AppendFormat("FROM prepaimpression WHERE no_prepaimpression IN ({0})", RepCommon.StringSQL.GenerationIN(nos));
@@ -343,7 +342,7 @@ namespace ElneVel.PreparationImpression
                                             port = null;
                                         }
                                     };
-                                    sel.ShowDialog((ThemeForm)FindForm());
+                                    sel.ShowDialog(FindForm());
                                     sel.Dispose();
                                 }
                                 if (port == null)
