@@ -288,10 +288,10 @@ namespace ElneVel.PreparationImpression
                     {
                         throw new Exception(LoadPack.Translate("La préparation vient d'être imprimée par un autre utilisateur !"));
                     }
-                    int nbNotifs = data.DataReader.GetInt32(6);
+                    int nbEtiquettes = data.DataReader.GetInt32(6);
                     int nbpages = data.DataReader.GetInt32(5);
                     TypeImpression type = (TypeImpression)data.DataReader.GetInt32(2);
-                    impressions.Add(nop, new ParamsImpression(nop, type, data.DataReader.GetString(3), data.DataReader.GetString(4), nbpages + nbNotifs, nbpages, "", ""));
+                    impressions.Add(nop, new ParamsImpression(nop, type, data.DataReader.GetString(3), data.DataReader.GetString(4), nbpages + nbEtiquettes, nbpages, "", ""));
                 });
                 ManagePrepaImpression.Log(ctx.ProgressTraitment, TypeAction.Impression, impressions.Values, SGBDM.ListeConnexions.BaseSchema);
             }, delegate (Traitment traitment)
