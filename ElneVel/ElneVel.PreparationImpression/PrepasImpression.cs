@@ -116,7 +116,7 @@ namespace ElneVel.PreparationImpression
             Dictionary<string, ParamsImpression> nos_prepa = new Dictionary<string, ParamsImpression>();
             foreach (BListViewItem item in listeAvecBouton1.GetMultiSelect())
             {
-                if (Convert.ToInt32(((object[])item.data[bColStatut.Index].donnee)[0]) == 0)
+                if (Convert.ToInt32(((object[])item.data[bColStatut.Index].donnee)[0]) == (int)StatutImpression.Printed)
                 {
                     string no_prepaimpression = item.data[listeAvecBouton1.Columns.Count].donnee.ToString();
                     int nbpages = int.Parse(item.data[bColNbPages.Index].donnee.ToString());
@@ -137,7 +137,7 @@ namespace ElneVel.PreparationImpression
                 {
                     RepMessage _results = SGBDM.SendToReplicateur(Source,
                         new InstructionUpdateMasse("prepaimpression",
-                            new Field[] { new Field("statut", 1) },
+                            new Field[] { new Field("statut", (int)StatutImpression.ToPrint) },
                                 new List<string>(nos_prepa.Keys)));
                     if (_results.AnswerCode != RepClient.Answers.ReplicationQueueReceived)
                     {
@@ -276,7 +276,6 @@ namespace ElneVel.PreparationImpression
 
 
             PlancheResult[] pes = null;
-            Traitment t = new Traitment();
             Dictionary<string, ParamsImpression> impressions = new Dictionary<string, ParamsImpression>();
             StringBuilder queryPrepas = new StringBuilder("SELECT no_prepaimpression, statut, typeimpression, paramsxml, libelle, nbpages, nbetiquettes ");
             queryPrepas.AppendFormat("FROM prepaimpression WHERE no_prepaimpression IN ({0})", RepCommon.StringSQL.GenerationIN(nos));
@@ -284,15 +283,15 @@ namespace ElneVel.PreparationImpression
             {
                 ctx.SQLReader(queryPrepas.ToString(), data => {
                     string nop = data.DataReader.GetString(0);
-                    if (data.DataReader.GetInt32(1) == 0 && !SGBDM.Replicateur.CurrentRights.ContainsAll(
+                    if (data.DataReader.GetInt32(1) == (int)StatutImpression.Printed && !SGBDM.Replicateur.CurrentRights.ContainsAll(
                                        CSTRights.ApplicationsSpecifique.Gestion_Des_SGBD.Edition_Impressions_Preparees.VisualisationLesImpressionsDuReseau)) 
                     {
                         throw new Exception(LoadPack.Translate("La préparation vient d'être imprimée par un autre utilisateur !"));
                     }
-                    int nbNotifs = data.DataReader.GetInt32(6);
+                    int nbEtiquettes = data.DataReader.GetInt32(6);
                     int nbpages = data.DataReader.GetInt32(5);
                     TypeImpression type = (TypeImpression)data.DataReader.GetInt32(2);
-                    impressions.Add(nop, new ParamsImpression(nop, type, data.DataReader.GetString(3), data.DataReader.GetString(4), nbpages + nbNotifs, nbpages, "", ""));
+                    impressions.Add(nop, new ParamsImpression(nop, type, data.DataReader.GetString(3), data.DataReader.GetString(4), nbpages + nbEtiquettes, nbpages, "", ""));
                 });
                 ManagePrepaImpression.Log(ctx.ProgressTraitment, TypeAction.Impression, impressions.Values, SGBDM.ListeConnexions.BaseSchema);
             }, delegate (Traitment traitment)
@@ -343,7 +342,7 @@ namespace ElneVel.PreparationImpression
                                             port = null;
                                         }
                                     };
-                                    sel.ShowDialog((ThemeForm)FindForm());
+                                    sel.ShowDialog(FindForm());
                                     sel.Dispose();
                                 }
                                 if (port == null)
@@ -363,7 +362,7 @@ namespace ElneVel.PreparationImpression
                                     this,
                                     (ContexteFrontEnd c) => c.SendToReplicateur(
                                         new InstructionUpdate("prepaimpression",
-                                            new Field[] { new Field("statut", 0), new Field("dateimpression", DateTime.Now) }, kvp.Key), RepPriorities.High, JobTypes.ImpressionsPreparees),
+                                            new Field[] { new Field("statut", (int)StatutImpression.Printed), new Field("dateimpression", DateTime.Now) }, kvp.Key), RepPriorities.High, JobTypes.ImpressionsPreparees),
                                     delegate (Traitment tt)
                                     {
                                         // Paramtrage impression direct.
@@ -417,7 +416,7 @@ namespace ElneVel.PreparationImpression
 
                                         c.SendToReplicateur(
                                             new InstructionUpdate("prepaimpression",
-                                                new Field[] { new Field("statut", 0), new Field("dateimpression", DateTime.Now) }, kvp.Key), RepPriorities.High, JobTypes.ImpressionsPreparees);
+                                                new Field[] { new Field("statut", (int)StatutImpression.Printed), new Field("dateimpression", DateTime.Now) }, kvp.Key), RepPriorities.High, JobTypes.ImpressionsPreparees);
 
                                         foreach (PlancheResult pe in pes)
                                         {
@@ -453,11 +452,11 @@ namespace ElneVel.PreparationImpression
 
         private void DeleteRestore(bool setInQuarantine)
         {
-            TypeQuarantaine bBool = TypeQuarantaine.Aucune;
+            TypeQuarantaine quarantaine = TypeQuarantaine.Aucune;
 
             if (setInQuarantine)
             {
-                bBool = TypeQuarantaine.Quarantaine;
+                quarantaine = TypeQuarantaine.Quarantaine;
             }
 
             Instructions instsQuarantaine = new Instructions();
@@ -475,7 +474,7 @@ namespace ElneVel.PreparationImpression
                 TypeQuarantaine prepaQuarantaine = (TypeQuarantaine)Convert.ToInt32(item.data[listeAvecBouton1.Columns.Count + 1].donnee);
                 if (setInQuarantine && prepaQuarantaine == TypeQuarantaine.Aucune || !setInQuarantine && prepaQuarantaine == TypeQuarantaine.Quarantaine)
                 {
-                    instsQuarantaine.Add(new InstructionQuarantaine("prepaimpression", Convert.ToString(listeAvecBouton1.GetChampDeReference(item)), bBool));
+                    instsQuarantaine.Add(new InstructionQuarantaine("prepaimpression", Convert.ToString(listeAvecBouton1.GetChampDeReference(item)), quarantaine));
                 }
             }
 
