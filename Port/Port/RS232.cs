@@ -93,7 +93,7 @@ namespace Port
                 _SerialPort.ReadTimeout = rs232.TimeOut;
             }
             else
-                throw new UEG_Exception(16777262, GetType().Name);
+                throw new UEG_Exception(UErr._TOptionPort_EstPas_InitPortFormat, GetType().Name);
         }
 
         private class GestionPort

@@ -347,7 +347,7 @@ namespace Port
                 _OptionUSB =  OptionPort as TOptionUSB;                
                 return;          
             }
-            throw new UEG_Exception(16777262, new object[] { this.GetType().Name});
+            throw new UEG_Exception(UErr._TOptionPort_EstPas_InitPortFormat, GetType().Name);
         }
 
         public event System.EventHandler<ErreurPortEventArgs> ErreurPortEventHandler;
@@ -362,7 +362,7 @@ namespace Port
             string Nom = NamePort(_OptionUSB.DiversUSB);            
             if (!Open(Nom))
             {
-                throw new UEG_Exception(16777275);
+                throw new UEG_Exception(UErr._Erreur_Impossible_Port_Deja_Utilise);
             }
         }
             
