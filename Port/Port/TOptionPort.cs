@@ -1015,12 +1015,12 @@ namespace Port
             }
             else
             {
-                int find1 = validiteout.IndexOf("#clientdeb#");
-                int find2 = validiteout.IndexOf("#clientfin#");
-                if (find1 >= 0 && find2 >= 0)
+                int debut = validiteout.IndexOf("#clientdeb#");
+                int fin = validiteout.IndexOf("#clientfin#");
+                if (debut >= 0 && fin >= 0)
                 {
-                    if (find1 <= find2)
-                        validiteout = validiteout.Remove(find1, (find2 - find1) + "#clientfin#".Length + 1);
+                    if (debut <= fin)
+                        validiteout = validiteout.Remove(debut, (fin - debut) + "#clientfin#".Length + 1);
                 }
             }
             msg.BigBody = validiteout;
