@@ -1069,21 +1069,21 @@ namespace Port
 
         public static Stream ToBarre(string codebarre, string fontbarre)
         {
-            Bitmap dummyBitmap = new Bitmap(400, 80);
-            using (Graphics dummyGraphics = Graphics.FromImage(dummyBitmap))
+            Bitmap bitmap = new Bitmap(400, 80);
+            using (Graphics graphics = Graphics.FromImage(bitmap))
             using (StringFormat format = new StringFormat())
             using (Font font = new Font(fontbarre, 50, FontStyle.Regular))
             using (SolidBrush brush = new SolidBrush(Color.Black))
             {
-                dummyGraphics.InterpolationMode = InterpolationMode.HighQualityBicubic;
+                graphics.InterpolationMode = InterpolationMode.HighQualityBicubic;
                 format.Alignment = StringAlignment.Center;
                 format.LineAlignment = StringAlignment.Center;
-                dummyGraphics.Clear(Color.White);
-                dummyGraphics.DrawString(codebarre, font, brush, new PointF(200, 43), format);
+                graphics.Clear(Color.White);
+                graphics.DrawString(codebarre, font, brush, new PointF(200, 43), format);
             }
             MemoryStream stream = new MemoryStream();
-            dummyBitmap.Save(stream, ImageFormat.Jpeg);
-            dummyBitmap.Dispose();
+            bitmap.Save(stream, ImageFormat.Jpeg);
+            bitmap.Dispose();
             stream.Position = 0;
             return stream;
         }
