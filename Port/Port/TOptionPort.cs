@@ -242,7 +242,6 @@ namespace Port
                     outputDocument.Info.Subject = file.Info.Subject;
                     outputDocument.Info.Title = file.Info.Title;
                 }
-                int count = file.PageCount;
 
                 foreach (PdfPage page in file.Pages)
                 {
