@@ -47,25 +47,25 @@ namespace Port
             /// <summary>
             /// 指定されたクラス GUID に対して、既定のデバイスのみ組み込む
             /// </summary>
-            DIGCF_DEFAULT = (UInt32)0x0001,
+            DIGCF_DEFAULT = 0x0001,
             /// <summary>
             /// 現在アタッチされてるデバイスのみを組み込む
             /// </summary>
-            DIGCF_PRESENT = (UInt32)0x0002,
+            DIGCF_PRESENT = 0x0002,
             /// <summary>
             /// インストールされた全デバイスのリストが返って来ます
             /// </summary>
-            DIGCF_ALLCLASSES = (UInt32)0x0004,
+            DIGCF_ALLCLASSES = 0x0004,
             /// <summary>
             /// ハードウェアプロファイルで定義されている、
             /// 現在のハードウェア構成ですが、
             /// 指定した場合、他の言語リソースはクリアします
             /// </summary>
-            DIGCF_PROFILE = (UInt32)0x0008,
+            DIGCF_PROFILE = 0x0008,
             /// <summary>
             /// デバイス インターフェイスをサポートするデバイスを返す
             /// </summary>
-            DIGCF_DEVICEINTERFACE = (UInt32)0x0010,
+            DIGCF_DEVICEINTERFACE = 0x0010,
         }
         /// <summary>
         /// SetupDiGetDeviceRegistryProperty() で使われる、列挙値
