@@ -242,7 +242,6 @@ namespace Port
                     outputDocument.Info.Subject = file.Info.Subject;
                     outputDocument.Info.Title = file.Info.Title;
                 }
-                int count = file.PageCount;
 
                 foreach (PdfPage page in file.Pages)
                 {
@@ -1015,12 +1014,12 @@ namespace Port
             }
             else
             {
-                int find1 = validiteout.IndexOf("#clientdeb#");
-                int find2 = validiteout.IndexOf("#clientfin#");
-                if (find1 >= 0 && find2 >= 0)
+                int debut = validiteout.IndexOf("#clientdeb#");
+                int fin = validiteout.IndexOf("#clientfin#");
+                if (debut >= 0 && fin >= 0)
                 {
-                    if (find1 <= find2)
-                        validiteout = validiteout.Remove(find1, (find2 - find1) + "#clientfin#".Length + 1);
+                    if (debut <= fin)
+                        validiteout = validiteout.Remove(debut, (fin - debut) + "#clientfin#".Length + 1);
                 }
             }
             msg.BigBody = validiteout;
@@ -1069,21 +1068,21 @@ namespace Port
 
         public static Stream ToBarre(string codebarre, string fontbarre)
         {
-            Bitmap dummyBitmap = new Bitmap(400, 80);
-            using (Graphics dummyGraphics = Graphics.FromImage(dummyBitmap))
+            Bitmap bitmap = new Bitmap(400, 80);
+            using (Graphics graphics = Graphics.FromImage(bitmap))
             using (StringFormat format = new StringFormat())
             using (Font font = new Font(fontbarre, 50, FontStyle.Regular))
             using (SolidBrush brush = new SolidBrush(Color.Black))
             {
-                dummyGraphics.InterpolationMode = InterpolationMode.HighQualityBicubic;
+                graphics.InterpolationMode = InterpolationMode.HighQualityBicubic;
                 format.Alignment = StringAlignment.Center;
                 format.LineAlignment = StringAlignment.Center;
-                dummyGraphics.Clear(Color.White);
-                dummyGraphics.DrawString(codebarre, font, brush, new PointF(200, 43), format);
+                graphics.Clear(Color.White);
+                graphics.DrawString(codebarre, font, brush, new PointF(200, 43), format);
             }
             MemoryStream stream = new MemoryStream();
-            dummyBitmap.Save(stream, ImageFormat.Jpeg);
-            dummyBitmap.Dispose();
+            bitmap.Save(stream, ImageFormat.Jpeg);
+            bitmap.Dispose();
             stream.Position = 0;
             return stream;
         }
