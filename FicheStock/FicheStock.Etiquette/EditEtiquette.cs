@@ -134,7 +134,7 @@ namespace FicheStock.Etiquette
 
 				if (noEtq == null || noEtq == "")
 					{
-					ULog.AppLog.Error(new UEG_Exception(0x020000A2));
+					ULog.AppLog.Error(new UEG_Exception(UErr._Format_Etiquette_Obligatoire));
 					return;
 					}
 

@@ -13,6 +13,7 @@ using Listes;
 using LoadResources;
 using LienSGBDM;
 using LienSGBDM.UIs;
+using logger;
 using Parametre;
 using PlugIns;
 using RepClient;
@@ -258,7 +259,7 @@ namespace FicheStock.Masse
 			}
 			if (!filtreBouton1.IsFiltre)
 			{
-				_VCtrlHotSpot = new VCtrlHotSpot(filtreBouton1, 150994945);
+				_VCtrlHotSpot = new VCtrlHotSpot(filtreBouton1, UErr._Saisie_Obligatoire);
 				result = true;
 			}
 			return result;
@@ -640,11 +641,11 @@ namespace FicheStock.Masse
 				}
 				else if (dic.Count == 0)
 				{
-					new VCtrlHotSpot(filtreBouton1, 150995091);
+					new VCtrlHotSpot(filtreBouton1, UErr._Filtre_Sans_Modele);
 				}
 				else
 				{
-					new VCtrlHotSpot(filtreBouton1, 150995089);
+					new VCtrlHotSpot(filtreBouton1, UErr._Grilles_Taille_Differentes);
 				}
 			}, null, true);
 		}

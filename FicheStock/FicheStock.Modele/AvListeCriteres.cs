@@ -277,7 +277,7 @@ namespace FicheStock.Modele
                         string libellecrit = browseCriteres.ControlSaisies[0].Text.Trim();
                         if (_MetierModele.GetCritModIsCreation(temp.MagicCritMod) && libellecrit == "" && Parametre.CurrentUser.Params.LocalComportement.ULibCritere == 1)
                         {
-                            _ErrorLibCrit = new VCtrlHotSpot(browseCriteres.ControlSaisies[browseCriteres.Columns[e.Colonne].TypeSaisie], 150994945);
+                            _ErrorLibCrit = new VCtrlHotSpot(browseCriteres.ControlSaisies[browseCriteres.Columns[e.Colonne].TypeSaisie], UErr._Saisie_Obligatoire);
                             e.Valide = false;
                         }
                         else
@@ -344,7 +344,7 @@ namespace FicheStock.Modele
             }
             catch (Exception exp)
             {
-                logger.ULog.AppLog.Error(new UEG_Exception(exp, 150995023));
+                logger.ULog.AppLog.Error(new UEG_Exception(exp, UErr._Creation_Critere_Impossible));
             }
         }
 
@@ -472,20 +472,20 @@ namespace FicheStock.Modele
             bool hasError = true;
             if (browseCriteres.Liste.Count <= 0)
             {
-                new VCtrlHotSpot(browseCriteres, 150994945);
+                new VCtrlHotSpot(browseCriteres, UErr._Saisie_Obligatoire);
                 hasError = false;
             }
 
             if (CheckCollectionSaisonAndObligatoire())     //si collection ou saison sont vides, ou si le libellé est obligatoire
             {
-                new VCtrlHotSpot(browseCriteres, 150994945);
+                new VCtrlHotSpot(browseCriteres, UErr._Saisie_Obligatoire);
                 hasError = false;
             }
 
             // On vérifie l'absence de doublon entre les critères pour savoir si on les affiche ou pas
             if (_MetierModele.CheckDoublon())
             {
-                new VCtrlHotSpot(browseCriteres, 150994972);
+                new VCtrlHotSpot(browseCriteres, UErr._Criteres_En_Double);
                 hasError = false;
             }
 
