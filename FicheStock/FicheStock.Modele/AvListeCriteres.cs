@@ -140,12 +140,12 @@ namespace FicheStock.Modele
         /// <summary>
         /// Initialiser le browse en affectant la liste
         /// </summary>
-        public void SetCriteres(MetierModele MetierModele, ParamModeleModif _ParamModeleModif)
+        public void SetCriteres(MetierModele MetierModele, ParamModeleModif paramModeleModif)
         {
             _MetierModele = MetierModele;
             if (this._ParamModeleModif == null)
             {
-                this._ParamModeleModif = _ParamModeleModif;
+                this._ParamModeleModif = paramModeleModif;
                 this._ParamModeleModif.EvCritModCheckDatas += (sender, e) =>
                 {
                     if (!CheckDatas())
@@ -469,27 +469,27 @@ namespace FicheStock.Modele
         #region Autres
         public bool CheckDatas()
         {
-            bool hasError = true;
+            bool isValid = true;
             if (browseCriteres.Liste.Count <= 0)
             {
                 new VCtrlHotSpot(browseCriteres, UErr._Saisie_Obligatoire);
-                hasError = false;
+                isValid = false;
             }
 
             if (CheckCollectionSaisonAndObligatoire())     //si collection ou saison sont vides, ou si le libellé est obligatoire
             {
                 new VCtrlHotSpot(browseCriteres, UErr._Saisie_Obligatoire);
-                hasError = false;
+                isValid = false;
             }
 
             // On vérifie l'absence de doublon entre les critères pour savoir si on les affiche ou pas
             if (_MetierModele.CheckDoublon())
             {
                 new VCtrlHotSpot(browseCriteres, UErr._Criteres_En_Double);
-                hasError = false;
+                isValid = false;
             }
 
-            return hasError;
+            return isValid;
         }
 
         private bool CheckCollectionSaisonAndObligatoire()
