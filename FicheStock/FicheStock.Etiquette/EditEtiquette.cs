@@ -25,11 +25,11 @@ namespace FicheStock.Etiquette
 				this.vLabel4.Text = LoadResources.LoadPack.Translate("Les étiquettes seront imprimées sur Eltron");
 		}
 
-		Form _ParentFrom;
+		Form _ParentForm;
 
 		public void Init( Form Form )
 			{
-			_ParentFrom = Form;
+			_ParentForm = Form;
 
 			}
 
@@ -53,7 +53,7 @@ namespace FicheStock.Etiquette
 						}
 					}).Execute(src);
 
-				}).OnEnd(ce).BeginExecute(_ParentFrom);
+				}).OnEnd(ChangeToModele_TraitmentComplete).BeginExecute(_ParentForm);
 
 			}
 
@@ -61,7 +61,7 @@ namespace FicheStock.Etiquette
 			{
 			if (ElneVel.LocalControls.ListEdition.FormEdition != null)
 				{
-				MessageBox.Show(_ParentFrom, LoadPack.Translate("Veuillez attendre la fermeture de la fenêtre d'édition en cours avant de lancer une nouvelle impression."), LoadPack.Translate("Erreur d'impression"),
+				MessageBox.Show(_ParentForm, LoadPack.Translate("Veuillez attendre la fermeture de la fenêtre d'édition en cours avant de lancer une nouvelle impression."), LoadPack.Translate("Erreur d'impression"),
 					MessageBoxButtons.OK, MessageBoxIcon.Warning);
 				return;
 				}
@@ -90,7 +90,7 @@ namespace FicheStock.Etiquette
                             option.No_Etiquette = no_etiquette_default;
                             option.PrintToEtqNo = avRechFileEtq.Choix; 
 
-							LienSGBDM.SGBDM.Action(_ParentFrom, c => port.PrintEtiquetteBon(c, option));
+							LienSGBDM.SGBDM.Action(_ParentForm, c => port.PrintEtiquetteBon(c, option));
 							}
 
 						}
@@ -105,7 +105,7 @@ namespace FicheStock.Etiquette
 					{
 					if (port.TypeDePort == TypeDePort.Aucun)
 						{
-						MessageBox.Show(_ParentFrom, LoadPack.Translate("Aucun port d'imprimante Eltron n'a été paramétré"), LoadPack.Translate("Erreur de paramétrage"),
+						MessageBox.Show(_ParentForm, LoadPack.Translate("Aucun port d'imprimante Eltron n'a été paramétré"), LoadPack.Translate("Erreur de paramétrage"),
 							MessageBoxButtons.OK, MessageBoxIcon.Warning);
 						}
 
@@ -119,7 +119,7 @@ namespace FicheStock.Etiquette
                         option.No_Etiquette = no_etiquette_default;
                         option.PrintToEtqNo = avRechFileEtq.Choix; 
 
-						LienSGBDM.SGBDM.Action(_ParentFrom, c => port.PrintEtiquetteBon(c, option));
+						LienSGBDM.SGBDM.Action(_ParentForm, c => port.PrintEtiquetteBon(c, option));
 
 
 						return;
@@ -156,25 +156,25 @@ namespace FicheStock.Etiquette
 						{
 						if (Error == null)
 							{
-							((VForm)_ParentFrom).CloseIntegratedToolbox(null);
+							((VForm)_ParentForm).CloseIntegratedToolbox(null);
 
-							LienSGBDM.Impressions.VReporter.BuildAndPreview(_ParentFrom as VForm, pe, LoadPack.CurrentCulture);
+							LienSGBDM.Impressions.VReporter.BuildAndPreview(_ParentForm as VForm, pe, LoadPack.CurrentCulture);
 							}
 
-						}).BeginExecute(_ParentFrom);
+						}).BeginExecute(_ParentForm);
 				}
 			}
 
 
-		private void ce( Traitment Source, Exception Error, ref bool ExceptionHandled )
+		private void ChangeToModele_TraitmentComplete( Traitment Source, Exception Error, ref bool ExceptionHandled )
 			{
 			if (Error == null)
 				{
-				string str = Parametre.CurrentUser.Params.GetInt64("ParamsEtDefaut").ToString();
+				string noEtqDefaut = Parametre.CurrentUser.Params.GetInt64("ParamsEtDefaut").ToString();
 
-				if (no_etiquette_default == null && str != null && str != "" && str != "0")
+				if (no_etiquette_default == null && noEtqDefaut != null && noEtqDefaut != "" && noEtqDefaut != "0")
 					{
-					no_etiquette_default = str;
+					no_etiquette_default = noEtqDefaut;
 					}
 
 				avRechFileEtq.Choix = no_etiquette_default;	
