@@ -324,7 +324,7 @@ namespace FicheStock.Masse
 			bool checkGarantieDure = vCheckGarantiedure.Checked;
 			string garantieDure = vTextGarantiedure.Text;
 			string filtre = filtreBouton1.FilterComponent.SQLFilter;
-			traitment.BeginExecute(FindForm(), new object[45]
+			traitment.BeginExecute(FindForm(), new object[]
 			{
 				checkCat1, choixCat1, checkCat2, choixCat2, checkCat3, choixCat3, checkCat4, choixCat4, checkN1, choixN1,
 				checkN2, choixN2, checkN3, choixN3, checkN4, choixN4, checkCollection, choixCollection, checkEtiquette, choixEtiquette,
@@ -411,7 +411,7 @@ namespace FicheStock.Masse
 				Instructions instructions = new Instructions();
 				if (cB_CHECKBOX1_Cat || cB_CHECKBOX2_Cat || cB_CHECKBOX3_Cat || cB_CHECKBOX4_Cat || cB_CHECKBOX_Etiquettes || cB_CHECKBOX_GrilleTaille || cB_CHECKBOX_Marques || cB_CHECKBOX_RFS || cB_CHECKBOX_Taxes || cB_CHECKBOX_Pays || cB_CHECKBOX_ZonageM || cB_CHECKBOX_Douanne || cB_CHECKBOX_Poid || cB_CHECKBOX_Garantielegale || cB_CHECKBOX_Garantiedure || proprieteActive)
 				{
-					SQLDirectReader sQLDirectReader = new SQLDirectReader(SGBDM.ListeConnexions, $"SELECT distinct m.no_modele {"FROM critmod AS c LEFT JOIN modele AS m ON (m.no_modele = c.no_modele)"} WHERE {requete}");
+					SQLDirectReader sQLDirectReader = new SQLDirectReader(SGBDM.ListeConnexions, $"SELECT distinct m.no_modele FROM critmod AS c LEFT JOIN modele AS m ON (m.no_modele = c.no_modele) WHERE {requete}");
 					sQLDirectReader.DatasTraitment += readModele_DatasTraitment;
 					sQLDirectReader.Execute(Source);
 					List<string> list = (List<string>)sQLDirectReader.ContextReturnData;
@@ -506,7 +506,7 @@ namespace FicheStock.Masse
 				}
 				if (cB_CHECKBOX1_Nv || cB_CHECKBOX2_Nv || cB_CHECKBOX3_Nv || cB_CHECKBOX4_Nv || cB_CHECKBOX_Collection || cB_CHECKBOX_Saisons || cB_CHECKBOX_ZonageC || proprieteActive)
 				{
-					SQLDirectReader sQLDirectReader2 = new SQLDirectReader(SGBDM.ListeConnexions, $"SELECT c.no_critmod {"FROM critmod AS c LEFT JOIN modele AS m ON (m.no_modele = c.no_modele)"} WHERE {requete}");
+					SQLDirectReader sQLDirectReader2 = new SQLDirectReader(SGBDM.ListeConnexions, $"SELECT c.no_critmod FROM critmod AS c LEFT JOIN modele AS m ON (m.no_modele = c.no_modele) WHERE {requete}");
 					sQLDirectReader2.DatasTraitment += readModele_DatasTraitment;
 					sQLDirectReader2.Execute(Source);
 					List<string> list2 = (List<string>)sQLDirectReader2.ContextReturnData;
@@ -606,8 +606,8 @@ namespace FicheStock.Masse
 
 		private void vBChangeGT_Click(object sender, EventArgs e)
 		{
-			string queryModele = $"SELECT Min(m.no_modele), m.no_grille_taille {"FROM critmod AS c LEFT JOIN modele AS m ON (m.no_modele = c.no_modele)"} WHERE {filtreBouton1.FilterComponent.SQLFilter} GROUP BY m.no_grille_taille";
-			string querycritmod = $"SELECT no_critmod {"FROM critmod AS c LEFT JOIN modele AS m ON (m.no_modele = c.no_modele)"} WHERE {filtreBouton1.FilterComponent.SQLFilter}";
+			string queryModele = $"SELECT Min(m.no_modele), m.no_grille_taille FROM critmod AS c LEFT JOIN modele AS m ON (m.no_modele = c.no_modele) WHERE {filtreBouton1.FilterComponent.SQLFilter} GROUP BY m.no_grille_taille";
+			string querycritmod = $"SELECT no_critmod FROM critmod AS c LEFT JOIN modele AS m ON (m.no_modele = c.no_modele) WHERE {filtreBouton1.FilterComponent.SQLFilter}";
 			Dictionary<long, long> dic = new Dictionary<long, long>();
 			List<long> listcritmod = null;
 			_MetierModele = null;
