@@ -43,7 +43,7 @@ namespace FicheStock.Masse
 			_Check();
 			frontEndFilterComponent1.FilterQuery("FROM critmod AS c LEFT JOIN modele AS m ON (m.no_modele = c.no_modele)");
 			EvPlugIn += ModificationMassif_EvPlugIn;
-			for (byte no = 1; no <= 60; no = (byte)(no + 1))
+			for (byte no = 1; no <= 60; no++)
 			{
 				if (Parametre.CurrentUser.Params.GetInt32("ParamsModUsePropriete" + no) != -1)
 				{
@@ -55,16 +55,16 @@ namespace FicheStock.Masse
 					panelFlowPropriete.Anchor = AnchorStyles.Top | AnchorStyles.Left | AnchorStyles.Right;
 				}
 			}
-			for (byte no2 = 1; no2 <= 40; no2 = (byte)(no2 + 1))
+			for (byte no = 1; no <= 40; no++)
 			{
-				if (Parametre.CurrentUser.Params.GetInt32("ParamsCritUsePropriete" + no2) != -1)
+				if (Parametre.CurrentUser.Params.GetInt32("ParamsCritUsePropriete" + no) != -1)
 				{
-					PanelFlowPropriete panelFlowPropriete2 = new PanelFlowPropriete(usemodele: false, no2);
-					listProprieter.Add(panelFlowPropriete2);
-					vFlowLayoutPanel1.Controls.Add(panelFlowPropriete2);
-					panelFlowPropriete2.Width = vFlowLayoutPanel1.Width - 25;
-					panelFlowPropriete2.Height = 33;
-					panelFlowPropriete2.Anchor = AnchorStyles.Top | AnchorStyles.Left | AnchorStyles.Right;
+					PanelFlowPropriete panelFlowPropriete = new PanelFlowPropriete(usemodele: false, no);
+					listProprieter.Add(panelFlowPropriete);
+					vFlowLayoutPanel1.Controls.Add(panelFlowPropriete);
+					panelFlowPropriete.Width = vFlowLayoutPanel1.Width - 25;
+					panelFlowPropriete.Height = 33;
+					panelFlowPropriete.Anchor = AnchorStyles.Top | AnchorStyles.Left | AnchorStyles.Right;
 				}
 			}
 		}
@@ -73,12 +73,12 @@ namespace FicheStock.Masse
 		{
 			if (ParamPlug != null)
 			{
-				object[] array = (object[])ParamPlug;
-				if ((PluginSelectList.TypeParam)array[0] != PluginSelectList.TypeParam.Filtre)
+				object[] parametres = (object[])ParamPlug;
+				if ((PluginSelectList.TypeParam)parametres[0] != PluginSelectList.TypeParam.Filtre)
 				{
 					return;
 				}
-				filtreBouton1.FilterComponent = (FilterComponent)array[1];
+				filtreBouton1.FilterComponent = (FilterComponent)parametres[1];
 			}
 		}
 
@@ -341,10 +341,10 @@ namespace FicheStock.Masse
 				MessageBox.Show(this, LoadPack.Translate("Traitement terminé"), LoadPack.Translate("Information"), MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
 				if (ParamPlug != null)
 				{
-					object[] array = (object[])ParamPlug;
-					if (array.Length > 2 && array[2] != null)
+					object[] parametres = (object[])ParamPlug;
+					if (parametres.Length > 2 && parametres[2] != null)
 					{
-						((ListeAvecBouton)array[2]).GeneListe();
+						((ListeAvecBouton)parametres[2]).GeneListe();
 					}
 				}
 				base.FindForm().Close();
