@@ -411,12 +411,12 @@ namespace FicheStock.Masse
 				Instructions instructions = new Instructions();
 				if (cB_CHECKBOX1_Cat || cB_CHECKBOX2_Cat || cB_CHECKBOX3_Cat || cB_CHECKBOX4_Cat || cB_CHECKBOX_Etiquettes || cB_CHECKBOX_GrilleTaille || cB_CHECKBOX_Marques || cB_CHECKBOX_RFS || cB_CHECKBOX_Taxes || cB_CHECKBOX_Pays || cB_CHECKBOX_ZonageM || cB_CHECKBOX_Douanne || cB_CHECKBOX_Poid || cB_CHECKBOX_Garantielegale || cB_CHECKBOX_Garantiedure || proprieteActive)
 				{
-					SQLDirectReader sQLDirectReader = new SQLDirectReader(SGBDM.ListeConnexions, $"SELECT distinct m.no_modele FROM critmod AS c LEFT JOIN modele AS m ON (m.no_modele = c.no_modele) WHERE {requete}");
-					sQLDirectReader.DatasTraitment += readModele_DatasTraitment;
-					sQLDirectReader.Execute(Source);
-					List<string> list = (List<string>)sQLDirectReader.ContextReturnData;
+					SQLDirectReader lecteur = new SQLDirectReader(SGBDM.ListeConnexions, $"SELECT distinct m.no_modele FROM critmod AS c LEFT JOIN modele AS m ON (m.no_modele = c.no_modele) WHERE {requete}");
+					lecteur.DatasTraitment += readModele_DatasTraitment;
+					lecteur.Execute(Source);
+					List<string> noModeles = (List<string>)lecteur.ContextReturnData;
 					ContexteFrontEnd contexteFrontEnd = new ContexteFrontEnd(Source);
-					foreach (string item in list)
+					foreach (string noModele in noModeles)
 					{
 						Source.CancelCheck();
 						Fields fields = new Fields();
@@ -480,106 +480,106 @@ namespace FicheStock.Masse
 						{
 							fields.Add(new Field("garantiedure", tXBOX_Garantiedure));
 						}
-						foreach (PanelFlowPropriete item2 in listProprieter)
+						foreach (PanelFlowPropriete propriete in listProprieter)
 						{
-							if (item2.actif && item2.isMod)
+							if (propriete.actif && propriete.isMod)
 							{
-								fields.Add(new Field(item2.GetChamp(), item2.GetValue()));
+								fields.Add(new Field(propriete.GetChamp(), propriete.GetValue()));
 							}
 						}
-						InstructionUpdate instructionUpdate = new InstructionUpdate("modele", fields.ToArray(), item);
+						InstructionUpdate instructionUpdate = new InstructionUpdate("modele", fields.ToArray(), noModele);
 						instructionUpdate.Erreur = false;
 						instructions.Add(instructionUpdate);
 						if (cB_CHECKBOX_GrilleTaille && _MetierModele != null)
 						{
-							instructions.Add(_MetierModele.ModificationGrille(contexteFrontEnd, _MetierModele.GetModeleleNewNo_Grille_Taille().Value, Convert.ToInt64(item)));
+							instructions.Add(_MetierModele.ModificationGrille(contexteFrontEnd, _MetierModele.GetModeleleNewNo_Grille_Taille().Value, Convert.ToInt64(noModele)));
 						}
 					}
 				}
 				proprieteActive = false;
-				foreach (PanelFlowPropriete item3 in listProprieter)
+				foreach (PanelFlowPropriete propriete in listProprieter)
 				{
-					if (item3.actif && !item3.isMod)
+					if (propriete.actif && !propriete.isMod)
 					{
 						proprieteActive = true;
 					}
 				}
 				if (cB_CHECKBOX1_Nv || cB_CHECKBOX2_Nv || cB_CHECKBOX3_Nv || cB_CHECKBOX4_Nv || cB_CHECKBOX_Collection || cB_CHECKBOX_Saisons || cB_CHECKBOX_ZonageC || proprieteActive)
 				{
-					SQLDirectReader sQLDirectReader2 = new SQLDirectReader(SGBDM.ListeConnexions, $"SELECT c.no_critmod FROM critmod AS c LEFT JOIN modele AS m ON (m.no_modele = c.no_modele) WHERE {requete}");
-					sQLDirectReader2.DatasTraitment += readModele_DatasTraitment;
-					sQLDirectReader2.Execute(Source);
-					List<string> list2 = (List<string>)sQLDirectReader2.ContextReturnData;
-					foreach (string item4 in list2)
+					SQLDirectReader lecteur = new SQLDirectReader(SGBDM.ListeConnexions, $"SELECT c.no_critmod FROM critmod AS c LEFT JOIN modele AS m ON (m.no_modele = c.no_modele) WHERE {requete}");
+					lecteur.DatasTraitment += readModele_DatasTraitment;
+					lecteur.Execute(Source);
+					List<string> noCritmods = (List<string>)lecteur.ContextReturnData;
+					foreach (string noCritmod in noCritmods)
 					{
 						Source.CancelCheck();
-						Fields fields2 = new Fields();
+						Fields fields = new Fields();
 						if (cB_CHECKBOX1_Nv)
 						{
-							fields2.Add(new Field("no_niveau1", cB_CHOIX1_Nv));
+							fields.Add(new Field("no_niveau1", cB_CHOIX1_Nv));
 						}
 						if (cB_CHECKBOX2_Nv)
 						{
-							fields2.Add(new Field("no_niveau2", cB_CHOIX2_Nv));
+							fields.Add(new Field("no_niveau2", cB_CHOIX2_Nv));
 						}
 						if (cB_CHECKBOX3_Nv)
 						{
-							fields2.Add(new Field("no_niveau3", cB_CHOIX3_Nv));
+							fields.Add(new Field("no_niveau3", cB_CHOIX3_Nv));
 						}
 						if (cB_CHECKBOX4_Nv)
 						{
-							fields2.Add(new Field("no_niveau4", cB_CHOIX4_Nv));
+							fields.Add(new Field("no_niveau4", cB_CHOIX4_Nv));
 						}
 						if (cB_CHECKBOX_Collection)
 						{
-							fields2.Add(new Field("no_collection", cB_CHOIX_Collection));
+							fields.Add(new Field("no_collection", cB_CHOIX_Collection));
 						}
 						if (cB_CHECKBOX_Saisons)
 						{
-							fields2.Add(new Field("no_saison", cB_CHOIX_Saisons));
+							fields.Add(new Field("no_saison", cB_CHOIX_Saisons));
 						}
 						if (cB_CHECKBOX_ZonageC)
 						{
-							fields2.Add(new Field("zonage", tXBOX_ZonageC));
+							fields.Add(new Field("zonage", tXBOX_ZonageC));
 						}
-						foreach (PanelFlowPropriete item5 in listProprieter)
+						foreach (PanelFlowPropriete propriete in listProprieter)
 						{
-							if (item5.actif && !item5.isMod)
+							if (propriete.actif && !propriete.isMod)
 							{
-								fields2.Add(new Field(item5.GetChamp(), item5.GetValue()));
+								fields.Add(new Field(propriete.GetChamp(), propriete.GetValue()));
 							}
 						}
-						InstructionUpdate instructionUpdate2 = new InstructionUpdate("critmod", fields2.ToArray(), item4);
-						instructionUpdate2.Erreur = false;
-						instructions.Add(instructionUpdate2);
+						InstructionUpdate instructionUpdate = new InstructionUpdate("critmod", fields.ToArray(), noCritmod);
+						instructionUpdate.Erreur = false;
+						instructions.Add(instructionUpdate);
 					}
 				}
 				Source.Stats[0].Description = LoadPack.Translate("Enregistrement dans la base");
 				Source.Stats.ChangeToStep(0, instructions.Count);
 				Source.Stats.Invalidate();
-				Instructions instructions2 = new Instructions();
-				foreach (Instruction item6 in instructions)
+				Instructions paquet = new Instructions();
+				foreach (Instruction instruction in instructions)
 				{
 					Source.CancelCheck();
-					instructions2.Add(item6);
-					if (instructions2.Count > 20)
+					paquet.Add(instruction);
+					if (paquet.Count > 20)
 					{
-						RepMessage repMessage = SGBDM.SendToReplicateur(Source, instructions2);
+						RepMessage repMessage = SGBDM.SendToReplicateur(Source, paquet);
 						if (repMessage.AnswerCode != Answers.ReplicationQueueReceived)
 						{
 							throw new RepException(repMessage);
 						}
-						instructions2.Clear();
+						paquet.Clear();
 					}
 				}
-				if (instructions2.Count > 0)
+				if (paquet.Count > 0)
 				{
-					RepMessage repMessage2 = SGBDM.SendToReplicateur(Source, instructions2);
-					if (repMessage2.AnswerCode != Answers.ReplicationQueueReceived)
+					RepMessage repMessage = SGBDM.SendToReplicateur(Source, paquet);
+					if (repMessage.AnswerCode != Answers.ReplicationQueueReceived)
 					{
-						throw new RepException(repMessage2);
+						throw new RepException(repMessage);
 					}
-					instructions2.Clear();
+					paquet.Clear();
 				}
 			}
 		}
