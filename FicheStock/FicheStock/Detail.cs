@@ -927,10 +927,10 @@ namespace FicheStock
                     //Première itération, on créée les lignes de totaux
                     for (int i = 0; i < Nb; i++)
                     {
-                        Listes.BListViewItem ll = new Listes.BListViewItem();
-                        ll.data = new Listes.BListViewModule[items[0].data.Length];
-                        ll.data[browse2.Columns.Count].Donnee = items[0].data[browse2.Columns.Count].Donnee;
-                        items.Add(ll);
+                        Listes.BListViewItem ligneTotal = new Listes.BListViewItem();
+                        ligneTotal.data = new Listes.BListViewModule[items[0].data.Length];
+                        ligneTotal.data[browse2.Columns.Count].Donnee = items[0].data[browse2.Columns.Count].Donnee;
+                        items.Add(ligneTotal);
                     }
                     int j = 0;
 
@@ -1233,57 +1233,57 @@ namespace FicheStock
                 try
                 {
                     Browse1.Items.Clear();
-                    foreach (var iii in _DicPrix.Values)
+                    foreach (var prix in _DicPrix.Values)
                     {
-                        Listes.BListViewItem ggg = new Listes.BListViewItem();
-                        ggg.data = new Listes.BListViewModule[Browse1.Columns.Count];
+                        Listes.BListViewItem ligne = new Listes.BListViewItem();
+                        ligne.data = new Listes.BListViewModule[Browse1.Columns.Count];
 
-                        ggg.data[bDate1.Index].donnee = _Date1;
-                        ggg.data[bDate2.Index].donnee = _Date2;
-                        if (iii._SumTaille != 0)
+                        ligne.data[bDate1.Index].donnee = _Date1;
+                        ligne.data[bDate2.Index].donnee = _Date2;
+                        if (prix._SumTaille != 0)
                         {
                             // remise en monnaie d'achat  
-                            ggg.data[0].Donnee = new object[] {
-                            ConvertionMetrique.Convert(iii._SumPahc / iii._SumTaille, _tailleenachat, _tailleenvente), iii._Symbole
+                            ligne.data[0].Donnee = new object[] {
+                            ConvertionMetrique.Convert(prix._SumPahc / prix._SumTaille, _tailleenachat, _tailleenvente), prix._Symbole
                         };
-                            ggg.data[1].Donnee = new object[] {
-                            ConvertionMetrique.Convert(iii._SumPa / iii._SumTaille, _tailleenachat, _tailleenvente), iii._Symbole
+                            ligne.data[1].Donnee = new object[] {
+                            ConvertionMetrique.Convert(prix._SumPa / prix._SumTaille, _tailleenachat, _tailleenvente), prix._Symbole
                         };
-                            ggg.data[3].Donnee = new object[] {
-                            ConvertionMetrique.Convert(iii._SumPv / iii._SumTaille, ConvertionMetrique.BasePv(_systememetrique, 1), _tailleenvente), iii._Symbole
+                            ligne.data[3].Donnee = new object[] {
+                            ConvertionMetrique.Convert(prix._SumPv / prix._SumTaille, ConvertionMetrique.BasePv(_systememetrique, 1), _tailleenvente), prix._Symbole
                         };
-                            ggg.data[4].Donnee = new object[] {
-                            ConvertionMetrique.Convert(iii._SumPvht / iii._SumTaille, ConvertionMetrique.BasePv(_systememetrique, 1), _tailleenvente), iii._Symbole
+                            ligne.data[4].Donnee = new object[] {
+                            ConvertionMetrique.Convert(prix._SumPvht / prix._SumTaille, ConvertionMetrique.BasePv(_systememetrique, 1), _tailleenvente), prix._Symbole
                         };
-                            ggg.data[8].Donnee = new object[] {
-                            ConvertionMetrique.Convert(iii._SumPre_Pa2 / iii._SumTaille, _tailleenachat, _tailleenvente), iii._Symbole
+                            ligne.data[8].Donnee = new object[] {
+                            ConvertionMetrique.Convert(prix._SumPre_Pa2 / prix._SumTaille, _tailleenachat, _tailleenvente), prix._Symbole
                         };
-                            ggg.data[9].Donnee = new object[] {
-                            ConvertionMetrique.Convert(iii._SumPa_HC2 / iii._SumTaille, _tailleenachat, _tailleenvente), iii._Symbole
+                            ligne.data[9].Donnee = new object[] {
+                            ConvertionMetrique.Convert(prix._SumPa_HC2 / prix._SumTaille, _tailleenachat, _tailleenvente), prix._Symbole
                         };
-                            ggg.data[10].Donnee = new object[] {
-                            ConvertionMetrique.Convert(iii._SumPamp2 / iii._SumTaille, _tailleenachat, _tailleenvente), iii._Symbole
+                            ligne.data[10].Donnee = new object[] {
+                            ConvertionMetrique.Convert(prix._SumPamp2 / prix._SumTaille, _tailleenachat, _tailleenvente), prix._Symbole
                         };
                         }
 
                         if (St_s != 0)
                         {
-                            ggg.data[2].Donnee = new object[] {
-                            ConvertionMetrique.Convert(iii._SumPamp / St_s, _tailleenachat, _tailleenvente), iii._Symbole
+                            ligne.data[2].Donnee = new object[] {
+                            ConvertionMetrique.Convert(prix._SumPamp / St_s, _tailleenachat, _tailleenvente), prix._Symbole
                         };
                         }
                         else
                         {
-                            ggg.data[2].Donnee = new object[] {
-                            0, iii._Symbole
+                            ligne.data[2].Donnee = new object[] {
+                            0, prix._Symbole
                         };
                         }
 
-                        ggg.data[5].Donnee = new object[] {
-                        iii._SumPast, iii._Symbole
+                        ligne.data[5].Donnee = new object[] {
+                        prix._SumPast, prix._Symbole
                     };
 
-                        this.Browse1.Items.Add(ggg);
+                        this.Browse1.Items.Add(ligne);
 
                     }
                 }
