@@ -246,9 +246,9 @@ namespace FicheStock.Masse
 				aucuneCoche = true;
 			}
 			bool proprieteActive = false;
-			foreach (PanelFlowPropriete item in listProprieter)
+			foreach (PanelFlowPropriete propriete in listProprieter)
 			{
-				if (item.actif)
+				if (propriete.actif)
 				{
 					proprieteActive = true;
 				}
@@ -401,9 +401,9 @@ namespace FicheStock.Masse
 				string tXBOX_Garantiedure = (string)((object[])Source.ContextDatas)[43];
 				string requete = (string)((object[])Source.ContextDatas)[44];
 				bool proprieteActive = false;
-				foreach (PanelFlowPropriete current in listProprieter)
+				foreach (PanelFlowPropriete propriete in listProprieter)
 				{
-					if (current.actif && current.isMod)
+					if (propriete.actif && propriete.isMod)
 					{
 						proprieteActive = true;
 					}
