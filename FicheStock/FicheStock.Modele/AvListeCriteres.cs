@@ -180,7 +180,6 @@ namespace FicheStock.Modele
             {
                 AvRControlSaisie searchControl = control as AvRControlSaisie;
                 AvRControlNumerique searchControlNum = control as AvRControlNumerique;
-                AvRComboBox searchControlComboBox = control as AvRComboBox;
                 AvRControlDate searchControlDate = control as AvRControlDate;
 
                 switch (Col.Index)
