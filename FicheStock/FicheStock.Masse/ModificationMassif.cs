@@ -13,6 +13,7 @@ using Listes;
 using LoadResources;
 using LienSGBDM;
 using LienSGBDM.UIs;
+using logger;
 using Parametre;
 using PlugIns;
 using RepClient;
@@ -42,7 +43,7 @@ namespace FicheStock.Masse
 			_Check();
 			frontEndFilterComponent1.FilterQuery("FROM critmod AS c LEFT JOIN modele AS m ON (m.no_modele = c.no_modele)");
 			EvPlugIn += ModificationMassif_EvPlugIn;
-			for (byte no = 1; no <= 60; no = (byte)(no + 1))
+			for (byte no = 1; no <= 60; no++)
 			{
 				if (Parametre.CurrentUser.Params.GetInt32("ParamsModUsePropriete" + no) != -1)
 				{
@@ -54,16 +55,16 @@ namespace FicheStock.Masse
 					panelFlowPropriete.Anchor = AnchorStyles.Top | AnchorStyles.Left | AnchorStyles.Right;
 				}
 			}
-			for (byte no2 = 1; no2 <= 40; no2 = (byte)(no2 + 1))
+			for (byte no = 1; no <= 40; no++)
 			{
-				if (Parametre.CurrentUser.Params.GetInt32("ParamsCritUsePropriete" + no2) != -1)
+				if (Parametre.CurrentUser.Params.GetInt32("ParamsCritUsePropriete" + no) != -1)
 				{
-					PanelFlowPropriete panelFlowPropriete2 = new PanelFlowPropriete(usemodele: false, no2);
-					listProprieter.Add(panelFlowPropriete2);
-					vFlowLayoutPanel1.Controls.Add(panelFlowPropriete2);
-					panelFlowPropriete2.Width = vFlowLayoutPanel1.Width - 25;
-					panelFlowPropriete2.Height = 33;
-					panelFlowPropriete2.Anchor = AnchorStyles.Top | AnchorStyles.Left | AnchorStyles.Right;
+					PanelFlowPropriete panelFlowPropriete = new PanelFlowPropriete(usemodele: false, no);
+					listProprieter.Add(panelFlowPropriete);
+					vFlowLayoutPanel1.Controls.Add(panelFlowPropriete);
+					panelFlowPropriete.Width = vFlowLayoutPanel1.Width - 25;
+					panelFlowPropriete.Height = 33;
+					panelFlowPropriete.Anchor = AnchorStyles.Top | AnchorStyles.Left | AnchorStyles.Right;
 				}
 			}
 		}
@@ -72,12 +73,12 @@ namespace FicheStock.Masse
 		{
 			if (ParamPlug != null)
 			{
-				object[] array = (object[])ParamPlug;
-				if ((PluginSelectList.TypeParam)array[0] != PluginSelectList.TypeParam.Filtre)
+				object[] parametres = (object[])ParamPlug;
+				if ((PluginSelectList.TypeParam)parametres[0] != PluginSelectList.TypeParam.Filtre)
 				{
 					return;
 				}
-				filtreBouton1.FilterComponent = (FilterComponent)array[1];
+				filtreBouton1.FilterComponent = (FilterComponent)parametres[1];
 			}
 		}
 
@@ -245,9 +246,9 @@ namespace FicheStock.Masse
 				aucuneCoche = true;
 			}
 			bool proprieteActive = false;
-			foreach (PanelFlowPropriete item in listProprieter)
+			foreach (PanelFlowPropriete propriete in listProprieter)
 			{
-				if (item.actif)
+				if (propriete.actif)
 				{
 					proprieteActive = true;
 				}
@@ -258,7 +259,7 @@ namespace FicheStock.Masse
 			}
 			if (!filtreBouton1.IsFiltre)
 			{
-				_VCtrlHotSpot = new VCtrlHotSpot(filtreBouton1, 150994945);
+				_VCtrlHotSpot = new VCtrlHotSpot(filtreBouton1, UErr._Saisie_Obligatoire);
 				result = true;
 			}
 			return result;
@@ -323,7 +324,7 @@ namespace FicheStock.Masse
 			bool checkGarantieDure = vCheckGarantiedure.Checked;
 			string garantieDure = vTextGarantiedure.Text;
 			string filtre = filtreBouton1.FilterComponent.SQLFilter;
-			traitment.BeginExecute(FindForm(), new object[45]
+			traitment.BeginExecute(FindForm(), new object[]
 			{
 				checkCat1, choixCat1, checkCat2, choixCat2, checkCat3, choixCat3, checkCat4, choixCat4, checkN1, choixN1,
 				checkN2, choixN2, checkN3, choixN3, checkN4, choixN4, checkCollection, choixCollection, checkEtiquette, choixEtiquette,
@@ -340,10 +341,10 @@ namespace FicheStock.Masse
 				MessageBox.Show(this, LoadPack.Translate("Traitement terminé"), LoadPack.Translate("Information"), MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
 				if (ParamPlug != null)
 				{
-					object[] array = (object[])ParamPlug;
-					if (array.Length > 2 && array[2] != null)
+					object[] parametres = (object[])ParamPlug;
+					if (parametres.Length > 2 && parametres[2] != null)
 					{
-						((ListeAvecBouton)array[2]).GeneListe();
+						((ListeAvecBouton)parametres[2]).GeneListe();
 					}
 				}
 				base.FindForm().Close();
@@ -400,9 +401,9 @@ namespace FicheStock.Masse
 				string tXBOX_Garantiedure = (string)((object[])Source.ContextDatas)[43];
 				string requete = (string)((object[])Source.ContextDatas)[44];
 				bool proprieteActive = false;
-				foreach (PanelFlowPropriete current in listProprieter)
+				foreach (PanelFlowPropriete propriete in listProprieter)
 				{
-					if (current.actif && current.isMod)
+					if (propriete.actif && propriete.isMod)
 					{
 						proprieteActive = true;
 					}
@@ -410,12 +411,12 @@ namespace FicheStock.Masse
 				Instructions instructions = new Instructions();
 				if (cB_CHECKBOX1_Cat || cB_CHECKBOX2_Cat || cB_CHECKBOX3_Cat || cB_CHECKBOX4_Cat || cB_CHECKBOX_Etiquettes || cB_CHECKBOX_GrilleTaille || cB_CHECKBOX_Marques || cB_CHECKBOX_RFS || cB_CHECKBOX_Taxes || cB_CHECKBOX_Pays || cB_CHECKBOX_ZonageM || cB_CHECKBOX_Douanne || cB_CHECKBOX_Poid || cB_CHECKBOX_Garantielegale || cB_CHECKBOX_Garantiedure || proprieteActive)
 				{
-					SQLDirectReader sQLDirectReader = new SQLDirectReader(SGBDM.ListeConnexions, $"SELECT distinct m.no_modele {"FROM critmod AS c LEFT JOIN modele AS m ON (m.no_modele = c.no_modele)"} WHERE {requete}");
-					sQLDirectReader.DatasTraitment += readModele_DatasTraitment;
-					sQLDirectReader.Execute(Source);
-					List<string> list = (List<string>)sQLDirectReader.ContextReturnData;
+					SQLDirectReader lecteur = new SQLDirectReader(SGBDM.ListeConnexions, $"SELECT distinct m.no_modele FROM critmod AS c LEFT JOIN modele AS m ON (m.no_modele = c.no_modele) WHERE {requete}");
+					lecteur.DatasTraitment += readModele_DatasTraitment;
+					lecteur.Execute(Source);
+					List<string> noModeles = (List<string>)lecteur.ContextReturnData;
 					ContexteFrontEnd contexteFrontEnd = new ContexteFrontEnd(Source);
-					foreach (string item in list)
+					foreach (string noModele in noModeles)
 					{
 						Source.CancelCheck();
 						Fields fields = new Fields();
@@ -479,106 +480,106 @@ namespace FicheStock.Masse
 						{
 							fields.Add(new Field("garantiedure", tXBOX_Garantiedure));
 						}
-						foreach (PanelFlowPropriete item2 in listProprieter)
+						foreach (PanelFlowPropriete propriete in listProprieter)
 						{
-							if (item2.actif && item2.isMod)
+							if (propriete.actif && propriete.isMod)
 							{
-								fields.Add(new Field(item2.GetChamp(), item2.GetValue()));
+								fields.Add(new Field(propriete.GetChamp(), propriete.GetValue()));
 							}
 						}
-						InstructionUpdate instructionUpdate = new InstructionUpdate("modele", fields.ToArray(), item);
+						InstructionUpdate instructionUpdate = new InstructionUpdate("modele", fields.ToArray(), noModele);
 						instructionUpdate.Erreur = false;
 						instructions.Add(instructionUpdate);
 						if (cB_CHECKBOX_GrilleTaille && _MetierModele != null)
 						{
-							instructions.Add(_MetierModele.ModificationGrille(contexteFrontEnd, _MetierModele.GetModeleleNewNo_Grille_Taille().Value, Convert.ToInt64(item)));
+							instructions.Add(_MetierModele.ModificationGrille(contexteFrontEnd, _MetierModele.GetModeleleNewNo_Grille_Taille().Value, Convert.ToInt64(noModele)));
 						}
 					}
 				}
 				proprieteActive = false;
-				foreach (PanelFlowPropriete item3 in listProprieter)
+				foreach (PanelFlowPropriete propriete in listProprieter)
 				{
-					if (item3.actif && !item3.isMod)
+					if (propriete.actif && !propriete.isMod)
 					{
 						proprieteActive = true;
 					}
 				}
 				if (cB_CHECKBOX1_Nv || cB_CHECKBOX2_Nv || cB_CHECKBOX3_Nv || cB_CHECKBOX4_Nv || cB_CHECKBOX_Collection || cB_CHECKBOX_Saisons || cB_CHECKBOX_ZonageC || proprieteActive)
 				{
-					SQLDirectReader sQLDirectReader2 = new SQLDirectReader(SGBDM.ListeConnexions, $"SELECT c.no_critmod {"FROM critmod AS c LEFT JOIN modele AS m ON (m.no_modele = c.no_modele)"} WHERE {requete}");
-					sQLDirectReader2.DatasTraitment += readModele_DatasTraitment;
-					sQLDirectReader2.Execute(Source);
-					List<string> list2 = (List<string>)sQLDirectReader2.ContextReturnData;
-					foreach (string item4 in list2)
+					SQLDirectReader lecteur = new SQLDirectReader(SGBDM.ListeConnexions, $"SELECT c.no_critmod FROM critmod AS c LEFT JOIN modele AS m ON (m.no_modele = c.no_modele) WHERE {requete}");
+					lecteur.DatasTraitment += readModele_DatasTraitment;
+					lecteur.Execute(Source);
+					List<string> noCritmods = (List<string>)lecteur.ContextReturnData;
+					foreach (string noCritmod in noCritmods)
 					{
 						Source.CancelCheck();
-						Fields fields2 = new Fields();
+						Fields fields = new Fields();
 						if (cB_CHECKBOX1_Nv)
 						{
-							fields2.Add(new Field("no_niveau1", cB_CHOIX1_Nv));
+							fields.Add(new Field("no_niveau1", cB_CHOIX1_Nv));
 						}
 						if (cB_CHECKBOX2_Nv)
 						{
-							fields2.Add(new Field("no_niveau2", cB_CHOIX2_Nv));
+							fields.Add(new Field("no_niveau2", cB_CHOIX2_Nv));
 						}
 						if (cB_CHECKBOX3_Nv)
 						{
-							fields2.Add(new Field("no_niveau3", cB_CHOIX3_Nv));
+							fields.Add(new Field("no_niveau3", cB_CHOIX3_Nv));
 						}
 						if (cB_CHECKBOX4_Nv)
 						{
-							fields2.Add(new Field("no_niveau4", cB_CHOIX4_Nv));
+							fields.Add(new Field("no_niveau4", cB_CHOIX4_Nv));
 						}
 						if (cB_CHECKBOX_Collection)
 						{
-							fields2.Add(new Field("no_collection", cB_CHOIX_Collection));
+							fields.Add(new Field("no_collection", cB_CHOIX_Collection));
 						}
 						if (cB_CHECKBOX_Saisons)
 						{
-							fields2.Add(new Field("no_saison", cB_CHOIX_Saisons));
+							fields.Add(new Field("no_saison", cB_CHOIX_Saisons));
 						}
 						if (cB_CHECKBOX_ZonageC)
 						{
-							fields2.Add(new Field("zonage", tXBOX_ZonageC));
+							fields.Add(new Field("zonage", tXBOX_ZonageC));
 						}
-						foreach (PanelFlowPropriete item5 in listProprieter)
+						foreach (PanelFlowPropriete propriete in listProprieter)
 						{
-							if (item5.actif && !item5.isMod)
+							if (propriete.actif && !propriete.isMod)
 							{
-								fields2.Add(new Field(item5.GetChamp(), item5.GetValue()));
+								fields.Add(new Field(propriete.GetChamp(), propriete.GetValue()));
 							}
 						}
-						InstructionUpdate instructionUpdate2 = new InstructionUpdate("critmod", fields2.ToArray(), item4);
-						instructionUpdate2.Erreur = false;
-						instructions.Add(instructionUpdate2);
+						InstructionUpdate instructionUpdate = new InstructionUpdate("critmod", fields.ToArray(), noCritmod);
+						instructionUpdate.Erreur = false;
+						instructions.Add(instructionUpdate);
 					}
 				}
 				Source.Stats[0].Description = LoadPack.Translate("Enregistrement dans la base");
 				Source.Stats.ChangeToStep(0, instructions.Count);
 				Source.Stats.Invalidate();
-				Instructions instructions2 = new Instructions();
-				foreach (Instruction item6 in instructions)
+				Instructions paquet = new Instructions();
+				foreach (Instruction instruction in instructions)
 				{
 					Source.CancelCheck();
-					instructions2.Add(item6);
-					if (instructions2.Count > 20)
+					paquet.Add(instruction);
+					if (paquet.Count > 20)
 					{
-						RepMessage repMessage = SGBDM.SendToReplicateur(Source, instructions2);
+						RepMessage repMessage = SGBDM.SendToReplicateur(Source, paquet);
 						if (repMessage.AnswerCode != Answers.ReplicationQueueReceived)
 						{
 							throw new RepException(repMessage);
 						}
-						instructions2.Clear();
+						paquet.Clear();
 					}
 				}
-				if (instructions2.Count > 0)
+				if (paquet.Count > 0)
 				{
-					RepMessage repMessage2 = SGBDM.SendToReplicateur(Source, instructions2);
-					if (repMessage2.AnswerCode != Answers.ReplicationQueueReceived)
+					RepMessage repMessage = SGBDM.SendToReplicateur(Source, paquet);
+					if (repMessage.AnswerCode != Answers.ReplicationQueueReceived)
 					{
-						throw new RepException(repMessage2);
+						throw new RepException(repMessage);
 					}
-					instructions2.Clear();
+					paquet.Clear();
 				}
 			}
 		}
@@ -605,8 +606,8 @@ namespace FicheStock.Masse
 
 		private void vBChangeGT_Click(object sender, EventArgs e)
 		{
-			string queryModele = $"SELECT Min(m.no_modele), m.no_grille_taille {"FROM critmod AS c LEFT JOIN modele AS m ON (m.no_modele = c.no_modele)"} WHERE {filtreBouton1.FilterComponent.SQLFilter} GROUP BY m.no_grille_taille";
-			string querycritmod = $"SELECT no_critmod {"FROM critmod AS c LEFT JOIN modele AS m ON (m.no_modele = c.no_modele)"} WHERE {filtreBouton1.FilterComponent.SQLFilter}";
+			string queryModele = $"SELECT Min(m.no_modele), m.no_grille_taille FROM critmod AS c LEFT JOIN modele AS m ON (m.no_modele = c.no_modele) WHERE {filtreBouton1.FilterComponent.SQLFilter} GROUP BY m.no_grille_taille";
+			string querycritmod = $"SELECT no_critmod FROM critmod AS c LEFT JOIN modele AS m ON (m.no_modele = c.no_modele) WHERE {filtreBouton1.FilterComponent.SQLFilter}";
 			Dictionary<long, long> dic = new Dictionary<long, long>();
 			List<long> listcritmod = null;
 			_MetierModele = null;
@@ -640,11 +641,11 @@ namespace FicheStock.Masse
 				}
 				else if (dic.Count == 0)
 				{
-					new VCtrlHotSpot(filtreBouton1, 150995091);
+					new VCtrlHotSpot(filtreBouton1, UErr._Filtre_Sans_Modele);
 				}
 				else
 				{
-					new VCtrlHotSpot(filtreBouton1, 150995089);
+					new VCtrlHotSpot(filtreBouton1, UErr._Grilles_Taille_Differentes);
 				}
 			}, null, true);
 		}

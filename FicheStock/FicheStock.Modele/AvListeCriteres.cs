@@ -140,12 +140,12 @@ namespace FicheStock.Modele
         /// <summary>
         /// Initialiser le browse en affectant la liste
         /// </summary>
-        public void SetCriteres(MetierModele MetierModele, ParamModeleModif _ParamModeleModif)
+        public void SetCriteres(MetierModele MetierModele, ParamModeleModif paramModeleModif)
         {
             _MetierModele = MetierModele;
             if (this._ParamModeleModif == null)
             {
-                this._ParamModeleModif = _ParamModeleModif;
+                this._ParamModeleModif = paramModeleModif;
                 this._ParamModeleModif.EvCritModCheckDatas += (sender, e) =>
                 {
                     if (!CheckDatas())
@@ -180,7 +180,6 @@ namespace FicheStock.Modele
             {
                 AvRControlSaisie searchControl = control as AvRControlSaisie;
                 AvRControlNumerique searchControlNum = control as AvRControlNumerique;
-                AvRComboBox searchControlComboBox = control as AvRComboBox;
                 AvRControlDate searchControlDate = control as AvRControlDate;
 
                 switch (Col.Index)
@@ -277,7 +276,7 @@ namespace FicheStock.Modele
                         string libellecrit = browseCriteres.ControlSaisies[0].Text.Trim();
                         if (_MetierModele.GetCritModIsCreation(temp.MagicCritMod) && libellecrit == "" && Parametre.CurrentUser.Params.LocalComportement.ULibCritere == 1)
                         {
-                            _ErrorLibCrit = new VCtrlHotSpot(browseCriteres.ControlSaisies[browseCriteres.Columns[e.Colonne].TypeSaisie], 150994945);
+                            _ErrorLibCrit = new VCtrlHotSpot(browseCriteres.ControlSaisies[browseCriteres.Columns[e.Colonne].TypeSaisie], UErr._Saisie_Obligatoire);
                             e.Valide = false;
                         }
                         else
@@ -344,7 +343,7 @@ namespace FicheStock.Modele
             }
             catch (Exception exp)
             {
-                logger.ULog.AppLog.Error(new UEG_Exception(exp, 150995023));
+                logger.ULog.AppLog.Error(new UEG_Exception(exp, UErr._Creation_Critere_Impossible));
             }
         }
 
@@ -469,27 +468,27 @@ namespace FicheStock.Modele
         #region Autres
         public bool CheckDatas()
         {
-            bool hasError = true;
+            bool isValid = true;
             if (browseCriteres.Liste.Count <= 0)
             {
-                new VCtrlHotSpot(browseCriteres, 150994945);
-                hasError = false;
+                new VCtrlHotSpot(browseCriteres, UErr._Saisie_Obligatoire);
+                isValid = false;
             }
 
             if (CheckCollectionSaisonAndObligatoire())     //si collection ou saison sont vides, ou si le libellé est obligatoire
             {
-                new VCtrlHotSpot(browseCriteres, 150994945);
-                hasError = false;
+                new VCtrlHotSpot(browseCriteres, UErr._Saisie_Obligatoire);
+                isValid = false;
             }
 
             // On vérifie l'absence de doublon entre les critères pour savoir si on les affiche ou pas
             if (_MetierModele.CheckDoublon())
             {
-                new VCtrlHotSpot(browseCriteres, 150994972);
-                hasError = false;
+                new VCtrlHotSpot(browseCriteres, UErr._Criteres_En_Double);
+                isValid = false;
             }
 
-            return hasError;
+            return isValid;
         }
 
         private bool CheckCollectionSaisonAndObligatoire()
